@@ -1,0 +1,94 @@
+using System;
+using Strings;
+
+namespace About
+{
+    internal class StateEventArgs : EventArgs
+    {
+        private uint firstId;
+        private uint secondId;
+        /// <summary>
+        /// Starts false until a handler sets it.
+        /// </summary>
+        private bool handled = false;
+
+        public StateEventArgs(uint firstId, uint secondId)
+        {
+            this.firstId = firstId;
+            this.secondId = secondId;
+        }
+
+        public uint FirstId()
+        {
+            return firstId;
+        }
+
+        public uint SecondId()
+        {
+            return secondId;
+        }
+
+        public bool IsHandled()
+        {
+            return handled;
+        }
+
+        public void SetHandled(bool value)
+        {
+            handled = value;
+        }
+    }
+
+    internal class CharInputEventArgs : EventArgs
+    {
+        private SwitchState kind;
+        private char character;
+
+        public CharInputEventArgs(char character, SwitchState kind)
+        {
+            this.character = character;
+            this.kind = kind;
+        }
+
+        public char Character()
+        {
+            return character;
+        }
+
+        public SwitchState Kind()
+        {
+            return kind;
+        }
+    }
+
+    /// <summary>
+    /// Filled by copying from a message pointer, so field order and sizes must match the native
+    /// layout. The private fields still hold their places.
+    /// </summary>
+    internal struct HotKeyInfo
+    {
+        public uint Id;
+        public RecordKind Key;
+        private uint reserved;
+        private uint unitMask;
+        public Priority State;
+
+        /// <summary>
+        /// Gets the drive letters set in the unit mask.
+        /// </summary>
+        public char[] GetLetters()
+        {
+            string letters = StringTable.Text0();
+            for (char letter = 'A'; letter <= 'Z'; letter++)
+            {
+                // Bit 0 stands for A, bit 1 for B, and so on, so a mask of 0x5 gives A and C. Bits
+                // above 25 are never read.
+                if ((unitMask & (1 << (letter - 'A'))) != 0)
+                {
+                    letters += letter;
+                }
+            }
+            return letters.ToCharArray();
+        }
+    }
+}

@@ -1,0 +1,852 @@
+using System;
+using System.Runtime.InteropServices;
+using System.Security;
+
+using Dalretro.Audio;
+
+namespace About
+{
+    internal sealed partial class NativeDefinitions
+    {
+        #region Structures
+        /// <summary>
+        /// Pack = 2 caps field alignment at 2 bytes, so the 8-byte Detail union starts right after
+        /// the 80 string bytes with no padding; changing the pack or the field order shifts every
+        /// later offset the native side reads.
+        /// </summary>
+        [StructLayout(LayoutKind.Sequential, Pack = 2)]
+        public struct FileHeader
+        {
+            public UInt32 Version;
+            public Int32 Size;
+            public UInt32 Reserved;
+            public UInt32 Length;
+            public UInt32 Offset;
+            /// <summary>
+            /// ByValTStr writes a fixed 16-character buffer inline, and the last character is taken
+            /// by the terminator, so at most 15 characters survive a round trip and longer titles
+            /// are cut off.
+            /// </summary>
+            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 0x10)]
+            public string Title;
+            /// <summary>
+            /// Same rule with a fixed 64-character inline buffer: at most 63 characters survive,
+            /// and the byte size depends on the struct's CharSet.
+            /// </summary>
+            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 0x40)]
+            public string Description;
+            public Int64Union Detail;
+            public DwordUnion Extension;
+        }
+        [StructLayout(LayoutKind.Explicit)]
+        public struct DwordUnion
+        {
+            /// <summary>
+            /// Value, Bits and Low share offset 0, so writing any one of them overwrites the other
+            /// two; only the Word fields at 0x08 and up occupy separate storage.
+            /// </summary>
+            [FieldOffset(0x00)]
+            public UInt32 Value;
+            [FieldOffset(0x00)]
+            public UInt32 Bits;
+            [FieldOffset(0x00)]
+            public UInt32 Low;
+            /// <summary>
+            /// The explicit offsets make this union 24 bytes (six 4-byte slots from 0x00 to 0x14),
+            /// so it adds 24 bytes to FileHeader, not 4.
+            /// </summary>
+            [FieldOffset(0x04)]
+            public UInt32 High;
+            [FieldOffset(0x08)]
+            public UInt32 Word2;
+            [FieldOffset(0x0C)]
+            public UInt32 Word3;
+            [FieldOffset(0x10)]
+            public UInt32 Word4;
+            [FieldOffset(0x14)]
+            public UInt32 Word5;
+        }
+        #endregion
+
+        public enum StatusCode : uint
+        {
+            Code00 = 0x00000000,
+            Code01 = 0x10010000,
+            Code02 = 0x10020000,
+            Code03 = 0x10020001,
+            Code04 = 0x10030000,
+            Code05 = 0x20010000,
+            Code06 = 0x20010001,
+            Code07 = 0x20010002,
+            Code08 = 0x20010003,
+            Code09 = 0x20010004,
+            Code10 = 0x20010005,
+            Code11 = 0x20012277,
+            Code12 = 0x21010000,
+            Code13 = 0x30040000,
+            Code14 = 0x30020000,
+            Code15 = 0x30030000,
+            Code16 = 0x30050000,
+            Code17 = 0x40020000,
+            Code18 = 0x40020001,
+            Code19 = 0x40020002,
+            Code20 = 0x50030000,
+            Code21 = 0x50030001,
+            Code22 = 0x50030002,
+            Code23 = 0x50030003,
+            Code24 = 0x50030004,
+            Code25 = 0x70010000,
+            Code26 = 0x70010001,
+            Code27 = 0x71010000,
+            Code28 = 0x71010001,
+            Code29 = 0x60030000,
+            Code30 = 0x61030000,
+        }
+
+        public enum EventKind : int
+        {
+            /// <summary>
+            /// Several names share a value (Event00 and Event01, Event09 and Event10, and so on),
+            /// so ToString or Enum.GetName returns only one of them; compare by value, not by name.
+            /// </summary>
+            Event00 = 0,
+            Event01 = 0,
+            Event02 = 1,
+            Event03 = 2,
+            Event04 = 3,
+            Event05 = 4,
+            Event06 = 5,
+            Event07 = 6,
+            Event08 = 7,
+            Event09 = 8,
+            Event10 = 8,
+            Event11 = 4096,
+            Event12 = 4096,
+            Event13 = 4097,
+            Event14 = 4098,
+            Event15 = 4099,
+            Event16 = 4100,
+            Event17 = 4101,
+            Event18 = 4102,
+            Event19 = 4103,
+            Event20 = 4104,
+            Event21 = 4105,
+            Event22 = 4106,
+            Event23 = 4106,
+        }
+
+        public enum SeekMode : int
+        {
+            Mode0 = 0,
+            Mode1 = 1,
+            Mode2 = 2,
+            Mode3 = 3,
+            Mode4 = 4,
+        }
+
+        /// <summary>
+        /// Because these callbacks take a GCHandle, the caller must keep the handle allocated until
+        /// the last callback has fired, and keep the delegate itself referenced so the collector
+        /// does not free its thunk while native code still holds it.
+        /// </summary>
+        public delegate bool ItemCallbackHandle(int id, ref ItemDetails details, GCHandle instance, int support);
+
+        public delegate bool BufferCallbackHandle(int id, ref BufferDetails details, GCHandle instance, int support);
+
+        [StructLayout(LayoutKind.Explicit)]
+        public struct TimeUnion
+        {
+            /// <summary>
+            /// Format sits at offset 0 and every other field starts at 0x04 or later, so the format
+            /// tag is never overwritten by the value it describes.
+            /// </summary>
+            [FieldOffset(0x00)]
+            public TimeFormat Format;
+            [FieldOffset(0x04)]
+            public Int32 SignedTicks;
+            /// <summary>
+            /// SignedTicks, Ticks, Low, High and Raw all alias the same four bytes at 0x04, so a
+            /// value written through one is read back unchanged through the others, differing only
+            /// in signedness.
+            /// </summary>
+            [FieldOffset(0x04)]
+            public Int32 Ticks;
+            [FieldOffset(0x04)]
+            public UInt32 Low;
+            [FieldOffset(0x04)]
+            public UInt32 High;
+            /// <summary>
+            /// Byte0 to Byte3 overlay the 32-bit value at 0x04 in little-endian order, so Byte0 is
+            /// its low byte; for example Raw = 0x11223344 reads Byte0 = 0x44 and Byte3 = 0x11.
+            /// Byte4 to Byte7 fall past that value, at 0x08 to 0x0B.
+            /// </summary>
+            [FieldOffset(0x04)]
+            public byte Byte0;
+            [FieldOffset(0x05)]
+            public byte Byte1;
+            [FieldOffset(0x06)]
+            public byte Byte2;
+            [FieldOffset(0x07)]
+            public byte Byte3;
+            [FieldOffset(0x08)]
+            public byte Byte4;
+            [FieldOffset(0x09)]
+            public byte Byte5;
+            [FieldOffset(0x0A)]
+            public byte Byte6;
+            [FieldOffset(0x0B)]
+            public byte Byte7;
+            [FieldOffset(0x04)]
+            public UInt32 Raw;
+        }
+
+        /// <summary>
+        /// The header is passed by value, so the callback gets a copy; changes made inside the
+        /// callback never reach the native header.
+        /// </summary>
+        public delegate void CompletionCallback(IntPtr handle, int message, GCHandle instance, WaveHeader header, int reserved);
+
+        public struct DeviceInfo
+        {
+            public Int32 Type;
+            public Int32 Category;
+            public IntPtr Base;
+            public IntPtr Limit;
+            public Int32 Count;
+            /// <summary>
+            /// Unannotated string fields are marshaled as pointers to separately allocated strings,
+            /// not inline buffers, so they add only pointer size to the layout.
+            /// </summary>
+            public string Name;
+            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 0x30)]
+            public string Alias;
+            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 0x80)]
+            public string Description;
+            public string Path;
+            public Int32 Flags;
+            public Int32 Priority;
+            public IntPtr Context;
+            public Int32 Rank;
+            public string Label;
+            public IntPtr Handle;
+            /// <summary>
+            /// A delegate field is marshaled as a function pointer, and the pointer stays valid
+            /// only while this struct, or another reference, keeps the delegate alive.
+            /// </summary>
+            public ProcessCallback Callback;
+        }
+
+        public struct ExtendedInfo
+        {
+            public Int32 Kind;
+            public Int32 Version;
+            public IntPtr Head;
+            public IntPtr Tail;
+            public Int32 Width;
+            public Int32 Height;
+            public IntPtr Start;
+            public IntPtr End;
+            public Int32 Depth;
+            public Int32 Stride;
+            public IntPtr Tag;
+            /// <summary>
+            /// Exactly 15 elements are required: marshaling throws if the array is null or shorter,
+            /// so create it with new UInt32[15] before passing the struct.
+            /// </summary>
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 15)]
+            public UInt32[] Reserved;
+        }
+
+        public delegate bool EnumerateCallback(int id, IntPtr instance, int support);
+
+        public struct IndexedBlock
+        {
+            public Int32 Index;
+            public Int32 Length;
+            public Int32 Offset;
+            /// <summary>
+            /// The array must hold at least 4 elements when marshaled; a null or shorter array
+            /// makes marshaling throw.
+            /// </summary>
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 4)]
+            public Int32[] Slots;
+        }
+
+        public delegate bool RecordCallback(int id, ref RecordInfo details, IntPtr instance, int support);
+
+        /// <summary>
+        /// Pack = 1 removes alignment padding, so on 64-bit the Data and Extra pointers sit at
+        /// unaligned offsets (0x18 and 0x24), and the struct is 44 bytes there against 36 bytes on
+        /// 32-bit.
+        /// </summary>
+        [StructLayout(LayoutKind.Sequential, Pack = 1)]
+        public struct PacketHeader
+        {
+            public UInt32 Sequence;
+            public UInt32 Timestamp;
+            public UInt32 Duration;
+            public UInt32 Flags;
+            public UInt32 Size;
+            public UInt32 Checksum;
+            public IntPtr Data;
+            public UInt32 Id;
+            public IntPtr Extra;
+            public UInt32 Tag;
+            public UInt32 Reserved;
+        }
+
+        [StructLayout(LayoutKind.Sequential, Pack = 1)]
+        public struct FormatBlock
+        {
+            public int Left;
+            public int Top;
+            public int Right;
+            public int Bottom;
+            public short Dpi;
+            public short Bits;
+            public int Hue;
+            public int Saturation;
+            public int Brightness;
+            public int Contrast;
+            public int Gain;
+            public int Offset;
+            public int Red;
+            public int Green;
+            /// <summary>
+            /// Extent is placed inline in the middle, so changing Coordinates' size moves Blue,
+            /// Alpha and Palette.
+            /// </summary>
+            public Coordinates Extent;
+            public int Blue;
+            public int Alpha;
+            /// <summary>
+            /// Palette must be exactly 64 ushorts (128 bytes) when marshaled.
+            /// </summary>
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 0x40)]
+            public ushort[] Palette;
+        }
+
+        /// <summary>
+        /// Methods redeclared with new must keep the base interface's order: the COM vtable is
+        /// built from declaration order, and ReadSession only works if it comes after all the
+        /// IStreamBase slots.
+        /// </summary>
+        [ComImport]
+        [Guid("345FEE00-ABA5-11D0-8212-00C04FC32C45")]
+        [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+        public interface IStreamSource : IStreamBase
+        {
+            [PreserveSig]
+            new int GetOwner([MarshalAs(UnmanagedType.Interface)] out IStreamOwner owner);
+            [PreserveSig]
+            new int GetRange(out long first, out long second, out long third);
+            [PreserveSig]
+            new int SetRange([In] ref long start, [In] ref long stop);
+            /// <summary>
+            /// Whatever the native side does with the data pointer, the memory it points to stays
+            /// owned by the caller.
+            /// </summary>
+            [PreserveSig]
+            new int Attach([In] int index, [In] IntPtr data, [In] [MarshalAs(UnmanagedType.Interface)] IStreamBase source, [In] int flags);
+            [PreserveSig]
+            new int SetFlag([In] int flag, [In] int value);
+            [PreserveSig]
+            int ReadSession([MarshalAs(UnmanagedType.Interface)] out IStreamSession session);
+        }
+
+        /// <summary>
+        /// Pack = 4 with a COM interface pointer first: the pointer is 4 or 8 bytes depending on
+        /// process bitness, so Mode and Channels move between 32-bit and 64-bit builds.
+        /// </summary>
+        [StructLayout(LayoutKind.Sequential, Pack = 4)]
+        public struct TrackInfo
+        {
+            [MarshalAs(UnmanagedType.Interface)]
+            public IMediaObject Node;
+            public Visibility Mode;
+            /// <summary>
+            /// Channels must hold exactly 128 shorts when marshaled.
+            /// </summary>
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 0x80)]
+            public short[] Channels;
+        }
+
+        [ComImport]
+        [Guid("89C31040-846B-11CE-97D3-00AA0055595A")]
+        [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+        public interface IPropertyBag2
+        {
+            /// <summary>
+            /// LPStruct on an out parameter means the callee allocates the format block and the
+            /// marshaler frees it once it has copied it.
+            /// </summary>
+            [PreserveSig]
+            int ReadProperty([In] int count, [MarshalAs(UnmanagedType.LPStruct)] out WaveFormatBuffer format, out int fetched);
+            [PreserveSig]
+            int ClearProperty([In] int count);
+            [PreserveSig]
+            int Reset();
+            [PreserveSig]
+            int Clone([MarshalAs(UnmanagedType.Interface)] out IPropertyBag2 clone);
+        }
+
+        [ComImport]
+        [SuppressUnmanagedCodeSecurity]
+        [Guid("56a86893-0ad4-11ce-b03a-0020af0ba770")]
+        [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+        public interface IItemEnumerator
+        {
+            /// <summary>
+            /// SizeParamIndex = 0 ties the array length to count, so the array must hold at least
+            /// count elements. Fetched is a raw pointer and may be IntPtr.Zero when count is 1.
+            /// </summary>
+            [PreserveSig]
+            int NextItems([In] int count, [Out] [MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 0)] IMediaObject[] items, [In] IntPtr fetched);
+            [PreserveSig]
+            int SkipItems([In] int count);
+            [PreserveSig]
+            int ResetEnum();
+            [PreserveSig]
+            int CloneEnum(out IItemEnumerator clone);
+        }
+
+        public enum Direction : int
+        {
+            Any = 0,
+            Input = 1,
+            Output = 2,
+        }
+
+        public struct LabelInfo
+        {
+            public UInt32 Flags;
+            public UInt32 Mask;
+            public UInt16 Major;
+            public UInt16 Minor;
+            public UInt32 Tag;
+            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 0x20)]
+            public string Label;
+        }
+
+        [StructLayout(LayoutKind.Explicit)]
+        public struct Int64Union
+        {
+            [FieldOffset(0x00)]
+            public Int32 SignedLow;
+            [FieldOffset(0x04)]
+            public Int32 SignedHigh;
+            [FieldOffset(0x00)]
+            public UInt32 UnsignedLow;
+            [FieldOffset(0x04)]
+            public UInt32 UnsignedHigh;
+            [FieldOffset(0x00)]
+            public UInt32 Part0;
+            [FieldOffset(0x04)]
+            public UInt32 Part1;
+            [FieldOffset(0x08)]
+            public UInt32 Part2;
+            [FieldOffset(0x0C)]
+            public UInt32 Part3;
+            [FieldOffset(0x10)]
+            public UInt32 Part4;
+            [FieldOffset(0x14)]
+            public UInt32 Part5;
+        }
+
+        /// <summary>
+        /// CharSet.Auto has no effect on layout here because the struct contains no strings. The
+        /// explicit offsets put Handle at 0x14, which is not 8-byte aligned on 64-bit.
+        /// </summary>
+        [StructLayout(LayoutKind.Explicit, CharSet = CharSet.Auto)]
+        public struct EventRecord
+        {
+            [FieldOffset(0x00)]
+            public Int32 Size;
+            [FieldOffset(0x04)]
+            public UInt32 Reserved;
+            /// <summary>
+            /// Code and Status overlay the same 4 bytes, so the raw code and its enum view always
+            /// agree.
+            /// </summary>
+            [FieldOffset(0x08)]
+            public UInt32 Code;
+            [FieldOffset(0x08)]
+            public StatusCode Status;
+            [FieldOffset(0x0C)]
+            public Int32 Count;
+            [FieldOffset(0x10)]
+            public Int32 Index;
+            [FieldOffset(0x14)]
+            public IntPtr Handle;
+        }
+
+        public enum ConfigFlags : uint
+        {
+            /// <summary>
+            /// The high bit (0x80000000) works as a modifier added to a base value; for example
+            /// Flag04 = Flag02 | Flag03 = 0x90000000, and likewise Flag06, Flag08 and Flag10.
+            /// </summary>
+            Flag00 = 0x80000000,
+            Flag01 = 0x00000000,
+            /// <summary>
+            /// Flag00 and Flag02 share 0x80000000, and Flag01 is zero, so Flag01 is never detected
+            /// with a HasFlag test.
+            /// </summary>
+            Flag02 = 0x80000000,
+            Flag03 = 0x10000000,
+            Flag04 = 0x90000000,
+            Flag05 = 0x20000000,
+            Flag06 = 0xA0000000,
+            Flag07 = 0x30000000,
+            Flag08 = 0xB0000000,
+            Flag09 = 0x40000000,
+            Flag10 = 0xC0000000,
+            Flag11 = 0x50000000,
+        }
+
+        public enum Level : int
+        {
+            Level0 = 0,
+            Level1 = 1,
+            Level2 = 2,
+            Level15 = 15,
+        }
+
+        public struct ValueHolder
+        {
+            public Int32 Value;
+        }
+
+        public struct BoundsInfo
+        {
+            public short OriginX;
+            public short OriginY;
+            public int Width;
+            public int Height;
+            public short Stride;
+            public short Pitch;
+            public short Channels;
+        }
+
+        public delegate bool ItemCallback(int id, ref ItemDetails details, IntPtr instance, int support);
+
+        public delegate bool BufferCallback(int id, ref BufferDetails details, IntPtr instance, int support);
+
+        public struct NamedInfo
+        {
+            public UInt16 Major;
+            public UInt16 Minor;
+            public UInt32 Identity;
+            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 0x20)]
+            public string Name;
+            public UInt32 Attributes;
+            public UInt16 Build;
+            public UInt16 Revision;
+        }
+
+        public delegate int ProcessCallback(IntPtr handle, int message, IntPtr firstParam, IntPtr secondParam);
+
+        public delegate bool ProgressCallback(int id, GCHandle instance, int support);
+
+        public delegate int FilterCallback(IntPtr handle, int message, int instance, int firstParam, int secondParam);
+
+        public struct RecordInfo
+        {
+            public int Left;
+            public int Top;
+            public int Right;
+            public int Bottom;
+            public int Layer;
+            public int Order;
+            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 0x30)]
+            public string Caption;
+        }
+
+        [StructLayout(LayoutKind.Sequential, Pack = 1)]
+        public struct Coordinates
+        {
+            public UInt32 First;
+            public UInt32 Second;
+            public UInt32 Third;
+            public UInt32 Fourth;
+        }
+
+        [ComImport]
+        [Guid("B502D1BE-9A57-11D0-8FDE-00C04FD9189D")]
+        [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+        public interface IStreamBase
+        {
+            [PreserveSig]
+            int GetOwner([MarshalAs(UnmanagedType.Interface)] out IStreamOwner owner);
+            [PreserveSig]
+            int GetRange(out long first, out long second, out long third);
+            [PreserveSig]
+            int SetRange([In] ref long start, [In] ref long stop);
+            [PreserveSig]
+            int Attach([In] int index, [In] IntPtr data, [In] [MarshalAs(UnmanagedType.Interface)] IStreamBase source, [In] int flags);
+            [PreserveSig]
+            int SetFlag([In] int flag, [In] int value);
+        }
+
+        public enum Visibility : int
+        {
+            Hidden = 0,
+            Visible = 1,
+        }
+
+        [StructLayout(LayoutKind.Sequential, Pack = 4)]
+        public struct ProfileInfo
+        {
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 0x80)]
+            public short[] Samples;
+            [MarshalAs(UnmanagedType.Interface)]
+            public ITableProvider Table;
+        }
+
+        [ComImport]
+        [Guid("56A86897-0AD4-11CE-B03A-0020AF0BA770")]
+        [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+        public interface IFrameSink
+        {
+            [PreserveSig]
+            int GetTimestamp(out long time);
+            [PreserveSig]
+            int Submit([In] long baseTime, [In] long streamTime, [In] IntPtr eventHandle, out int cookie);
+            [PreserveSig]
+            int SubmitAsync([In] long startTime, [In] long periodTime, [In] IntPtr semaphore, out int cookie);
+            [PreserveSig]
+            int Flush([In] int cookie);
+        }
+
+        public struct IntRect
+        {
+            public int X;
+            public int Y;
+            public int Width;
+            public int Height;
+        }
+
+        [ComImport]
+        [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+        [SuppressUnmanagedCodeSecurity]
+        [Guid("C6E13340-30AC-11d0-A18C-00A0C9118956")]
+        public interface IStructAccess
+        {
+            [PreserveSig]
+            int WriteConfig([In] [MarshalAs(UnmanagedType.LPStruct)] WaveFormatBuffer format);
+            [PreserveSig]
+            int ReadConfig(out WaveFormatBuffer format);
+            [PreserveSig]
+            int GetDimensions(out int count, out int size);
+            [PreserveSig]
+            int QueryConfig([In] int index, out WaveFormatBuffer format, [In] IntPtr config);
+        }
+
+        [Flags]
+        public enum AccessFlags : int
+        {
+            None = 0x0000,
+            Flag1 = 0x0001,
+            Flag2 = 0x0002,
+            Flag4 = 0x0004,
+            Flag8 = 0x0008,
+            Flag16 = 0x0010,
+        }
+
+        [ComImport]
+        [SuppressUnmanagedCodeSecurity]
+        [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+        [Guid("6D6CBB60-A223-44AA-842F-A2F06750BE6D")]
+        public interface IPersistTarget
+        {
+            [PreserveSig]
+            int GetCount(out int count);
+            [PreserveSig]
+            int GetSession([In] int index, out SessionInfo info);
+            [PreserveSig]
+            int GetHandle([In] int index, out IntPtr handle);
+            [PreserveSig]
+            int GetFlags(out int flags);
+            [PreserveSig]
+            int GetIdentifier([In] int index, out Guid id);
+            [PreserveSig]
+            int GetIdentifierAt(out Guid id, out int value);
+        }
+
+        /// <summary>
+        /// Unicode makes the ByValTStr fields 32 UTF-16 characters each (64 bytes apiece); they
+        /// still hold at most 31 characters plus the terminator.
+        /// </summary>
+        [StructLayout(LayoutKind.Sequential, Pack = 4, CharSet = CharSet.Unicode)]
+        public struct SessionInfo
+        {
+            public DmoParamType Owner;
+            public AccessFlags Flags;
+            public ParamData Start;
+            public ParamData End;
+            public ParamData Current;
+            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 0x20)]
+            public string Title;
+            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 0x20)]
+            public string Path;
+        }
+
+        [ComImport]
+        [SuppressUnmanagedCodeSecurity]
+        [Guid("6D6CBB61-A223-44AA-842F-A2F06750BE6E")]
+        [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+        public interface IConfigStore
+        {
+            [PreserveSig]
+            int ReadValue([In] int index, out ParamData value);
+            [PreserveSig]
+            int WriteValue([In] int index, [In] ParamData value);
+            /// <summary>
+            /// SizeParamIndex = 1 takes the array length from count, so segments must hold at least
+            /// count elements.
+            /// </summary>
+            [PreserveSig]
+            int WriteValues([In] int index, [In] int count, [In] [MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 1)] EnvelopeSegment[] segments);
+            [PreserveSig]
+            int SetLimits([In] int index, [In] long start, [In] long stop);
+            [PreserveSig]
+            int SetIdentifier([In] Guid id, [In] int value);
+        }
+
+        [ComImport]
+        [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+        [SuppressUnmanagedCodeSecurity]
+        [Guid("670d1d20-a068-11d0-b3f0-00aa003761c5")]
+        public interface IRefreshable
+        {
+            [PreserveSig]
+            int Refresh(int flags);
+        }
+
+        [ComImport]
+        [Guid("56a868b2-0ad4-11ce-b03a-0020af0ba770")]
+        [SuppressUnmanagedCodeSecurity]
+        [InterfaceType(ComInterfaceType.InterfaceIsDual)]
+        public interface IRatioControl
+        {
+            [PreserveSig]
+            int GetLevel(out double value);
+            [PreserveSig]
+            int SetLevel([In] double value);
+            [PreserveSig]
+            int GetBalance(out double value);
+            [PreserveSig]
+            int GetMinimum(out double value);
+            [PreserveSig]
+            int SetBalance([In] double value);
+            [PreserveSig]
+            int GetStep(out double value);
+            [PreserveSig]
+            int SetMinimum([In] double value);
+            [PreserveSig]
+            int SetStep([In] double value);
+            [PreserveSig]
+            int GetMaximum(out double value);
+            [PreserveSig]
+            int ReadRange(out PositionFlag value);
+            [PreserveSig]
+            int ReadRangeAlt(out PositionFlag value);
+        }
+
+        [ComImport]
+        [InterfaceType(ComInterfaceType.InterfaceIsDual)]
+        [Guid("56a868b6-0ad4-11ce-b03a-0020af0ba770")]
+        [SuppressUnmanagedCodeSecurity]
+        public interface IPartEnumerator
+        {
+            [PreserveSig]
+            int GetCount(out IntPtr handle);
+            /// <summary>
+            /// The timeout is passed as is; the caller sets its units and any wait-forever value.
+            /// </summary>
+            [PreserveSig]
+            int GetPart(out NotifyCode code, out IntPtr firstParam, out IntPtr secondParam, [In] int timeout);
+            [PreserveSig]
+            int GetPartAt([In] int timeout, out NotifyCode code);
+            [PreserveSig]
+            int SetPart([In] NotifyCode code);
+            [PreserveSig]
+            int ClearPart([In] NotifyCode code);
+            [PreserveSig]
+            int MovePart([In] NotifyCode code, [In] IntPtr firstParam, [In] IntPtr secondParam);
+        }
+
+        [Flags]
+        public enum FeatureSet : int
+        {
+            Feature0 = 0x0000,
+            Feature1 = 0x0001,
+        }
+
+        public enum Stage : int
+        {
+            Stage00 = 0,
+            Stage01 = 1,
+            Stage02 = 2,
+            Stage03 = 3,
+            Stage04 = 4,
+            Stage05 = 5,
+            Stage06 = 6,
+            Stage07 = 7,
+            Stage08 = 8,
+            Stage09 = 9,
+            Stage10 = 10,
+            Stage11 = 11,
+        }
+
+        [Flags]
+        public enum Capability : int
+        {
+            Option00 = 0x0000,
+            /// <summary>
+            /// unchecked is required because 0x80000000 does not fit in a positive int; the value
+            /// stored is int.MinValue.
+            /// </summary>
+            Option01 = unchecked((int)0x80000000),
+            Option02 = 0x40000000,
+            Option03 = 0x20000000,
+            Option04 = 0x10000000,
+            Option05 = 0x08000000,
+            Option06 = 0x04000000,
+            Option07 = 0x02000000,
+            Option08 = 0x01000000,
+            /// <summary>
+            /// Option09 covers two bits, so it equals Option10 | Option11. Option18 and Option19
+            /// duplicate Option16 and Option17, so checking whether one of those flags is set
+            /// cannot tell it apart from its duplicate.
+            /// </summary>
+            Option09 = 0x00C00000,
+            Option10 = 0x00800000,
+            Option11 = 0x00400000,
+            Option12 = 0x00200000,
+            Option13 = 0x00100000,
+            Option14 = 0x00080000,
+            Option15 = 0x00040000,
+            Option16 = 0x00020000,
+            Option17 = 0x00010000,
+            Option18 = 0x00020000,
+            Option19 = 0x00010000,
+        }
+
+        [ComImport]
+        [SuppressUnmanagedCodeSecurity]
+        [InterfaceType(ComInterfaceType.InterfaceIsDual)]
+        [Guid("56a868b3-0ad4-11ce-b03a-0020af0ba770")]
+        public interface IEnumerationControl
+        {
+            [PreserveSig]
+            int SetMode([In] int value);
+            [PreserveSig]
+            int GetMode(out int value);
+            [PreserveSig]
+            int ApplyMode([In] int value);
+            [PreserveSig]
+            int ReadMode(out int value);
+        }
+    }
+}

@@ -1,0 +1,5 @@
+using Dalretro.Audio;
+
+namespace About
+{
+}

@@ -1,0 +1,136 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace About
+{
+    /// <summary>
+    /// Declarations for the multimedia file I/O functions in Winmm.dll, with their flag values.
+    /// </summary>
+    internal class WinmmNative
+    {
+        public const int MmioRead = 0;
+        public const int MmioWrite = 1;
+        public const int MmioReadWrite = 2;
+        public const int SeekSet = 0;
+        public const int SeekCur = 1;
+        public const int SeekEnd = 2;
+        public const int MmioCreateNew = 3;
+        public const int MmioFindList = 4;
+        public const int MmioFindRiffChunk = 5;
+        public const string MmioDll = "Winmm.dll";
+        public const int MmioAllocBuffer = 3;
+        public const int MmioDescendFlags = 112;
+        public const int MmioCreate = 4096;
+        public const int MmioParse = 256;
+        public const int MmioDelete = 512;
+        public const int MmioDirty = 16384;
+        public const int MmioExclusive = 65536;
+        public const int MmioDenyWrite = 131072;
+        public const int MmioDenyRead = 268435456;
+        public const int MmioOpenDefault = 0;
+        public const int MmioOpenRead = 1;
+        public const int MmioOpenWrite = 2;
+        public const int MmioNoFlags = 0;
+        /// <summary>
+        /// Several flags share the value 16, including MmioFindClose, MmioWriteNoFlush,
+        /// MmioCopyBuffer and MmioAscendFlags. Each one means something only to the call it belongs
+        /// to, so use it only with that call.
+        /// </summary>
+        public const int MmioFhOpen = 16;
+        public const int MmioFindRecord = 32;
+        public const int MmioFindAll = 48;
+        public const int MmioFindPrevious = 64;
+        public const int MmioFindClose = 16;
+        public const int MmioWriteNoFlush = 16;
+        public const int MmioCopyBuffer = 16;
+        public const int MmioSetEnd = 65536;
+        public const int MmioMakeDirty = 268435456;
+        public const int MmioUpdateBuffer = 131072;
+        public const int MmioLoadBuffer = 16777216;
+        public const int MmioEmptyBuffer = 262144;
+        public const int MmioAscendFlags = 16;
+        public const int MmioAscendDown = 32;
+        public const int MmioDescendRiff = 64;
+        public const int MmioSeekNext = 32;
+        public const int MmioClearFlags = 64;
+
+        /// <summary>
+        /// Installs or removes a custom I/O procedure.
+        /// </summary>
+        [DllImport(MmioDll, EntryPoint = "mmioInstallIOProc")]
+        public static extern MmIOProc InstallIOProc(uint fccIOProc, MmIOProc pIOProc, int cchBuffer);
+
+        [DllImport(MmioDll, EntryPoint = "mmioAscend")]
+        public static extern int Ascend(int hmmio, ref RiffChunk pAscendInfo, int wFlags);
+
+        /// <summary>
+        /// The parent chunk is passed by reference and limits the search to that chunk's data.
+        /// </summary>
+        [DllImport(MmioDll, EntryPoint = "mmioDescend")]
+        public static extern int Descend(int hmmio, ref RiffChunk pChunkInfo, ref RiffChunk pParentChunkInfo, int wFlags);
+
+        [DllImport(MmioDll, EntryPoint = "mmioOpen")]
+        public static extern int Open(string pszFileName, ref ChunkInfo pmmioInfo, int fdwOpen);
+        [DllImport(MmioDll, EntryPoint = "mmioRead")]
+        public static extern int Read(int hmmio, IntPtr pch, int cch);
+        [DllImport(MmioDll, EntryPoint = "mmioClose")]
+        public static extern int Close(int hmmio, uint fuFlush);
+        /// <summary>
+        /// Packs a string of up to four characters into a four-character code.
+        /// </summary>
+        [DllImport(MmioDll, EntryPoint = "mmioStringToFOURCC")]
+        public static extern uint StringToFOURCC(string sz, uint wFlags);
+
+        /// <summary>
+        /// Field order and sizes must match the native MMIOINFO structure for marshaling. Do not
+        /// reorder or add fields.
+        /// </summary>
+        [StructLayout(LayoutKind.Sequential)]
+        public struct ChunkInfo
+        {
+            public int Flags;
+            public uint FccIOProc;
+            public MmIOProc IOProc;
+            public uint ErrorReturn;
+            public int Task;
+            public int BufferLength;
+            public IntPtr Buffer;
+            public IntPtr BufferNext;
+            public IntPtr BufferEndRead;
+            public IntPtr BufferEndWrite;
+            public int BufferOffset;
+            public int DiskOffset;
+
+            /// <summary>
+            /// Marshaled as exactly three values, so the array must hold three elements when the
+            /// struct is passed.
+            /// </summary>
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 3)]
+            public uint[] Reserved;
+
+            public uint Reserved1;
+            public uint Reserved2;
+            public int Handle;
+        }
+
+        /// <summary>
+        /// A delegate handed to native code must stay referenced while native code may call it.
+        /// Otherwise the garbage collector can collect it.
+        /// </summary>
+        [UnmanagedFunctionPointer(CallingConvention.StdCall)]
+        public delegate int MmIOProc(ref ChunkInfo pmmioinfo, int uMsg, int lParam1, int lParam2);
+        /// <summary>
+        /// Field order must match the native chunk-info structure, because Ascend and Descend read
+        /// and write it in place.
+        /// </summary>
+        [StructLayout(LayoutKind.Sequential)]
+        public struct RiffChunk
+        {
+            public uint ChunkId;
+            public int ChunkSize;
+            public uint FormType;
+            public uint DataOffset;
+            public uint DataSize;
+        }
+    }
+}

@@ -1,0 +1,151 @@
+using System;
+using System.IO;
+using System.Text;
+using System.ComponentModel;
+
+using Strings;
+using About;
+
+namespace Dalretro.Audio 
+{
+	/// <summary>
+	/// Writes AIFF (Audio Interchange File Format) data to the stream.
+	/// </summary>
+	[Description("Writes AIFF (Audio Interchange File Format) data to the stream.")]
+	[System.CLSCompliant(true)]
+	public class AiffWriter : AudioWriter
+	{
+		private IntPtr hFormat;
+		private int m_nChunkSize;
+		private static int m_nSampleCountPositon;
+		private int m_nSampleCount = 0;
+		/// <summary>
+		/// Initializes a new instance of the AiffWriter class.
+		/// </summary>
+		public AiffWriter(Stream output, IntPtr format) : base(output)
+		{
+			hFormat = format;
+			WaveFormat waveFormat = AudioCompressionManager.GetWaveFormat(hFormat);
+
+			// Only PCM is accepted. AIFF stores samples raw, and ChangeSizeInfo works out frame
+			// counts from the bit depth.
+			if (waveFormat.wFormatTag != 1)
+				throw new System.Exception();
+
+			if (waveFormat.wBitsPerSample != 16 && waveFormat.wBitsPerSample != 8)
+				throw new System.Exception();
+
+			// The form chunk size is written as 0 here and patched by ChangeSizeInfo each time
+			// data is written.
+			AiffHelper.WriteChunkHeader(this, StringTable.Text284(), 0u);  //Chunk size to be determine
+			AiffHelper.WriteChars(this, StringTable.Text286());
+			AiffHelper.WriteVersionChunk(this);
+			
+			WriteCommonChunk(this, waveFormat);
+			
+			AiffHelper.WriteChunkHeader(this, StringTable.Text283(), 0u);
+			// m_nChunkSize is the offset of the sound data chunk's size field, which is 4 bytes
+			// before the current position just after its header.
+			m_nChunkSize = (int)(BaseStream.Position - 4);
+			// The 8 zero bytes fill both the offset and the block size fields of the sound data
+			// chunk.
+			Write((long)0);  //Sound Offset and Block Size
+			ChangeSizeInfo(0);
+		}
+		
+		private void ChangeSizeInfo(int addSize)
+		{
+			Seek(4, SeekOrigin.Begin);
+			// The form size counts everything after its 8-byte header. With m_nChunkSize 50 and
+			// 1000 data bytes it is 50 - 4 + 1000 = 1046.
+			uint size = (uint)(m_nChunkSize - 4 + addSize);
+			Write(AiffHelper.Reverse(size));
+			
+			Seek(m_nSampleCountPositon, SeekOrigin.Begin);
+			WaveFormat waveFormat = AudioCompressionManager.GetWaveFormat(hFormat);
+			// Frame size is bytes per sample times channels, for example 16-bit stereo gives 16 /
+			// 8 * 2 = 4 bytes, so 1000 bytes make 250 frames.
+			int frameSize = waveFormat.wBitsPerSample / 8 * waveFormat.nChannels;
+			uint numSampleFrames = (uint)(frameSize > 0 ? addSize / frameSize : 0);
+			Write(AiffHelper.Reverse(numSampleFrames));
+			
+			Seek(m_nChunkSize, SeekOrigin.Begin);
+			Write(AiffHelper.Reverse((uint)addSize));
+		}
+		
+		private static void WriteCommonChunk(BinaryWriter writer, WaveFormat waveFormat)
+		{
+			ushort numChannels = (ushort)waveFormat.nChannels;
+			uint numSampleFrames = 0; //Number of Sample Frames is written later
+			ushort sampleSize = (ushort)waveFormat.wBitsPerSample;
+			string[] cf = AiffHelper.GetConversionNames()[(int)waveFormat.wFormatTag];
+			byte stringLength = (byte)cf[1].Length;
+			// The 22 bytes of fixed fields plus the length byte and the name; the 2 extra covers
+			// the terminating text appended below.
+			uint chunkSize = 22u + stringLength + 2u;
+
+			AiffHelper.WriteChunkHeader(writer, StringTable.Text287(), chunkSize);
+			writer.Write(AiffHelper.Reverse(numChannels));
+
+			//sample position will be saved later
+			m_nSampleCountPositon = (int)writer.BaseStream.Position;
+			writer.Write(AiffHelper.Reverse(numSampleFrames));
+
+			writer.Write(AiffHelper.Reverse(sampleSize));
+			uint sampleRate = (uint)waveFormat.nSamplesPerSec;
+			writer.Write(AiffHelper.ToExtended(sampleRate));
+			writer.Write(AiffHelper.Reverse(cf[0])); //AIFF-C
+			writer.Write(stringLength);
+			byte[] data = System.Text.Encoding.ASCII.GetBytes(cf[1] + StringTable.Text271());
+			writer.Write(data);
+		}
+
+		/// <summary>
+		/// Writes the specified buffer which containing a sound sample.
+		/// </summary>
+		///<param name="buffer">
+		///The byte array contiaining the values of each sample.
+		///</param>
+		public override void WriteData(byte[] buffer)
+		{
+			int bytesIn = buffer.Length;
+			if (bytesIn == 0)
+				return;
+			
+			base.Seek(0, SeekOrigin.End);
+			WaveFormat waveFormat = AudioCompressionManager.GetWaveFormat(hFormat);
+			// AIFF stores samples big-endian, so 16-bit data is byte-swapped in place. This
+			// changes the caller's buffer.
+			if (waveFormat.wFormatTag == 1 && waveFormat.wBitsPerSample == 16) // big endian
+			{
+				AiffHelper.SwapBytes(buffer);
+			}
+			Write(buffer);
+			m_nSampleCount += bytesIn;
+			// All size fields are rewritten after every write, so the file stays consistent if
+			// writing stops at any point.
+			ChangeSizeInfo(m_nSampleCount);
+		}
+		
+		/// <summary>
+		/// Is not supported on this class.
+		/// </summary>
+		/// <param name="position"></param>
+		/// <param name="buffer"></param>
+		public override long WriteData(byte[] buffer, long position)
+		{
+			throw new System.Exception(StringTable.Text157());
+		}
+
+		/// <summary>
+		/// Is not supported on this class.
+		/// </summary>
+		/// <param name="position"></param>
+		/// <param name="buffer"></param>
+		/// <param name="mode"></param>
+		public override long WriteData(byte[] buffer, long position, WriteMode mode)
+		{
+			throw new System.Exception(StringTable.Text157());
+		}
+	}
+}

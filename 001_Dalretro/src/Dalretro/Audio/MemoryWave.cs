@@ -1,0 +1,95 @@
+using System;
+using System.IO;
+using System.Runtime.InteropServices;
+using Dalretro.Audio;
+
+namespace Dalretro.Audio
+{
+    /// <summary>
+    /// Чтение WAVE-потока из памяти
+    /// </summary>
+    internal class MemoryWave : BinaryReader
+    {
+        /// <summary>
+        /// The delegate is kept in a field so the garbage collector does not collect it while the
+        /// native side still holds the installed procedure pointer.
+        /// </summary>
+        private MmioHelper.MMIOProc iop;
+        public MemoryWave(Stream input) : base(input)
+        {
+            this.iop = new MmioHelper.MMIOProc(this.IOProc);
+            // Installs the procedure globally for this four-character code, so only one reader
+            // with this code should be active at a time.
+            MmioHelper.mmioInstallIOProc (MmioHelper.mmioStringToFOURCC("MEN " , 16), this.iop,MmioHelper. MMIO_INSTALLPROC);
+        }
+        /// <summary>
+        /// Native callback; lDiskOffset in the passed structure is the only record of the current
+        /// read position.
+        /// </summary>
+        private int IOProc(ref MmioHelper.MMIOINFO lpMMIOInfo, int uMessage, int lParam1, int lParam2)
+        {
+            int num = Marshal.SizeOf((object)lpMMIOInfo);
+            switch (uMessage)
+            {
+                // Open: resets the position to the start of the stream.
+                case 3:
+                    {
+                        // Открытие файла
+                        lpMMIOInfo.lDiskOffset = 0;
+                        return 0;
+                    }
+                case 4:
+                    {
+                        // Закрытие файла
+                        return 0;
+                    }
+                // Read: lParam1 is the native buffer address and lParam2 the byte count; the full
+                // count is returned and the offset advanced even if the stream supplies fewer
+                // bytes.
+                case 0:
+                    {
+                        // чтение данных
+                        byte[] buf = new byte[lParam2];
+                        this.BaseStream.Position = (long)lpMMIOInfo.lDiskOffset;
+                        this.BaseStream.Read(buf, 0, lParam2);
+
+                        Marshal.Copy(buf, 0, new IntPtr(lParam1), lParam2);
+
+                        lpMMIOInfo.lDiskOffset += lParam2;
+
+                        return lParam2;
+                    }
+                // Seek: lParam2 is the origin (0 start, 1 current, 2 end); any other origin leaves
+                // the offset unchanged.
+                case 2:
+                    {
+                        // MMIOM_SEEK
+                        switch ((uint)lParam2)
+                        {
+                            case 0: lpMMIOInfo.lDiskOffset = lParam1; break;
+                            case 1: lpMMIOInfo.lDiskOffset += lParam1; break;
+                            // From the end the result is Length - 1 - lParam1, e.g. Length 100,
+                            // lParam1 0 gives 99.
+                            case 2: lpMMIOInfo.lDiskOffset = (int)(this.BaseStream.Length - 1 - lParam1); break;
+                        }
+                        return lpMMIOInfo.lDiskOffset;
+                    }
+                // Unhandled messages report -1.
+                default:
+                    {
+                        return -1;
+                    }
+            }
+        }
+        /// <summary>
+        /// The procedure must be removed before the stream closes so the native side stops calling
+        /// into a closed reader.
+        /// </summary>
+        public override void Close()
+        {
+            MmioHelper.mmioInstallIOProc(MmioHelper.mmioStringToFOURCC("MEN ", 16), null, MmioHelper.MMIO_REMOVEPROC);
+            base.Close();
+        }
+
+    }
+}

@@ -1,0 +1,91 @@
+using System.Runtime.InteropServices;
+
+using Strings;
+using About;
+
+namespace Dalretro.Audio 
+{
+	/// <summary>
+	/// This class handles the int control type.
+	/// </summary>
+	public class MixerIntControl : MixerControl
+	{
+		internal MixerIntControl(MixerLine line, NativeDefinitions.FileHeader mc) : base(line, mc)
+		{
+		}
+
+		/// <summary>
+		/// Gets this control's minimum value.
+		/// </summary>
+		public int Minimum 
+		{
+			get {return (int)controlInfo.Detail.Minimum;}
+		}
+
+		/// <summary>
+		/// Gets this control's maximum value.
+		/// </summary>
+		public int Maximum 
+		{
+			get {return (int)controlInfo.Detail.Maximum;}
+		}
+
+		/// <summary>
+		/// Gets the number of steps in this control.
+		/// </summary>
+		public int Steps 
+		{
+			get {return (int)controlInfo.Extension.StepCount;}
+		}
+
+		/// <summary>
+		/// Gets or Sets control int values.
+		/// return values count reflects the number of channels in the MixerLine.
+		/// </summary>
+		public int[] Values 
+		{
+			get 
+			{
+				// Only mono or stereo is handled: any channel count other than 2 is treated as 1
+				// value.
+				int channels	= (MixerLine.Channels == 2) ? 2 : 1;
+				
+				NativeDefinitions.MixerControlDetails ma = AllocateDetails(channels);
+				// The result code is ignored, so on failure the values read are whatever the
+				// details buffer held.
+				int err = NativeDefinitions.MixerGetControlDetails(MixerID, ref ma, 0u);
+				int[] result	= new int[channels];
+				
+				for (int i=0; i<channels; i++)
+				{
+					//get int value
+					result[i]	= Marshal.ReadInt32(ma.ValuesPointer, i*4);
+				}
+				
+				return result;
+			}
+	
+			set 
+			{
+				if (value != null)
+				{
+					int channels	= (MixerLine.Channels == 2) ? 2 : 1;
+					NativeDefinitions.MixerControlDetails ma = AllocateDetails(channels);
+					int len			= value.Length;
+				
+					for (int i=0; i<channels; i++)
+					{
+						// A shorter array leaves the remaining channels as allocated; extra
+						// entries are ignored.
+						if (i< len)
+						{
+							Marshal.WriteInt32(ma.ValuesPointer, i*4, value[i]);
+						}
+					}
+				
+					int err = NativeDefinitions.MixerSetControlDetails(MixerID, ref ma, 0u);
+				}
+			}
+		}
+	}
+}

@@ -1,0 +1,12 @@
+namespace Dalretro.Windows.Forms.FileControls
+{
+	internal class FileUtils
+	{
+		/// <summary>
+		/// Holds no members.
+		/// </summary>
+		public FileUtils()
+		{
+		}
+	}
+}
