@@ -13,10 +13,6 @@ namespace Dalretro.Script
 	{
 		private System.Windows.Forms.Button button1;
 		private System.Windows.Forms.MainMenu mainMenu1;
-		/// <summary>
-		/// scr is never assigned in the shown code, so Reload Script needs it created and its
-		/// CompilerErrors event wired to scr_Errors before use.
-		/// </summary>
 		private Scriptor scr;
 		private ScriptorOptionsRegistry sor;
 		private ScriptorOptionsConfig soc;
@@ -60,6 +56,17 @@ namespace Dalretro.Script
 		private void InitializeComponent()
 		{
             System.Resources.ResourceManager resources = new System.Resources.ResourceManager(typeof(Form1));
+            this.components = new System.ComponentModel.Container();
+            this.scr = new Dalretro.Script.Scriptor();
+            this.sor = new Dalretro.Script.ScriptorOptionsRegistry();
+            this.soc = new Dalretro.Script.ScriptorOptionsConfig();
+            this.sos = new Dalretro.Script.ScriptorOptionsSql();
+            this.soo = new Dalretro.Script.ScriptorOptionsOleDb();
+            this.components.Add(this.scr);
+            this.components.Add(this.sor);
+            this.components.Add(this.soc);
+            this.components.Add(this.sos);
+            this.components.Add(this.soo);
             this.button1 = new System.Windows.Forms.Button();
             this.mainMenu1 = new System.Windows.Forms.MainMenu();
             this.panel1 = new System.Windows.Forms.Panel();
@@ -69,6 +76,15 @@ namespace Dalretro.Script
             this.hostedPanel = new System.Windows.Forms.Panel();
             this.panel1.SuspendLayout();
             this.SuspendLayout();
+            // 
+            // scr
+            // 
+            this.scr.Options = this.soc;
+            this.scr.CompilerErrors += new Dalretro.Script.Scriptor.CompilerErrorsEventHandler(this.scr_Errors);
+            // 
+            // soc
+            // 
+            this.soc.Section = "scriptor";
             // 
             // button1
             // 
@@ -150,6 +166,7 @@ namespace Dalretro.Script
 		[STAThread]
         static void Main() 
         {
+        	Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
         	Application.Run(new Form1());
         }
 
