@@ -14,8 +14,8 @@ namespace Dalretro.Windows.Forms.Labels
     public class SolidLabel : System.Windows.Forms.Label
 	{
         private Color _HighLightColor = Color.White;
-        private int   _HighLightHorizontalSize = 1;
-        private int   _HighLightVerticalSize = 2;
+        private int   _HighLightHorizontalSize = -1;
+        private int   _HighLightVerticalSize = -1;
         private Color _ShadowColor = Color.Gray;
         private int   _ShadowHorizontalSize = 2;
         private int   _ShadowVerticalSize = 2;

@@ -5,17 +5,13 @@ using System.Windows.Forms;
 using Dalretro.Script;
 using Microsoft.Win32;
 using Xunit;
+using static Dalretro.Tests.Helpers;
 
 namespace Dalretro.Tests
 {
 	public class ScriptTests
 	{
 		static readonly string Here = AppDomain.CurrentDomain.BaseDirectory;
-
-		static T Field<T>(object o, string name)
-		{
-			return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
-		}
 
 		static void Resize(Form form)
 		{
