@@ -684,6 +684,13 @@ namespace Dalretro.Windows.Forms.FileControls
 		StringCollection _Files;
 		Point _Location;
 
+		public DropFilesEventArgs(string[] files, Point location)
+		{
+			_Files = new StringCollection();
+			_Files.AddRange(files);
+			_Location = location;
+		}
+
 		public StringCollection Files
 		{ get { return _Files; } }
 
@@ -906,9 +913,7 @@ namespace Dalretro.Windows.Forms.FileControls
 
 		protected override void OnSelectedIndexChanged(EventArgs e)
 		{
-			// This raises SelectedValueChanged, not SelectedIndexChanged, so handlers on
-			// SelectedIndexChanged are not called.
-			base.OnSelectedValueChanged (e);
+			base.OnSelectedIndexChanged (e);
 			DriveItem item = SelectedItem as DriveItem;
 			if ( item != null )
 			{

@@ -202,7 +202,7 @@ namespace Dalretro.Windows.Forms.FileControls
 		protected override void  OnDoubleClick(EventArgs e)
 		{
 			ChangeSubDir();
-			base.OnSelectedIndexChanged(e);
+			base.OnDoubleClick(e);
 		}
 
 		protected override void OnKeyDown(KeyEventArgs e)

@@ -14,8 +14,9 @@ namespace Dalretro.Windows.Forms.FileControls
 	{
 		public FileListBox()
 		{
-			// Setting Folder here fills the list at construction, before any Mask can be set.
-			Folder = @"c:\";
+			// Setting Folder here fills the list at construction, before any Mask can be set. The
+			// full path's root is c:\ on Windows and the file-system root elsewhere.
+			Folder = Path.GetPathRoot(Path.GetFullPath(@"c:\"));
 			base.DrawMode = DrawMode.OwnerDrawFixed;
 			base.ItemHeight = 16;
 		}
@@ -57,7 +58,7 @@ namespace Dalretro.Windows.Forms.FileControls
 		[Description("Indicates the name of the selected file in the file list box, including the path name.")]
 		public string FileName
 		{
-			get {return WinApi.NullStr(SelectedItem);}
+			get {return WinApi.NullStr((SelectedItem as DriveItem)?.Drive);}
 		}
 
 		[Description("Indicates the name of the selected files in the file list box, including the path name.")]
@@ -70,7 +71,7 @@ namespace Dalretro.Windows.Forms.FileControls
 				ArrayList fn = new ArrayList();
 
 				foreach(object i in SelectedItems)
-					fn.Add(WinApi.NullStr(i));
+					fn.Add(WinApi.NullStr((i as DriveItem)?.Drive));
 
 				return (string[])fn.ToArray(typeof(string));
 			}

@@ -13,6 +13,7 @@ namespace Dalretro.Windows.Forms.FileControls
 		public FilterComboBox()
 		{
 			base.DropDownStyle = ComboBoxStyle.DropDownList;
+			RefreshMaskList();
 		}
 
 		//FileList
@@ -103,10 +104,7 @@ namespace Dalretro.Windows.Forms.FileControls
 		
 		protected override void OnSelectedIndexChanged(EventArgs e)
 		{
-			
-			// Raises SelectedValueChanged in place of the base SelectedIndexChanged, so
-			// SelectedIndexChanged handlers are not called.
-			base.OnSelectedValueChanged (e);
+			base.OnSelectedIndexChanged (e);
 
 			FilterItem FItem = base.SelectedItem as FilterItem;
 			if (FItem != null)
