@@ -107,7 +107,8 @@ namespace Dalretro.Windows.Forms.FileControls
 		}
 
 		// Path 
-		private string _Path = "c:\\";
+		// The full path's root is c:\ on Windows and the file-system root elsewhere.
+		private string _Path = System.IO.Path.GetPathRoot(System.IO.Path.GetFullPath("c:\\"));
 
 		///<summary>Indicates path in which to search.</summary>
 		[DefaultValue(@"c:\")]

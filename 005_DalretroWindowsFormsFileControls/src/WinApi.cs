@@ -48,7 +48,11 @@ namespace Dalretro.Windows.Forms.FileControls
 			public const uint SHGFI_SYSICONINDEX = 0x4000;
 		}
 
-		[StructLayout(LayoutKind.Sequential, CharSet = CharSet.Auto)]
+		/// <summary>
+		/// Unicode, as Windows NT takes it: pFrom and pTo are lists of names, each ended by a
+		/// null, and only the wide-string marshaling keeps the embedded nulls.
+		/// </summary>
+		[StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
 		public struct SHFILEOPSTRUCT
 		{
 			public int Wnd;
@@ -99,7 +103,7 @@ namespace Dalretro.Windows.Forms.FileControls
 		public static extern int SHGetFolderPath(IntPtr hwndOwner, int nFolder, IntPtr hToken, uint dwFlags,
 			StringBuilder pszPath);
 
-		[DllImport("shell32.dll", CharSet = CharSet.Auto)]
+		[DllImport("shell32.dll", CharSet = CharSet.Unicode)]
 		public static extern int SHFileOperation(ref SHFILEOPSTRUCT lpFileOp);
 
 		[DllImport("shell32.dll", CharSet = CharSet.Auto)]
