@@ -9,7 +9,7 @@ namespace About
         On,
     }
 
-    delegate void StatusHandler(object sender, i e);
+    delegate void StatusHandler(object sender, StateEventArgs e);
 
     enum RecordKind : uint
     {
@@ -45,7 +45,7 @@ namespace About
         Exclusive = 0x20,
     }
 
-    delegate void ChangeHandler(object sender, j e);
+    delegate void ChangeHandler(object sender, CharInputEventArgs e);
 
     enum Priority : ushort
     {

@@ -40,7 +40,7 @@ namespace Dalretro.Audio
 
 			this.BaseStream.Seek(0, SeekOrigin.Begin);
 
-			bool b = Util.FindMarker(this, StringTable.Text283());
+			bool b = CafUtil.SeekChunk(this, StringTable.Text283());
 
 			if (b)
 			{
@@ -51,7 +51,7 @@ namespace Dalretro.Audio
 
 				// AIFF stores integers big-endian, so values read with little-endian readers are
 				// byte-swapped.
-				uint len = Util.SwapUint(size);
+				uint len = CafUtil.ReverseBytes(size);
 
 				return (int)len;
 			}
@@ -70,9 +70,9 @@ namespace Dalretro.Audio
 
 			this.BaseStream.Position = 0;
 
-			Util.SeekMarker(this, StringTable.Text284());
-			uint pcmFormId = Util.SwapUint(StringTable.Text285());
-			uint compressedFormId = Util.SwapUint(StringTable.Text286());
+			CafUtil.SeekChunkData(this, StringTable.Text284());
+			uint pcmFormId = CafUtil.FourccBytes(StringTable.Text285());
+			uint compressedFormId = CafUtil.FourccBytes(StringTable.Text286());
 			uint ulFileID = base.ReadUInt32();
 
 			if (ulFileID == pcmFormId)
@@ -83,12 +83,12 @@ namespace Dalretro.Audio
 				uint numSampleFrames = base.ReadUInt32();
 				ushort sampleSize = base.ReadUInt16();
 
-				ushort channels = Util.SwapUshort(numChannels);
-				ushort bitsPerSample = Util.SwapUshort(sampleSize);
+				ushort channels = CafUtil.ReverseBytes(numChannels);
+				ushort bitsPerSample = CafUtil.ReverseBytes(sampleSize);
 
 				byte[] sampleRateBytes = base.ReadBytes(10);
 				// AIFF stores the sample rate as an 80-bit extended float.
-				int sampleRate = Util.ConvertFloat80(sampleRateBytes);
+				int sampleRate = CafUtil.ExtendedToInt(sampleRateBytes);
 
 				aiffWaveFormatFormat = AudioCompressionManager.GetPcmFormat(
 					(short)channels,
@@ -100,25 +100,25 @@ namespace Dalretro.Audio
 			else
 				if (ulFileID == compressedFormId)
 			{
-				if (!Util.CheckVersion(this))
+				if (!CafUtil.ReadFverChunk(this))
 					throw new Exception();
 
-				Util.SeekMarker(this, StringTable.Text287());
+				CafUtil.SeekChunkData(this, StringTable.Text287());
 				ushort numChannels = base.ReadUInt16();
 				uint numSampleFrames = base.ReadUInt32();
 				ushort sampleSize = base.ReadUInt16();
 
-				ushort channels = Util.SwapUshort(numChannels);
-				ushort bitsPerSample = Util.SwapUshort(sampleSize);
+				ushort channels = CafUtil.ReverseBytes(numChannels);
+				ushort bitsPerSample = CafUtil.ReverseBytes(sampleSize);
 
 				byte[] sampleRateBytes = base.ReadBytes(10);
-				int sampleRate = Util.ConvertFloat80(sampleRateBytes);
+				int sampleRate = CafUtil.ExtendedToInt(sampleRateBytes);
 
 				uint TAG_ID = base.ReadUInt32();
 
-				uint pcmTag = Util.SwapUint(StringTable.Text23());
-				uint muLawTag = Util.SwapUint(StringTable.Text27());
-				uint aLawTag = Util.SwapUint(StringTable.Text25());
+				uint pcmTag = CafUtil.FourccBytes(StringTable.Text23());
+				uint muLawTag = CafUtil.FourccBytes(StringTable.Text27());
+				uint aLawTag = CafUtil.FourccBytes(StringTable.Text25());
 
 				if (TAG_ID == pcmTag)
 				{
@@ -156,7 +156,7 @@ namespace Dalretro.Audio
 
 					}
 					else
-						if (TAG_ID == Util.SwapUint(StringTable.Text288()))
+						if (TAG_ID == CafUtil.FourccBytes(StringTable.Text288()))
 					{
 
 						WaveFormat format = new WaveFormat();
@@ -169,7 +169,7 @@ namespace Dalretro.Audio
 
 					}
 					else
-						if (TAG_ID == Util.SwapUint(StringTable.Text289()))
+						if (TAG_ID == CafUtil.FourccBytes(StringTable.Text289()))
 					{
 
 						WaveFormat format = new WaveFormat();
@@ -301,7 +301,7 @@ namespace Dalretro.Audio
 			// the wave format expects.
 			if (format.wFormatTag == PcmFormatTag &&
 				format.wBitsPerSample == 16)
-				Util.SwapByteOrder(bufferByte);
+				CafUtil.ReverseData16(bufferByte);
 
 			return bufferByte;
 		}

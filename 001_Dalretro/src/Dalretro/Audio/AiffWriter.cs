@@ -37,13 +37,13 @@ namespace Dalretro.Audio
 
 			// The form chunk size is written as 0 here and patched by ChangeSizeInfo each time
 			// data is written.
-			AiffHelper.WriteChunkHeader(this, StringTable.Text284(), 0u);  //Chunk size to be determine
-			AiffHelper.WriteChars(this, StringTable.Text286());
-			AiffHelper.WriteVersionChunk(this);
+			CafUtil.WriteChunk32(this, StringTable.Text284(), 0u);  //Chunk size to be determine
+			CafUtil.WriteChunk(this, StringTable.Text286());
+			CafUtil.WriteFverChunk(this);
 			
 			WriteCommonChunk(this, waveFormat);
 			
-			AiffHelper.WriteChunkHeader(this, StringTable.Text283(), 0u);
+			CafUtil.WriteChunk32(this, StringTable.Text283(), 0u);
 			// m_nChunkSize is the offset of the sound data chunk's size field, which is 4 bytes
 			// before the current position just after its header.
 			m_nChunkSize = (int)(BaseStream.Position - 4);
@@ -56,10 +56,11 @@ namespace Dalretro.Audio
 		private void ChangeSizeInfo(int addSize)
 		{
 			Seek(4, SeekOrigin.Begin);
-			// The form size counts everything after its 8-byte header. With m_nChunkSize 50 and
-			// 1000 data bytes it is 50 - 4 + 1000 = 1046.
-			uint size = (uint)(m_nChunkSize - 4 + addSize);
-			Write(AiffHelper.Reverse(size));
+			// The form size counts everything after its 8-byte header: the bytes before the sound
+			// data size field, that field, the offset and block size fields and the data. With
+			// m_nChunkSize 50 and 1000 data bytes it is 50 - 8 + 4 + 8 + 1000 = 1054.
+			uint size = (uint)(m_nChunkSize + 4 + addSize);
+			Write(CafUtil.ReverseBytes(size));
 			
 			Seek(m_nSampleCountPositon, SeekOrigin.Begin);
 			WaveFormat waveFormat = AudioCompressionManager.GetWaveFormat(hFormat);
@@ -67,10 +68,10 @@ namespace Dalretro.Audio
 			// 8 * 2 = 4 bytes, so 1000 bytes make 250 frames.
 			int frameSize = waveFormat.wBitsPerSample / 8 * waveFormat.nChannels;
 			uint numSampleFrames = (uint)(frameSize > 0 ? addSize / frameSize : 0);
-			Write(AiffHelper.Reverse(numSampleFrames));
+			Write(CafUtil.ReverseBytes(numSampleFrames));
 			
 			Seek(m_nChunkSize, SeekOrigin.Begin);
-			Write(AiffHelper.Reverse((uint)addSize));
+			Write(CafUtil.ReverseBytes((uint)addSize));
 		}
 		
 		private static void WriteCommonChunk(BinaryWriter writer, WaveFormat waveFormat)
@@ -78,23 +79,23 @@ namespace Dalretro.Audio
 			ushort numChannels = (ushort)waveFormat.nChannels;
 			uint numSampleFrames = 0; //Number of Sample Frames is written later
 			ushort sampleSize = (ushort)waveFormat.wBitsPerSample;
-			string[] cf = AiffHelper.GetConversionNames()[(int)waveFormat.wFormatTag];
+			string[] cf = CafUtil.AiffFormats[(int)waveFormat.wFormatTag];
 			byte stringLength = (byte)cf[1].Length;
 			// The 22 bytes of fixed fields plus the length byte and the name; the 2 extra covers
 			// the terminating text appended below.
 			uint chunkSize = 22u + stringLength + 2u;
 
-			AiffHelper.WriteChunkHeader(writer, StringTable.Text287(), chunkSize);
-			writer.Write(AiffHelper.Reverse(numChannels));
+			CafUtil.WriteChunk32(writer, StringTable.Text287(), chunkSize);
+			writer.Write(CafUtil.ReverseBytes(numChannels));
 
 			//sample position will be saved later
 			m_nSampleCountPositon = (int)writer.BaseStream.Position;
-			writer.Write(AiffHelper.Reverse(numSampleFrames));
+			writer.Write(CafUtil.ReverseBytes(numSampleFrames));
 
-			writer.Write(AiffHelper.Reverse(sampleSize));
+			writer.Write(CafUtil.ReverseBytes(sampleSize));
 			uint sampleRate = (uint)waveFormat.nSamplesPerSec;
-			writer.Write(AiffHelper.ToExtended(sampleRate));
-			writer.Write(AiffHelper.Reverse(cf[0])); //AIFF-C
+			writer.Write(CafUtil.UIntToExtended(sampleRate));
+			writer.Write(CafUtil.FourccBytes(cf[0])); //AIFF-C
 			writer.Write(stringLength);
 			byte[] data = System.Text.Encoding.ASCII.GetBytes(cf[1] + StringTable.Text271());
 			writer.Write(data);
@@ -118,7 +119,7 @@ namespace Dalretro.Audio
 			// changes the caller's buffer.
 			if (waveFormat.wFormatTag == 1 && waveFormat.wBitsPerSample == 16) // big endian
 			{
-				AiffHelper.SwapBytes(buffer);
+				CafUtil.ReverseData16(buffer);
 			}
 			Write(buffer);
 			m_nSampleCount += bytesIn;

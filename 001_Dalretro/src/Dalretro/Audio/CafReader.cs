@@ -29,26 +29,26 @@ namespace Dalretro.Audio
 
             BaseStream.Position = 0;
 
-            CafHelpers.AudioFileMagic mag = CafHelpers.AudioFileMagic.Read(this);
-            ulong chunkSize = CafHelpers.ReadChunk(this, StringTable.Text291());
-            CafHelpers.AudioStreamBasicDescription asbd = CafHelpers.AudioStreamBasicDescription.Read(this);
+            CafUtil.CAFFileHeader mag = CafUtil.CAFFileHeader.Read(this);
+            ulong chunkSize = CafUtil.ReadChunk64(this, StringTable.Text291());
+            CafUtil.CAFAudioFormat asbd = CafUtil.CAFAudioFormat.Read(this);
             // When flag bit 2 is clear the samples are big-endian and are swapped on read.
-            this.bigEndian = (asbd.formatFlags & 2u) == 0;
+            this.bigEndian = (asbd.mFormatFlags & 2u) == 0;
 
-            if (asbd.Is(StringTable.Text292()))
+            if (asbd.CheckFormat(StringTable.Text292()))
             {
                 this.format = AudioCompressionManager.GetPcmFormat(
-                    (short)asbd.channelsPerFrame,
-                    (short)asbd.bitsPerChannel,
-                    (int)asbd.sampleRate);
+                    (short)asbd.mChannelsPerFrame,
+                    (short)asbd.mBitsPerChannel,
+                    (int)asbd.mSampleRate);
                 return this.format;
             }
-            if (asbd.formatID == CafHelpers.GetFormatId(StringTable.Text25()))
+            if (asbd.mFormatID == CafUtil.FourccBytes(StringTable.Text25()))
             {
                 WaveFormat wf = new WaveFormat();
                 wf.wFormatTag = 6;
-                wf.nChannels = (short)asbd.channelsPerFrame;
-                wf.nSamplesPerSec = (int)asbd.sampleRate;
+                wf.nChannels = (short)asbd.mChannelsPerFrame;
+                wf.nSamplesPerSec = (int)asbd.mSampleRate;
 
                 // The first format the ACM list returns for the tag, channels and rate is used; an
                 // empty list throws.
@@ -56,23 +56,23 @@ namespace Dalretro.Audio
                 this.format = l[0].FormatHandle;
                 return this.format;
             }
-            if (asbd.formatID == CafHelpers.GetFormatId(StringTable.Text27()))
+            if (asbd.mFormatID == CafUtil.FourccBytes(StringTable.Text27()))
             {
                 WaveFormat wf = new WaveFormat();
                 wf.wFormatTag = 7;
-                wf.nChannels = (short)asbd.channelsPerFrame;
-                wf.nSamplesPerSec = (int)asbd.sampleRate;
+                wf.nChannels = (short)asbd.mChannelsPerFrame;
+                wf.nSamplesPerSec = (int)asbd.mSampleRate;
 
                 FormatDetails[] l = AudioCompressionManager.GetFormatList(wf);
                 this.format = l[0].FormatHandle;
                 return this.format;
             }
-            if (asbd.formatID == CafHelpers.GetFormatId(StringTable.Text289()))
+            if (asbd.mFormatID == CafUtil.FourccBytes(StringTable.Text289()))
             {
                 WaveFormat wf = new WaveFormat();
                 wf.wFormatTag = 17;
-                wf.nChannels = (short)asbd.channelsPerFrame;
-                wf.nSamplesPerSec = (int)asbd.sampleRate;
+                wf.nChannels = (short)asbd.mChannelsPerFrame;
+                wf.nSamplesPerSec = (int)asbd.mSampleRate;
 
                 FormatDetails[] l = AudioCompressionManager.GetFormatList(wf);
                 this.format = l[0].FormatHandle;
@@ -95,7 +95,7 @@ namespace Dalretro.Audio
                 this.begin = (int)base.BaseStream.Position;
 
                 // The chunk size is stored big-endian and is swapped before use.
-                ulong arr = CafHelpers.SwapEndian(chunkSize);
+                ulong arr = CafUtil.ReverseBytes(chunkSize);
 
                 return (int)arr;
             }
@@ -106,7 +106,7 @@ namespace Dalretro.Audio
         private bool ReadAudioChunk()
         {
             base.BaseStream.Seek(0, SeekOrigin.Begin);
-            bool sw = CafHelpers.FindChunk(this, StringTable.Text153());
+            bool sw = CafUtil.SeekChunk(this, StringTable.Text153());
             return sw;
         }
 
@@ -191,7 +191,7 @@ namespace Dalretro.Audio
 
             // Only 16-bit samples are byte-swapped.
             if (bigEndian && wf.wBitsPerSample == 16)
-                CafHelpers.SwapSampleBytes(buffer);
+                CafUtil.ReverseData16(buffer);
 
             return buffer;
         }

@@ -234,6 +234,19 @@ namespace Dalretro.Audio
             } while (hLng != rLng);
             return true;
         }
+        /// <summary>
+        /// Like SeekChunk, then skips the chunk's 32-bit size, so the reader stands at the chunk's
+        /// content.
+        /// </summary>
+        public static bool SeekChunkData(BinaryReader br, string header)
+        {
+            if (!SeekChunk(br, header))
+            {
+                return false;
+            }
+            br.ReadUInt32();
+            return true;
+        }
         #region Изменение байт в массиве
 
         /// <summary>

@@ -31,37 +31,37 @@ namespace Dalretro.Audio
             if(wf.wBitsPerSample != 16)
                 throw new Exception();
 
-            byte[] header = CafHelpers.AudioFileMagic.GetBytes();
+            byte[] header = CafUtil.CAFFileHeader.CreateBytes();
             Write(header);
-            CafHelpers.WriteChunk(this, StringTable.Text291(), 32ul);
+            CafUtil.WriteChunk64(this, StringTable.Text291(), 32ul);
 
             byte[] contain = CafWriter.GetFormatBytes(wf);
             Write(contain);
 
             // The data chunk is written with size 0; markPosition records its 8-byte size field so
             // it can be patched later.
-            CafHelpers.WriteChunk(this, StringTable.Text153(), 0ul);
+            CafUtil.WriteChunk64(this, StringTable.Text153(), 0ul);
 
             this.markPosition = (int)(base.BaseStream.Position - 8);
         }
 
         private static byte[] GetFormatBytes(WaveFormat wf)
         {
-            CafHelpers.AudioStreamBasicDescription nfo = new CafHelpers.AudioStreamBasicDescription();
+            CafUtil.CAFAudioFormat nfo = new CafUtil.CAFAudioFormat();
 
-            nfo.sampleRate = wf.nSamplesPerSec;
-            nfo.formatID = CafHelpers.GetFormatId(StringTable.Text292());
+            nfo.mSampleRate = wf.nSamplesPerSec;
+            nfo.mFormatID = CafUtil.FourccBytes(StringTable.Text292());
             // Flag 2 is the same bit the reader tests; when set, the reader treats samples as
             // little-endian.
-            nfo.formatFlags = 2u;
-            nfo.bytesPerPacket = (uint)wf.nBlockAlign;
-            nfo.framesPerPacket = 1;
-            nfo.channelsPerFrame = (uint)wf.nChannels;
-            nfo.bitsPerChannel = (uint)wf.wBitsPerSample;
+            nfo.mFormatFlags = 2u;
+            nfo.mBytesPerPacket = (uint)wf.nBlockAlign;
+            nfo.mFramesPerPacket = 1;
+            nfo.mChannelsPerFrame = (uint)wf.nChannels;
+            nfo.mBitsPerChannel = (uint)wf.wBitsPerSample;
 
-            CafHelpers.AudioStreamBasicDescription de = nfo.Copy();
+            CafUtil.CAFAudioFormat de = nfo.CreateReversed();
 
-            byte[] buffer = CafHelpers.GetBytes(de);
+            byte[] buffer = CafUtil.ToArray(de);
 
             return buffer;
         }
@@ -83,12 +83,13 @@ namespace Dalretro.Audio
         }
 
         /// <summary>
-        /// Seeks away from the end; WriteData seeks back to the end before the next append.
+        /// Seeks away from the end; WriteData seeks back to the end before the next append. The
+        /// size is stored big-endian, as CAF stores it and CafReader reads it.
         /// </summary>
         private void WriteLength(int length)
         {
             this.Seek(this.markPosition, SeekOrigin.Begin);
-            this.Write((long)length);
+            this.Write(CafUtil.ReverseBytes((ulong)length));
         }
 
         public override long WriteData(byte[] buffer, long position)

@@ -20,22 +20,6 @@ namespace Dalretro.Audio
 
 
 		/// <summary>
-		/// Checks whether there's an exception.
-		/// </summary>
-		/// <param name="err">Exception code.</param>
-		/// <param name="errStr">Exception text.</param>
-		/// <exception cref="AudioException"></exception>
-		internal static void CheckError(int err, string errStr)
-		{
-			// Any code other than NoError becomes an AudioException carrying the given text, so
-			// callers need no return check.
-			if (err==WinApi.MmErr.NoError)
-				return;
-			else 
-				throw new AudioException(errStr);
-		}
-
-		/// <summary>
 		/// Calculates the size of the buffer with the specified data format and time.
 		/// </summary>
 		/// <param name="format">Data format type <see cref="T:Dalretro.Audio.WaveFormat"/>.</param>
@@ -56,10 +40,10 @@ namespace Dalretro.Audio
 			bufsize /= wf.nBlockAlign;
 			bufsize *= wf.nBlockAlign;
 
-			// Only MPEG Layer-3 formats get the MinBuffer floor; other formats may come out
+			// Only MPEG Layer-3 formats get the MinBufferSize floor; other formats may come out
 			// smaller, even zero for very short intervals.
-			if ((bufsize < MinBuffer) && (wf.wFormatTag == WinApi.WaveFormats.Mpeg3))
-				bufsize = MinBuffer;
+			if ((bufsize < NativeConstants.MinBufferSize) && (wf.wFormatTag == WinApi.WaveFormats.Mpeg3))
+				bufsize = NativeConstants.MinBufferSize;
 
 			return bufsize;
 		}
@@ -75,21 +59,6 @@ namespace Dalretro.Audio
 			return GetBufferSizeInMs(format, 500); //AutoSize
 		}
 
-		internal static int MaxSizeFormat {get {return GetMaxSizeFormat();}}
-
-		private static int GetMaxSizeFormat()
-		{
-			int maxsize = 0;
-			// Asks the codec manager for the largest format structure any installed codec may
-			// fill, so a buffer of this size fits every format.
-			WinApi.acmMetrics(0,WinApi.acmMetricsType.MaxSizeFormat,ref maxsize); //Maximum length of data structure WaveFormatEx
-			int minsize  = System.Runtime.InteropServices.Marshal.SizeOf(typeof(WaveFormat));  // Минимальный размер
-			// The reported size is raised to at least the managed WaveFormat size, so marshalling
-			// into the buffer never overruns it.
-			if (maxsize < minsize)//Может понадобиться минимальный размер
-				maxsize = minsize;
-			return maxsize;
-		}
 
 
 
@@ -110,14 +79,9 @@ namespace Dalretro.Audio
 		internal static System.Type typeOfMIXERCONTROLDETAILS_LISTTEXT = typeof(WinApi.MIXERCONTROLDETAILS_LISTTEXT);
 		internal static int SizeOfMIXERCONTROLDETAILS_LISTTEXT = System.Runtime.InteropServices.Marshal.SizeOf(typeof(WinApi.MIXERCONTROLDETAILS_LISTTEXT));
 		internal static int SizeOfAcmFormatChoose = System.Runtime.InteropServices.Marshal.SizeOf(typeof(WinApi.AcmFormatChoose));
-		internal static int SizeOfAcmStreamHeader = System.Runtime.InteropServices.Marshal.SizeOf(typeof(WinApi.AcmStreamHeader));
 		internal static int SizeOfWaveInCaps = System.Runtime.InteropServices.Marshal.SizeOf(typeof(WinApi.WaveInCaps));
 		internal static int SizeOfWaveOutCaps = System.Runtime.InteropServices.Marshal.SizeOf(typeof(WinApi.WaveOutCaps));
 
-		/// <summary>
-		/// Byte floor applied to MPEG Layer-3 buffers in GetBufferSizeInMs.
-		/// </summary>
-		internal static int MinBuffer = 4000;
 		internal static int BufferSizeInMS = 100;
 
 		internal static System.Type typeOfWaveFormatEx = typeof(WinApi.WaveFormatEx);

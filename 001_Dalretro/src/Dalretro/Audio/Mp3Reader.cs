@@ -263,8 +263,9 @@ namespace Dalretro.Audio
         public override byte[] ReadData(Int32 skipSeconds)
         {
             WaveFormat format = AudioCompressionManager.GetWaveFormat(this.ReadFormat());
-            Int32 skipBytes = (Int32)AudioCompressionManager.Seconds2Bytes(format, skipSeconds) + this.dataStartPos;
+            Int32 skipBytes = (Int32)AudioCompressionManager.Seconds2Bytes(format, skipSeconds);
 
+            // ReadDataInBytes adds the data start itself.
             return this.ReadDataInBytes(skipBytes);
         }
 

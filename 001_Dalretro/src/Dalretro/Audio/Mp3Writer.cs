@@ -113,17 +113,22 @@ namespace Dalretro.Audio {
 
         /// <summary>
         /// The ID3v1 tag is the last 128 bytes. An existing tag is overwritten in place, or removed
-        /// when id3 is null; otherwise the new tag is appended.
+        /// when id3 is null; otherwise the new tag is appended. A stream shorter than a tag has
+        /// none.
         /// </summary>
         private static void WriteTag(BinaryWriter writer, ID3v1 id3) {
-            writer.BaseStream.Position = writer.BaseStream.Length - 128;
-
             byte[] tag = new byte[128];
-            tag[0] = (byte) writer.BaseStream.ReadByte();
-            tag[1] = (byte) writer.BaseStream.ReadByte();
-            tag[2] = (byte) writer.BaseStream.ReadByte();
+            string tagId = null;
 
-            string tagId = Encoding.ASCII.GetString(tag, 0, 3);
+            if (writer.BaseStream.Length >= 128) {
+                writer.BaseStream.Position = writer.BaseStream.Length - 128;
+
+                tag[0] = (byte) writer.BaseStream.ReadByte();
+                tag[1] = (byte) writer.BaseStream.ReadByte();
+                tag[2] = (byte) writer.BaseStream.ReadByte();
+
+                tagId = Encoding.ASCII.GetString(tag, 0, 3);
+            }
 
             if (tagId == StringTable.Text184()) {
                 writer.BaseStream.Position -= 3;

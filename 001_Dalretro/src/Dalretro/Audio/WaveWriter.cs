@@ -283,6 +283,6 @@ namespace Dalretro.Audio
 			WriteInfoTag (this, info);
 		}
 
-		private static readonly Dictionary<WaveInfo, String> mapping = CreateMapping ();
+		internal static readonly Dictionary<WaveInfo, String> mapping = CreateMapping ();
 	}
 }

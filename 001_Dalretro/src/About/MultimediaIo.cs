@@ -6,7 +6,7 @@ namespace About
     /// <summary>
     /// Declarations for the multimedia file I/O functions in Winmm.dll, with their flag values.
     /// </summary>
-    internal class WinmmNative
+    internal class MultimediaIo
     {
         public const int MmioRead = 0;
         public const int MmioWrite = 1;
@@ -58,7 +58,7 @@ namespace About
         /// Installs or removes a custom I/O procedure.
         /// </summary>
         [DllImport(MmioDll, EntryPoint = "mmioInstallIOProc")]
-        public static extern MmIOProc InstallIOProc(uint fccIOProc, MmIOProc pIOProc, int cchBuffer);
+        public static extern IoProcedure InstallIOProc(uint fccIOProc, IoProcedure pIOProc, int cchBuffer);
 
         [DllImport(MmioDll, EntryPoint = "mmioAscend")]
         public static extern int Ascend(int hmmio, ref RiffChunk pAscendInfo, int wFlags);
@@ -70,7 +70,7 @@ namespace About
         public static extern int Descend(int hmmio, ref RiffChunk pChunkInfo, ref RiffChunk pParentChunkInfo, int wFlags);
 
         [DllImport(MmioDll, EntryPoint = "mmioOpen")]
-        public static extern int Open(string pszFileName, ref ChunkInfo pmmioInfo, int fdwOpen);
+        public static extern int Open(string pszFileName, ref IoInfo pmmioInfo, int fdwOpen);
         [DllImport(MmioDll, EntryPoint = "mmioRead")]
         public static extern int Read(int hmmio, IntPtr pch, int cch);
         [DllImport(MmioDll, EntryPoint = "mmioClose")]
@@ -79,18 +79,18 @@ namespace About
         /// Packs a string of up to four characters into a four-character code.
         /// </summary>
         [DllImport(MmioDll, EntryPoint = "mmioStringToFOURCC")]
-        public static extern uint StringToFOURCC(string sz, uint wFlags);
+        public static extern uint StringToFourCC(string sz, uint wFlags);
 
         /// <summary>
         /// Field order and sizes must match the native MMIOINFO structure for marshaling. Do not
         /// reorder or add fields.
         /// </summary>
         [StructLayout(LayoutKind.Sequential)]
-        public struct ChunkInfo
+        public struct IoInfo
         {
             public int Flags;
             public uint FccIOProc;
-            public MmIOProc IOProc;
+            public IoProcedure IOProc;
             public uint ErrorReturn;
             public int Task;
             public int BufferLength;
@@ -118,7 +118,7 @@ namespace About
         /// Otherwise the garbage collector can collect it.
         /// </summary>
         [UnmanagedFunctionPointer(CallingConvention.StdCall)]
-        public delegate int MmIOProc(ref ChunkInfo pmmioinfo, int uMsg, int lParam1, int lParam2);
+        public delegate int IoProcedure(ref IoInfo pmmioinfo, int uMsg, int lParam1, int lParam2);
         /// <summary>
         /// Field order must match the native chunk-info structure, because Ascend and Descend read
         /// and write it in place.
