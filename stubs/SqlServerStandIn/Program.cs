@@ -123,12 +123,18 @@ class Program
 		w.Write(new byte[] { 0x74, 0x00, 0x00, 0x04 });     // TDS 7.4
 		BVarChar(w, "SqlServerStandIn");
 		w.Write(new byte[] { 16, 0, 0, 0 });
+		return Token(0xAD, token, Done(0, 0));              // LOGINACK
+	}
+
+	/// <summary>A token with a 16-bit length, followed by the closing DONE.</summary>
+	static byte[] Token(byte type, MemoryStream token, byte[] done)
+	{
 		MemoryStream result = new MemoryStream();
 		BinaryWriter r = new BinaryWriter(result);
-		r.Write((byte)0xAD);                                // LOGINACK
+		r.Write(type);
 		r.Write((ushort)token.Length);
 		r.Write(token.ToArray());
-		r.Write(Done(0, 0));
+		r.Write(done);
 		return result.ToArray();
 	}
 
@@ -183,13 +189,7 @@ class Program
 		BVarChar(w, "SqlServerStandIn");
 		BVarChar(w, "");
 		w.Write(1);                                         // line
-		MemoryStream result = new MemoryStream();
-		BinaryWriter r = new BinaryWriter(result);
-		r.Write((byte)0xAA);                                // ERROR
-		r.Write((ushort)token.Length);
-		r.Write(token.ToArray());
-		r.Write(Done(0x0002, 0));
-		return result.ToArray();
+		return Token(0xAA, token, Done(0x0002, 0));         // ERROR
 	}
 
 	static byte[] Done(int status, long rows)
