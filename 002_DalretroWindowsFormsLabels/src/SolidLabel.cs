@@ -121,7 +121,7 @@ namespace Dalretro.Windows.Forms.Labels
             }
         }
 
-        [System.ComponentModel.RefreshProperties(RefreshProperties.Repaint), System.ComponentModel.Description("HighLight horizontal indent.")]
+        [System.ComponentModel.RefreshProperties(RefreshProperties.Repaint), System.ComponentModel.Description("Shadow horizontal indent.")]
         public int ShadowHorizontalSize
         {
             get { return _ShadowHorizontalSize; }
@@ -135,7 +135,7 @@ namespace Dalretro.Windows.Forms.Labels
             }
         }
 		
-        [System.ComponentModel.RefreshProperties(RefreshProperties.Repaint), System.ComponentModel.Description("HighLight vertical indent.")]
+        [System.ComponentModel.RefreshProperties(RefreshProperties.Repaint), System.ComponentModel.Description("Shadow vertical indent.")]
         public int ShadowVerticalSize
         {
             get { return _ShadowVerticalSize; }

@@ -1,5 +1,6 @@
 /* Stand-in for the Windows user32.dll: only the functions the project's DllImports call.
-   SetWindowText keeps the text per window handle and GetWindowText copies it back;
+   SetWindowText keeps the text per window handle and GetWindowText copies it back,
+   cut at a UTF-8 character boundary;
    SendMessage does nothing and returns 0. */
 #include <stdlib.h>
 #include <string.h>
@@ -35,7 +36,8 @@ int GetWindowText(intptr_t hwnd, char *buffer, int count)
 	if (w) {
 		n = (int)strlen(w->text);
 		if (n > count - 1)
-			n = count - 1;
+			for (n = count - 1; n > 0 && (w->text[n] & 0xC0) == 0x80; n--)
+				; /* cut at a UTF-8 character boundary */
 		memcpy(buffer, w->text, n);
 	}
 	buffer[n] = 0;

@@ -105,10 +105,14 @@ namespace Dalretro.Tests
 			CaptionCheckedListBox c = new CaptionCheckedListBox();
 			PropertyInfo cp = typeof(Control).GetProperty("CreateParams", BindingFlags.NonPublic | BindingFlags.Instance);
 			Func<CreateParams> p = () => (CreateParams)cp.GetValue(c, null);
+			IntPtr handle = c.Handle;
 			c.ToolWindow = true;
 			Assert.Equal(0, p().ExStyle & 0x80);
+			Assert.NotEqual(handle, handle = c.Handle);
 			c.ShowCaption = true;
+			Assert.NotEqual(handle, handle = c.Handle);
 			c.Sizable = true;
+			Assert.NotEqual(handle, c.Handle);
 			Assert.Equal(0x00C00000, p().Style & 0x00C00000);
 			Assert.Equal(0x80, p().ExStyle & 0x80);
 			Assert.Equal(0x00040000, p().Style & 0x00040000);

@@ -1,5 +1,7 @@
 using System;
 using System.Drawing;
+using System.IO;
+using System.Runtime.InteropServices;
 using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
@@ -18,6 +20,26 @@ namespace Dalretro.Tests
 		public static object Call(object o, Type declaring, string method, params object[] args)
 		{
 			return declaring.GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(o, args);
+		}
+
+		[DllImport("libc")] static extern int dup(int fd);
+		[DllImport("libc")] static extern int dup2(int fd, int fd2);
+		[DllImport("libc")] static extern int close(int fd);
+
+		/// <summary>What the native stand-ins write to standard error while the action runs.</summary>
+		public static string NativeStandardError(Action action)
+		{
+			string path = Path.GetTempFileName();
+			int saved = dup(2);
+			using (FileStream file = new FileStream(path, FileMode.Open, FileAccess.Write))
+			{
+				dup2(file.SafeFileHandle.DangerousGetHandle().ToInt32(), 2);
+				try { action(); }
+				finally { dup2(saved, 2); close(saved); }
+			}
+			string text = File.ReadAllText(path);
+			File.Delete(path);
+			return text;
 		}
 
 		/// <summary>Closes the next form of the given type name as soon as it shows; counts the closes.</summary>

@@ -167,13 +167,14 @@ namespace Dalretro.Tests
 			int clicks = 0;
 			l.Click += delegate { clicks++; };
 			Call(l, typeof(Control), "OnMouseHover", EventArgs.Empty);
-			Call(l, typeof(Control), "OnClick", EventArgs.Empty);
+			Assert.Equal("", NativeStandardError(() => Call(l, typeof(Control), "OnClick", EventArgs.Empty)));
 			Assert.NotEqual(Cursors.Hand, l.Cursor);
 
 			l.IsLinkLabel = true;
 			l.Link = "http://localhost/";
 			Call(l, typeof(Control), "OnMouseHover", EventArgs.Empty);
-			Call(l, typeof(Control), "OnClick", EventArgs.Empty);
+			Assert.Equal("ShellExecute: open http://localhost/\n",
+				NativeStandardError(() => Call(l, typeof(Control), "OnClick", EventArgs.Empty)));
 			Assert.Equal(Cursors.Hand, l.Cursor);
 			Assert.Equal(2, clicks);
 		}

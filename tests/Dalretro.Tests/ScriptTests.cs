@@ -30,7 +30,6 @@ namespace Dalretro.Tests
 			Environment.CurrentDirectory = Here;
 			using (Form1 form = new Form1())
 			{
-				string before = form.Text;
 				Click(Field<Button>(form, "button1"));
 				Assert.Empty(Field<ListBox>(form, "listBox1").Items);
 				Resize(form);
