@@ -162,7 +162,7 @@ namespace Dalretro.Windows.Forms.FileControls
 				// loop below skip repeated shell lookups.
 				Array.Sort(filary, new FileExtComparer());
 
-				string xExt="";
+				string xExt=null;
 
 				foreach (string file in filary) 
 				{

@@ -1,7 +1,7 @@
 /* Stand-in for the Windows kernel32.dll: only the drive functions the file controls call
    (GetLogicalDrives, GetVolumeInformation, GetDiskFreeSpace, GetDriveType, SetVolumeLabel);
    Mono's own kernel32 map serves the rest. The file-system root answers as drive C:, and its
-   volume values come from the file system mounted there; the serial number is 0. */
+   volume values come from the file system mounted there, the serial number from its id. */
 #include <stdio.h>
 #include <string.h>
 #include <ctype.h>
@@ -53,7 +53,7 @@ int GetVolumeInformation(const char *root, char *volumeName, int volumeNameSize,
 	if (volumeName && volumeNameSize > 0)
 		snprintf(volumeName, volumeNameSize, "%s", volume_label);
 	if (serialNumber)
-		*serialNumber = 0;
+		*serialNumber = (unsigned)st.f_fsid;
 	if (maxComponentLength)
 		*maxComponentLength = (unsigned)st.f_namemax;
 	if (fileSystemFlags)

@@ -2,7 +2,7 @@
    Paths come in Windows form: a backslash is taken as a separator and "X:\" as the root.
    ShellExecute and SHObjectProperties report the request on standard error and succeed;
    SHGetFileInfo names the item from its path; SHFileOperation copies, moves, deletes and
-   renames for real; SHGetFolderPath knows the CD-burning staging folder (CSIDL 59), kept under
+   renames for real, giving an item that collides a free name under FOF_RENAMEONCOLLISION; SHGetFolderPath knows the CD-burning staging folder (CSIDL 59), kept under
    the user's home; the drag-and-drop calls do nothing, since no WM_DROPFILES arrives here. */
 #include <stdio.h>
 #include <stdint.h>
@@ -170,7 +170,7 @@ static char *utf8_list(const uint16_t *w)
 }
 
 enum { FO_MOVE = 1, FO_COPY = 2, FO_DELETE = 3, FO_RENAME = 4 };
-enum { FOF_MULTIDESTFILES = 0x1, FOF_FILESONLY = 0x80 };
+enum { FOF_MULTIDESTFILES = 0x1, FOF_RENAMEONCOLLISION = 0x8, FOF_FILESONLY = 0x80 };
 
 struct paths { char **items; int count; };
 
@@ -217,6 +217,26 @@ static int expand(const char *list, int filesOnly, struct paths *out)
 		closedir(dir);
 	}
 	return 0;
+}
+
+/* A target that exists becomes the first free "name (N).ext" beside it, as the shell names it. */
+static void free_name(char *target, size_t size, int folder)
+{
+	char stem[4096], *name, *dot;
+	struct stat st;
+	int n;
+	if (lstat(target, &st) != 0)
+		return;
+	snprintf(stem, sizeof stem, "%s", target);
+	name = strrchr(stem, '/');
+	dot = folder ? NULL : strrchr(name ? name + 1 : stem, '.');
+	if (dot && dot != (name ? name + 1 : stem))
+		*dot = 0;
+	else
+		dot = NULL;
+	for (n = 2; snprintf(target, size, "%s (%d)%s%s", stem, n, dot ? "." : "", dot ? dot + 1 : ""),
+		lstat(target, &st) == 0; n++)
+		;
 }
 
 static int remove_tree(const char *path)
@@ -309,6 +329,8 @@ int SHFileOperation(SHFILEOPSTRUCT *op)
 		} else {
 			snprintf(target, sizeof target, "%s", to.items[0]);
 		}
+		if (op->flags & FOF_RENAMEONCOLLISION)
+			free_name(target, sizeof target, is_dir(from.items[i]));
 		if ((slash = strrchr(target, '/')) && slash != target) {
 			*slash = 0;
 			make_dirs(target);

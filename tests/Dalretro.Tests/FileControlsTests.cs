@@ -1,7 +1,11 @@
 using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Drawing.Design;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using System.Windows.Forms.Design;
 using Dalretro.Windows.Forms.FileControls;
 using Xunit;
 using static Dalretro.Tests.Helpers;
@@ -102,8 +106,14 @@ namespace Dalretro.Tests
 			ExplorerListView list = new ExplorerListView();
 			tree.ExplorerList = list;
 			list.ExplorerTree = tree;
-			list.Folder = dir;
-			Assert.Equal(dir, tree.Folder);
+			// The tree finds a folder one level below its selected node: walk it down from the root.
+			Stack<string> folders = new Stack<string>();
+			for (string folder = dir; folder != null; folder = Path.GetDirectoryName(folder))
+				folders.Push(folder);
+			foreach (string folder in folders)
+				tree.Folder = folder;
+			Assert.Equal(dir, tree.SelectedNode.Tag);
+			Assert.Equal(dir, list.Folder);
 			Assert.Equal(new[] { "sub", "c.log", "a.txt", "b.txt" }, list.Items.Cast<ListViewItem>().Select(i => i.Text));
 			ListViewItem a = list.Items[2];
 			Assert.Equal("2 KB", a.SubItems[1].Text);
@@ -133,7 +143,72 @@ namespace Dalretro.Tests
 			Key(list, Keys.Enter);
 			Assert.Equal(Path.Combine(dir, "sub"), entered);
 			Assert.Equal(Path.Combine(dir, "sub"), list.Folder);
-			Assert.Equal(Path.Combine(dir, "sub"), tree.Folder);
+			Assert.Equal(Path.Combine(dir, "sub"), tree.SelectedNode.Tag);
+		}
+
+		[Fact]
+		public void ExplorerListLooksUpTheTypeOfAFileWithoutExtension()
+		{
+			File.WriteAllText(Path.Combine(dir, "Readme"), "r");
+			ExplorerListView list = new ExplorerListView();
+			list.Folder = dir;
+			Assert.Equal(new[] { "sub", "Readme" }, list.Items.Cast<ListViewItem>().Take(2).Select(i => i.Text));
+			Assert.NotEqual(list.Items[0].SubItems[2].Text, list.Items[1].SubItems[2].Text);
+		}
+
+		/// <summary>The editor service a PropertyGrid hands its editors; the dialog or drop-down is answered by the test.</summary>
+		class EditorService : IServiceProvider, IWindowsFormsEditorService
+		{
+			public Func<Form, DialogResult> Dialog;
+			public Action<Control> DropDown;
+			public object GetService(Type type) { return type == typeof(IWindowsFormsEditorService) ? this : null; }
+			public DialogResult ShowDialog(Form form) { return Dialog(form); }
+			public void DropDownControl(Control control) { DropDown(control); }
+			public void CloseDropDown() { }
+		}
+
+		static UITypeEditor Editor(Type type, string property)
+		{
+			return (UITypeEditor)TypeDescriptor.GetProperties(type)[property].GetEditor(typeof(UITypeEditor));
+		}
+
+		[Fact]
+		public void FilterEditorEditsThePairsInADialogAndJoinsThemOnOk()
+		{
+			UITypeEditor editor = Editor(typeof(FilterComboBox), "Filter");
+			Assert.Equal(UITypeEditorEditStyle.Modal, editor.GetEditStyle(null));
+			string[] shown = null;
+			EditorService service = new EditorService();
+			service.Dialog = form =>
+			{
+				DataGridView grid = form.Controls.OfType<DataGridView>().Single();
+				shown = grid.Rows.Cast<DataGridViewRow>().Where(r => !r.IsNewRow).Select(r => r.Cells[0].Value + "=" + r.Cells[1].Value).ToArray();
+				grid.Rows[1].Cells[1].Value = "*.log;*.old";
+				grid.Rows.Add("All", "*.*");
+				return DialogResult.OK;
+			};
+			Assert.Equal("Text|*.txt|Logs|*.log;*.old|All|*.*", editor.EditValue(null, service, "Text|*.txt|Logs|*.log"));
+			Assert.Equal(new[] { "Text=*.txt", "Logs=*.log" }, shown);
+
+			service.Dialog = form => { form.Controls.OfType<DataGridView>().Single().Rows.Clear(); return DialogResult.Cancel; };
+			Assert.Equal("Text|*.txt", editor.EditValue(null, service, "Text|*.txt"));
+		}
+
+		[Fact]
+		public void FlagsEditorDropsDownTheNamedFlagsCheckedAsTheValueHasThemAndReturnsTheirOr()
+		{
+			UITypeEditor editor = Editor(typeof(FileOperation), "Flags");
+			Assert.Equal(UITypeEditorEditStyle.DropDown, editor.GetEditStyle(null));
+			EditorService service = new EditorService();
+			service.DropDown = control =>
+			{
+				CheckedListBox list = (CheckedListBox)control;
+				Assert.Equal(Enum.GetValues(typeof(Flags)).Cast<Flags>().Where(f => f != Flags.None).ToArray(), list.Items.Cast<Flags>().ToArray());
+				Assert.Equal(new[] { Flags.Silent, Flags.NoConfirmation }, list.CheckedItems.Cast<Flags>().ToArray());
+				list.SetItemChecked(list.Items.IndexOf(Flags.Silent), false);
+				list.SetItemChecked(list.Items.IndexOf(Flags.RenameOnCollision), true);
+			};
+			Assert.Equal(Flags.RenameOnCollision | Flags.NoConfirmation, editor.EditValue(null, service, Flags.Silent | Flags.NoConfirmation));
 		}
 	}
 }
