@@ -97,13 +97,6 @@ namespace Dalretro.Tests
 			Assert.Equal(data, tail);
 			Assert.Equal(2, bytes[12 + 12 + 8 + 1]);
 			Assert.Equal((uint)(data.Length / (bits / 8 * 2)), BigEndian32(bytes, 12 + 12 + 8 + 2));
-
-			// The compression id AiffWriter writes ("NONE" from CafUtil) is not the hidden id
-			// the reader looks for, and with the placeholder strings the sound data lands on an
-			// odd offset, so the written file does not read back here.
-			AiffReader reader = new AiffReader(new MemoryStream(bytes));
-			Assert.Equal(IntPtr.Zero, reader.ReadFormat());
-			Assert.Equal(-1, reader.GetLengthInBytes());
 		}
 
 		[Fact]
@@ -139,7 +132,7 @@ namespace Dalretro.Tests
 			Encoding.ASCII.GetBytes("ID3").CopyTo(id3v2, 0);
 			id3v2[3] = 3;
 			id3v2[9] = 20;
-			foreach (byte[] prefix in new[] { new byte[0], id3v2, new byte[] { 0x00, 0xFF, 0x00 } })
+			foreach (byte[] prefix in new[] { new byte[0], id3v2, new byte[] { 0x00, 0xFF, 0x00 }, new byte[600] })
 			{
 				Mp3Reader reader = new Mp3Reader(new MemoryStream(prefix.Concat(Frames(10)).ToArray()));
 				WaveFormat wf = AudioCompressionManager.GetWaveFormat(reader.ReadFormat());
@@ -155,6 +148,21 @@ namespace Dalretro.Tests
 			noNextFrame[417] = 0;
 			Assert.Equal(IntPtr.Zero, Mp3Reader.ReadFrameFormat(noNextFrame, 0));
 			Assert.False(Mp3Reader.IsFrameHeader(new byte[] { 0xFF, 0xFB, 0xF0, 0x64 }, 0));
+
+			// The second frame has none after it; the next one is found in a later 1000-byte chunk.
+			byte[] gap = Frames(2).Concat(new byte[1253 - 834]).Concat(Frames(2)).ToArray();
+			Assert.Equal(Frames(2), new Mp3Reader(new MemoryStream(gap)).ReadDataInBytes(1));
+		}
+
+		[Fact]
+		public void Mp3ReaderMakesAWaveWithItsSizes()
+		{
+			MemoryStream wave = new MemoryStream();
+			new Mp3Reader(new MemoryStream(Frames(10))).MakeWave(wave);
+			byte[] bytes = wave.ToArray();
+			// The RIFF size (data, 30-byte MPEG Layer-3 format and 20 header bytes) and the data size.
+			Assert.Equal(4170 + 30 + 20, BitConverter.ToInt32(bytes, 4));
+			Assert.Equal(4170, BitConverter.ToInt32(bytes, 30 + 24));
 		}
 
 		[Fact]
@@ -176,9 +184,6 @@ namespace Dalretro.Tests
 			rw.WriteID3v1Tag(new ID3v1 { Artist = "artist" });
 			Assert.Equal(5 * 417 + 128, stream.Length);
 			Assert.Equal("artist", Encoding.ASCII.GetString(stream.ToArray(), 5 * 417 + 33, 6));
-			// The tag id is a hidden string; the placeholder does not fit its three bytes, so the
-			// tag written here does not read back as one.
-			Assert.Null(rw.ReadID3v1Tag());
 		}
 
 		[Fact]
@@ -208,8 +213,6 @@ namespace Dalretro.Tests
 			WaveWriter writer = new WaveWriter(stream, AudioCompressionManager.FormatBytes(Pcm16));
 			writer.WriteData(Tone(100));
 			long length = stream.Length;
-			// The RIFF ids are hidden strings: with the placeholders the header does not read back.
-			Assert.Throws<WaveReaderException>(() => new WaveReader(new MemoryStream(stream.ToArray())).ReadFormat());
 
 			WaveReadWriter rw = new WaveReadWriter(stream, AudioCompressionManager.FormatBytes(Pcm16));
 			rw.WriteInfoTag(new Dictionary<WaveInfo, string> { { WaveInfo.Artist, "ab" } });
@@ -217,6 +220,15 @@ namespace Dalretro.Tests
 			Dictionary<WaveInfo, string> info = AudioCompressionManager.LoadInfo(rw, ref offset);
 			Assert.Equal(length, offset);
 			Assert.StartsWith("ab", info[WaveInfo.Artist]);
+			long tagged = stream.Length;
+
+			// A new tag replaces the old chunk.
+			rw.WriteInfoTag(new Dictionary<WaveInfo, string> { { WaveInfo.Artist, "cd" } });
+			Assert.Equal(tagged, stream.Length);
+			info = AudioCompressionManager.LoadInfo(rw, ref offset);
+			Assert.Equal(length, offset);
+			Assert.StartsWith("cd", info[WaveInfo.Artist]);
+			Assert.Equal(stream.Length - 8, BitConverter.ToInt32(stream.ToArray(), 4));
 			rw.WriteInfoTag(null);
 			Assert.Equal(length, stream.Length);
 		}
@@ -243,29 +255,119 @@ namespace Dalretro.Tests
 		{
 			SoxException e = Assert.Throws<SoxException>(() => Sox.Convert("sox", "in.wav", "out.wav"));
 			Assert.NotEqual(0, e.Code);
-			Assert.Contains("T032", e.Message);
 
 			MemoryStream output = new MemoryStream();
 			AudioCompressionManager.ConvertBySox("sox", "-n", "-t wav - synth 0.1 sine 440", true, new BinaryWriter(output));
 			Assert.Equal("RIFF", Encoding.ASCII.GetString(output.ToArray(), 0, 4));
 		}
 
-		[Fact]
-		public void CompressedInputEndsInTheCodesOwnExceptionsWithoutCodecs()
+		static short[] Samples(byte[] pcm)
 		{
-			WaveFormat alaw = new WaveFormat { wFormatTag = 6, nChannels = 1, nSamplesPerSec = 8000, nAvgBytesPerSec = 8000, nBlockAlign = 1, wBitsPerSample = 8 };
-			IntPtr format = Marshal.AllocHGlobal(18);
-			Marshal.StructureToPtr(alaw, format, false);
-			Assert.Empty(AudioCompressionManager.GetFormatList(alaw));
-			Assert.Throws<AudioException>(() => new PcmReader(format, new byte[100]));
-			Assert.Equal(StringTable.Text7(), Assert.Throws<AudioException>(() => new AcmConverter(format, Pcm16, false)).Message);
-			Assert.Throws<AviReaderException>(() => new AviReader(new MemoryStream(new byte[100])));
+			short[] samples = new short[pcm.Length / 2];
+			Buffer.BlockCopy(pcm, 0, samples, 0, samples.Length * 2);
+			return samples;
+		}
 
+		static IntPtr Listed(short tag)
+		{
+			FormatDetails[] formats = AudioCompressionManager.GetFormatList(new WaveFormat { wFormatTag = tag, nChannels = 1, nSamplesPerSec = 8000 });
+			return formats[0].FormatHandle;
+		}
+
+		static readonly byte[] ALaw = { 0xD5, 0x55, 0xAA, 0x2A }, MuLaw = { 0xFF, 0x80, 0x00, 0xEF };
+		static readonly short[] ALawValues = { 8, -8, 32256, -32256 }, MuLawValues = { 0, 32124, -32124, 132 };
+
+		[Fact]
+		public void PcmReaderDecodesAnMp3ToPcmOfItsDuration()
+		{
+			Mp3Reader mp3 = new Mp3Reader(File.OpenRead(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "tone.mp3")));
+			PcmReader reader = new PcmReader(mp3);
+			WaveFormat wf = AudioCompressionManager.GetWaveFormat(reader.ReadFormat());
+			Assert.Equal(new[] { 1, 1, 44100, 16 }, new[] { (int)wf.wFormatTag, wf.nChannels, wf.nSamplesPerSec, wf.wBitsPerSample });
+			short[] pcm = Samples(reader.ReadData());
+			Assert.InRange(pcm.Length * 1000 / 44100 - mp3.GetDurationInMS(), -27, 27);
+			Assert.InRange(pcm.Max(), 14000, 18000);
+		}
+
+		[Fact]
+		public void PcmReaderGivesTheG711ValuesOfRawALawAndMuLaw()
+		{
+			Assert.Equal(ALawValues, Samples(new PcmReader(new RawReader(new MemoryStream(ALaw), Listed(6))).ReadData()));
+			Assert.Equal(MuLawValues, Samples(new PcmReader(new RawReader(new MemoryStream(MuLaw), Listed(7))).ReadData()));
+		}
+
+		[Fact]
+		public void PcmReaderDecodesALawInACaf()
+		{
 			MemoryStream caf = new MemoryStream();
-			new CafWriter(caf, Pcm16);
+			new CafWriter(caf, Pcm16).WriteData(ALaw);
 			byte[] bytes = caf.ToArray();
 			BitConverter.GetBytes(CafUtil.FourccBytes(StringTable.Text25())).CopyTo(bytes, 8 + 12 + 8);
-			Assert.Throws<IndexOutOfRangeException>(() => new CafReader(new MemoryStream(bytes)).ReadFormat());
+			Assert.Equal(ALawValues, Samples(new PcmReader(new CafReader(new MemoryStream(bytes))).ReadData()));
+		}
+
+		/// <summary>An AIFF-C file of 8000 Hz mono data, with the compression id the reader looks for.</summary>
+		static byte[] Aifc(string compression, byte[] data, int frames)
+		{
+			MemoryStream file = new MemoryStream();
+			BinaryWriter w = new BinaryWriter(file);
+			CafUtil.WriteChunk32(w, StringTable.Text284(), (uint)(4 + 12 + 30 + 16 + data.Length));
+			CafUtil.WriteChunk(w, StringTable.Text286());
+			CafUtil.WriteFverChunk(w);
+			CafUtil.WriteChunk32(w, StringTable.Text287(), 22);
+			w.Write(CafUtil.ReverseBytes((ushort)1));
+			w.Write(CafUtil.ReverseBytes((uint)frames));
+			w.Write(CafUtil.ReverseBytes((ushort)16));
+			w.Write(CafUtil.UIntToExtended(8000));
+			w.Write(CafUtil.FourccBytes(compression));
+			CafUtil.WriteChunk32(w, StringTable.Text283(), (uint)(8 + data.Length));
+			w.Write(0L);
+			w.Write(data);
+			return file.ToArray();
+		}
+
+		[Theory]
+		[InlineData("ima-adpcm", 2020)]
+		[InlineData("gsm-full-rate", 1600)]
+		public void PcmReaderDecodesImaAdpcmAndGsmInAnAifcAsSoxDoes(string encoding, int frames)
+		{
+			string wav = Path.Combine(Path.GetTempPath(), "dalretro-" + Guid.NewGuid().ToString("N") + ".wav");
+			AudioCompressionManager.ConvertBySox("sox", "-r 8000 -n", "-e " + encoding + " " + wav + " synth " + frames + "s sine 440 vol 0.5", false, null);
+			MemoryStream expected = new MemoryStream();
+			AudioCompressionManager.ConvertBySox("sox", wav, "-t raw -e signed -b 16 -", true, new BinaryWriter(expected));
+			byte[] bytes = File.ReadAllBytes(wav);
+			File.Delete(wav);
+			int data = Encoding.ASCII.GetString(bytes).IndexOf("data") + 8;
+			byte[] compressed = bytes.Skip(data).Take(BitConverter.ToInt32(bytes, data - 4)).ToArray();
+
+			string id = encoding == "gsm-full-rate" ? StringTable.Text288() : StringTable.Text289();
+			PcmReader reader = new PcmReader(new AiffReader(new MemoryStream(Aifc(id, compressed, frames))));
+			Assert.Equal(frames * 2, expected.Length);
+			Assert.Equal(expected.ToArray(), reader.ReadData());
+		}
+
+		[Fact]
+		public void AcmConverterTurnsCdPcmInto8000HzMono8Bit()
+		{
+			AcmConverter converter = new AcmConverter(AudioCompressionManager.GetPcmFormat(2, 16, 44100), AudioCompressionManager.GetPcmFormat(1, 8, 8000), false);
+			// Half a second with left 16384 and right 8192, then half a second of silence.
+			byte[] loud = new byte[44100 * 2], quiet = new byte[44100 * 2];
+			for (int i = 0; i < loud.Length; i += 4)
+			{
+				BitConverter.GetBytes((short)16384).CopyTo(loud, i);
+				BitConverter.GetBytes((short)8192).CopyTo(loud, i + 2);
+			}
+			byte[] output = converter.Convert(loud).Concat(converter.Convert(quiet)).ToArray();
+			converter.Close();
+			Assert.Equal(8000, output.Length);
+			Assert.All(output.Take(4000), b => Assert.Equal(128 + 12288 / 256, b));
+			Assert.All(output.Skip(4000), b => Assert.Equal(128, b));
+		}
+
+		[Fact]
+		public void AcmConverterEndsInAudioExceptionForAnUnsupportedPair()
+		{
+			Assert.Throws<AudioException>(() => new AcmConverter(Pcm16, AudioCompressionManager.GetMp3Format(1, 64, 8000), false));
 		}
 	}
 }

@@ -63,7 +63,7 @@ namespace Dalretro.Audio
 
             WaveFormat mp3format = AudioCompressionManager.GetWaveFormat(format);
             WaveWriter writer = new WaveWriter(stream, AudioCompressionManager.FormatBytes(format));
-            writer.Write(data);
+            writer.WriteData(data);
         }
 
         /// <summary>
@@ -143,6 +143,7 @@ namespace Dalretro.Audio
                         }
                     }
                     dataStartPos += buffer.Length - 3;
+                    reader.BaseStream.Seek(-3, SeekOrigin.Current);
                 }
                 catch (Exception)
                 {
@@ -230,7 +231,7 @@ namespace Dalretro.Audio
                     Int32 timeBase = TimeBase(md, 3 - layer, (Int32)idx, samplesPerSecond, _padding);
                     // The guess is kept only if another header sits exactly one frame length on; a
                     // frame that runs past the buffer is accepted unchecked.
-                    if (timeBase < buffer.Length && !IsFrameHeader(buffer, offset + timeBase))
+                    if (offset + timeBase + 2 < buffer.Length && !IsFrameHeader(buffer, offset + timeBase))
                     {
                         return IntPtr.Zero;
                     }

@@ -91,13 +91,9 @@ namespace Dalretro.Audio
             {
                 if (tag != null && tag.Count > 0)
                 {
+                    // The old chunk is cut off and the new one written in its place.
+                    writer.BaseStream.SetLength(sizeOfInfoData);
                     writer.WriteInfo(tag);
-                    long position = writer.BaseStream.Position;
-                    long length = writer.BaseStream.Length;
-                    // The stream is truncated when the new tag is shorter than the old one, so no
-                    // stale bytes remain.
-                    if (position < length)
-                        writer.BaseStream.SetLength(position);
                 }
                 else
                 {
