@@ -238,8 +238,8 @@ static uint64_t decoded_frames(const STREAM *s, uint64_t bytes)
 		return (bytes / s->src.nBlockAlign) * ((s->src.nBlockAlign / s->src.nChannels - 4) * 2 + 1);
 	case GSM610:
 		return bytes / 65 * 320;
-	case MPEGLAYER3: /* twice the average rate's worth, and a frame more, for frames below the average */
-		return 2 * bytes * s->src.nSamplesPerSec / (s->src.nAvgBytesPerSec ? s->src.nAvgBytesPerSec : 1) + 1152;
+	case MPEGLAYER3: /* the frames at the version's lowest bit rate (32 kbit/s, 8 below 32000 Hz), and a frame more */
+		return bytes * 8 * s->src.nSamplesPerSec / (s->src.nSamplesPerSec >= 32000 ? 32000 : 8000) + 1152;
 	default:
 		return bytes / s->src.nBlockAlign;
 	}

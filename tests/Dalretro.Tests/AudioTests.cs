@@ -278,14 +278,14 @@ namespace Dalretro.Tests
 		static readonly short[] ALawValues = { 8, -8, 32256, -32256 }, MuLawValues = { 0, 32124, -32124, 132 };
 
 		[Fact]
-		public void PcmReaderDecodesAnMp3ToPcmOfItsDuration()
+		public void PcmReaderDecodesAVariableRateMp3ToPcmOfItsWholeLength()
 		{
 			Mp3Reader mp3 = new Mp3Reader(File.OpenRead(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "tone.mp3")));
 			PcmReader reader = new PcmReader(mp3);
 			WaveFormat wf = AudioCompressionManager.GetWaveFormat(reader.ReadFormat());
-			Assert.Equal(new[] { 1, 1, 44100, 16 }, new[] { (int)wf.wFormatTag, wf.nChannels, wf.nSamplesPerSec, wf.wBitsPerSample });
+			Assert.Equal(new[] { 1, 1, 22050, 16 }, new[] { (int)wf.wFormatTag, wf.nChannels, wf.nSamplesPerSec, wf.wBitsPerSample });
 			short[] pcm = Samples(reader.ReadData());
-			Assert.InRange(pcm.Length * 1000 / 44100 - mp3.GetDurationInMS(), -27, 27);
+			Assert.InRange(pcm.Length - 33075, -1152, 1152);
 			Assert.InRange(pcm.Max(), 14000, 18000);
 		}
 
