@@ -68,7 +68,8 @@ namespace Dalretro.Tests
 			MemoryStream file = new MemoryStream();
 			new CafWriter(file, Pcm16).WriteData(Tone(8000));
 			byte[] bytes = file.ToArray();
-			Assert.Equal(16000u, BigEndian32(bytes, bytes.Length - 16000 - 4));
+			// The data chunk's size counts its 4-byte edit count.
+			Assert.Equal(16004u, BigEndian32(bytes, bytes.Length - 16000 - 8));
 
 			CafReader reader = new CafReader(new MemoryStream(bytes));
 			WaveFormat wf = AudioCompressionManager.GetWaveFormat(reader.ReadFormat());
@@ -77,6 +78,16 @@ namespace Dalretro.Tests
 			Assert.Equal(1000, reader.GetDurationInMS());
 			Assert.Equal(Tone(8000), reader.ReadData());
 			Assert.Equal(Tone(8000).Skip(8000).Take(4000), reader.ReadDataInBytes(8000, 4000));
+
+			// Big-endian 24-bit samples (format flags 0, 24 bits per channel) are swapped a sample at a time.
+			MemoryStream wide = new MemoryStream();
+			new CafWriter(wide, Pcm16).WriteData(new byte[] { 0x12, 0x34, 0x56, 0xAB, 0xCD, 0xEF });
+			bytes = wide.ToArray();
+			bytes[35] = 0;
+			bytes[51] = 24;
+			reader = new CafReader(new MemoryStream(bytes));
+			Assert.Equal(24, AudioCompressionManager.GetWaveFormat(reader.ReadFormat()).wBitsPerSample);
+			Assert.Equal(new byte[] { 0x56, 0x34, 0x12, 0xEF, 0xCD, 0xAB }, reader.ReadData());
 		}
 
 		[Theory]
@@ -97,6 +108,8 @@ namespace Dalretro.Tests
 			Assert.Equal(data, tail);
 			Assert.Equal(2, bytes[12 + 12 + 8 + 1]);
 			Assert.Equal((uint)(data.Length / (bits / 8 * 2)), BigEndian32(bytes, 12 + 12 + 8 + 2));
+			// The sound data chunk's size counts its offset and block size fields.
+			Assert.Equal((uint)data.Length + 8, BigEndian32(bytes, bytes.Length - data.Length - 12));
 		}
 
 		[Fact]
@@ -107,16 +120,19 @@ namespace Dalretro.Tests
 			byte[] data = Tone(100);
 			byte[] swapped = (byte[])data.Clone();
 			CafUtil.ReverseData16(swapped);
-			CafUtil.WriteChunk32(w, StringTable.Text284(), (uint)(4 + 26 + 16 + data.Length));
+			CafUtil.WriteChunk32(w, StringTable.Text284(), (uint)(4 + 26 + 16 + data.Length + 12));
 			CafUtil.WriteChunk(w, StringTable.Text285());
 			CafUtil.WriteChunk32(w, StringTable.Text287(), 18);
 			w.Write(CafUtil.ReverseBytes((ushort)1));
 			w.Write(CafUtil.ReverseBytes(100u));
 			w.Write(CafUtil.ReverseBytes((ushort)16));
 			w.Write(CafUtil.UIntToExtended(8000));
-			CafUtil.WriteChunk32(w, StringTable.Text283(), (uint)data.Length);
+			CafUtil.WriteChunk32(w, StringTable.Text283(), (uint)(8 + data.Length));
 			w.Write(0L);
 			w.Write(swapped);
+			// Another chunk follows the sound data.
+			CafUtil.WriteChunk32(w, StringTable.Text287(), 4);
+			w.Write(-1);
 
 			AiffReader reader = new AiffReader(new MemoryStream(file.ToArray()));
 			WaveFormat wf = AudioCompressionManager.GetWaveFormat(reader.ReadFormat());
@@ -204,6 +220,21 @@ namespace Dalretro.Tests
 			Assert.Equal(1000, reader.GetDurationInMS());
 			Assert.Empty(reader.ReadData(1));
 			Assert.Equal(16000, new PcmReader(Pcm16, raw.ToArray()).ReadData(0, 1).Length);
+
+			// A position past 2 GB, in a sparse file.
+			string big = Path.GetTempFileName();
+			try
+			{
+				using (FileStream file = File.Open(big, FileMode.Open))
+				{
+					Assert.Equal((3L << 30) + 4, new RawWriter(file).WriteData(new byte[] { 1, 2, 3, 4 }, 3L << 30));
+					Assert.Equal((3L << 30) + 4, file.Length);
+				}
+			}
+			finally
+			{
+				File.Delete(big);
+			}
 		}
 
 		[Fact]
@@ -234,6 +265,30 @@ namespace Dalretro.Tests
 		}
 
 		[Fact]
+		public void WaveReadWriterOverwritesAndInsertsAtADataPosition()
+		{
+			// A wave file of 18 format bytes, with the chunk ids the reader compares with.
+			byte[] format = AudioCompressionManager.FormatBytes(Pcm16), data = Tone(100), four = { 1, 2, 3, 4 };
+			MemoryStream file = new MemoryStream();
+			BinaryWriter w = new BinaryWriter(file);
+			w.Write(Encoding.ASCII.GetBytes(StringTable.Text158()));
+			w.Write(20 + format.Length + data.Length);
+			w.Write(Encoding.ASCII.GetBytes(StringTable.Text274() + StringTable.Text275()));
+			w.Write(format.Length);
+			w.Write(format);
+			w.Write(Encoding.ASCII.GetBytes(StringTable.Text153()));
+			w.Write(data.Length);
+			w.Write(data);
+
+			WaveReadWriter rw = new WaveReadWriter(file);
+			Assert.Equal(14, rw.WriteData(four, 10));
+			four.CopyTo(data, 10);
+			Assert.Equal(data, rw.ReadData());
+			Assert.Equal(24, rw.WriteData(four, 20, WriteMode.Insert));
+			Assert.Equal(data.Take(20).Concat(four).Concat(data.Skip(20)), rw.ReadData());
+		}
+
+		[Fact]
 		public void SoundLevelMeterDrawsItsSamplesUnlessOwnerDrawn()
 		{
 			SoundLevelMeter meter = new SoundLevelMeter();
@@ -242,6 +297,8 @@ namespace Dalretro.Tests
 			Assert.True(Bounds(Paint(meter), Color.Lime).Height > 10);
 
 			meter.Data = null;
+			Assert.Equal(1, Bounds(Paint(meter), Color.Lime).Height);
+			meter.Data = new short[] { 16000 };
 			Assert.Equal(1, Bounds(Paint(meter), Color.Lime).Height);
 			meter.OwnerDraw = true;
 			Assert.True(Bounds(Paint(meter), Color.Lime).IsEmpty);

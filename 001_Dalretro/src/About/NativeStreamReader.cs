@@ -37,12 +37,12 @@ namespace About
                 case 0:
                     byte[] buffer = new byte[r];
                     this.BaseStream.Position = o.DiskOffset;
-                    this.BaseStream.Read(buffer, 0, r);
+                    int read = this.BaseStream.Read(buffer, 0, r);
 
-                    Marshal.Copy(buffer, 0, new IntPtr(q), r);
+                    Marshal.Copy(buffer, 0, new IntPtr(q), read);
 
-                    o.DiskOffset = o.DiskOffset + r;
-                    return r;
+                    o.DiskOffset = o.DiskOffset + read;
+                    return read;
 
                 case 2:
                     p = r;
@@ -57,7 +57,7 @@ namespace About
                             break;
 
                         case 2:
-                            o.DiskOffset = (Int32)this.BaseStream.Length - 1 - q;
+                            o.DiskOffset = (Int32)this.BaseStream.Length + q;
                             break;
                     }
                     return o.DiskOffset;
@@ -66,12 +66,12 @@ namespace About
             return -1;
         }
 
-        public override void Close()
+        protected override void Dispose(bool disposing)
         {
-            // The IO procedure is removed before the stream is closed so native code cannot call
-            // into a closed stream.
+            // The IO procedure is removed before the stream is closed, by Close or Dispose alike, so
+            // native code cannot call into a closed stream.
             MultimediaIo.InstallIOProc(MultimediaIo.StringToFourCC(StringTable.Text29(), 0x10), null, 0x20000);
-            base.Close();
+            base.Dispose(disposing);
         }
     }
 }

@@ -45,8 +45,8 @@ namespace About
         }
 
         /// <summary>
-        /// Returns the input array itself, seen as short[]. Nothing is copied, so a change made
-        /// through one view shows in the other.
+        /// Returns the samples of the array held as the source. A short[] view of the byte array
+        /// itself would keep the byte count as its length, so they are copied as ToShorts does.
         /// </summary>
         public static short[] WrapShorts(byte[] SourceArray)
         {
@@ -55,7 +55,7 @@ namespace About
 
             _CastingHelper.SourceArray = SourceArray;
 
-            return _CastingHelper.DestinationArray;
+            return ToShorts(_CastingHelper.SourceArray);
             
         }
 

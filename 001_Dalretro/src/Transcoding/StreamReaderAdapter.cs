@@ -48,7 +48,7 @@ namespace Transcoding
 
             // Set the input media type.
             mt.majortype = AudioHelpers.MediaTypeAudioGuid;
-            mt.subtype = AudioHelpers.ClassIdGuid;
+            mt.subtype = AudioHelpers.SubTypePcmGuid;
             mt.formattype = AudioHelpers.FormatTypeGuid;
             // Source's wave format
             IntPtr Ptr = source.ReadFormat();
@@ -128,16 +128,17 @@ namespace Transcoding
 
             while (true)
             {
-                // pos advances by SampleLength whatever the read returned. The loop ends only on
-                // an empty read.
+                // pos advances by SampleLength whatever the read returned. The loop ends on an
+                // empty read, once the output the object still holds is drained.
                 byte[] data = reader.ReadDataInBytes(pos, SampleLength);
                 
                 pos += SampleLength;
 
-                // End of the source data
-                if (data.Length == 0)
+                // End of the source data: a discontinuity makes the object give out what it holds
+                bool end = data.Length == 0;
+                if (end)
                 {
-                    break;
+                    hr = What2Pro.Discontinuity(0);
                 }
                 
 
@@ -148,37 +149,43 @@ namespace Transcoding
 
                 mediaBuffer.LoadData(data, data.Length);
 
-                hr = What2Pro.ProcessInput(0, mediaBuffer, NativeDefinitions.DmoInputFlags.None, 0L, 0L);
+                hr = end ? 0 : What2Pro.ProcessInput(0, mediaBuffer, NativeDefinitions.DmoInputFlags.None, 0L, 0L);
 
-                // The input buffer was not accepted; go on with the next block
+                // The input buffer was not accepted; it is offered again on the next pass, once
+                // the output the object holds is pulled below.
                 if (hr != 0)
                 {
-                    // Any nonzero result, S_FALSE included, drops this block. Its data is not
-                    // offered again.
-                    continue;
+                    pos -= SampleLength;
                 }
 
-                NativeDefinitions.DmoOutputDataBuffer outputBuffer = new NativeDefinitions.DmoOutputDataBuffer();
-                outputBuffer.dwStatus = NativeDefinitions.DmoInputDataFlags.None;
-
-                // Output room is sized the same way, at 20 times the block.
-                var sourceBuffer = new MediaBuffer(data.Length * 20);
-                outputBuffer.pBuffer = sourceBuffer;
-
-                int pcItemsOut;
-                hr = What2Pro.ProcessOutput(NativeDefinitions.DmoStreamIndex.None, 1, new NativeDefinitions.DmoOutputDataBuffer[] { outputBuffer }, out pcItemsOut);
-
-                // The object sets the length it filled. Nothing is written when it produced no
-                // output for this block.
-                if (sourceBuffer.Length > 0)
+                NativeDefinitions.DmoOutputDataBuffer[] outputBuffer = new NativeDefinitions.DmoOutputDataBuffer[1];
+                do
                 {
-                    byte[] buffer = new byte[sourceBuffer.Length];
-                    sourceBuffer.RetrieveData(buffer, 0);
+                    outputBuffer[0].dwStatus = NativeDefinitions.DmoInputDataFlags.None;
 
-                    destination.WriteData(buffer);
+                    // Output room is sized the same way, at 20 times the block.
+                    var sourceBuffer = new MediaBuffer(SampleLength * 20);
+                    outputBuffer[0].pBuffer = sourceBuffer;
 
+                    int pcItemsOut;
+                    hr = What2Pro.ProcessOutput(NativeDefinitions.DmoStreamIndex.None, 1, outputBuffer, out pcItemsOut);
+
+                    // The object sets the length it filled. Nothing is written when it produced no
+                    // output for this block; it is asked again while it says more is left.
+                    if (sourceBuffer.Length > 0)
+                    {
+                        byte[] buffer = new byte[sourceBuffer.Length];
+                        sourceBuffer.RetrieveData(buffer, 0);
+
+                        destination.WriteData(buffer);
+
+                    }
+                } while ((outputBuffer[0].dwStatus & NativeDefinitions.DmoInputDataFlags.Incomplete) != 0);
+
+                if (end)
+                {
+                    break;
                 }
-
             }
 
             // Runs once, after the empty read ends the loop.

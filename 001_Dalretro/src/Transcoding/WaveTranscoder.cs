@@ -39,7 +39,7 @@ namespace Transcoding
         {
             get
             {
-                return ReadOutputFormat(transform);
+                return stream;
             }
             set
             {
@@ -162,13 +162,15 @@ namespace Transcoding
                 input.LoadData(data, data.Length);
 
                 int processed = format.ProcessInput(0, input, NativeDefinitions.DmoInputFlags.None, 0L, 0L);
-                // A rejected input only counts as a failure, which also lets the loop accept more
-                // empty reads before stopping.
+                // A rejected input counts as a failure, which also lets the loop accept more empty
+                // reads before stopping; it is offered again on the next pass, once the output the
+                // DMO holds is pulled below.
                 if (processed != 0)
                 {
                     failures++;
+                    readOffset -= chunkSize;
                 }
-                else
+
                 {
                     NativeDefinitions.DmoOutputDataBuffer output = new NativeDefinitions.DmoOutputDataBuffer();
                     output.Status = NativeDefinitions.DmoInputDataFlags.None;

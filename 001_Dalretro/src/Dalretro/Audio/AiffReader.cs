@@ -31,8 +31,8 @@ namespace Dalretro.Audio
 		{
 		}
 		/// <summary>
-		/// Returns the data chunk's size in bytes, or -1 when its marker is missing, and records
-		/// where the sample bytes start.
+		/// Returns the count of sample bytes, the data chunk's size less its offset and block size
+		/// fields, or -1 when its marker is missing, and records where the sample bytes start.
 		/// </summary>
 		private int SeekToData()
 		{
@@ -53,7 +53,7 @@ namespace Dalretro.Audio
 				// byte-swapped.
 				uint len = CafUtil.ReverseBytes(size);
 
-				return (int)len;
+				return (int)len - 8;
 			}
 			else
 				return -1;

@@ -70,8 +70,9 @@ namespace Dalretro.Audio
 			uint numSampleFrames = (uint)(frameSize > 0 ? addSize / frameSize : 0);
 			Write(CafUtil.ReverseBytes(numSampleFrames));
 			
+			// The sound data chunk size counts its offset and block size fields and the data.
 			Seek(m_nChunkSize, SeekOrigin.Begin);
-			Write(CafUtil.ReverseBytes((uint)addSize));
+			Write(CafUtil.ReverseBytes((uint)(8 + addSize)));
 		}
 		
 		private static void WriteCommonChunk(BinaryWriter writer, WaveFormat waveFormat)

@@ -286,12 +286,12 @@ namespace Dalretro.Audio
                             friendlyName = GetFriendlyName(monikers[0]);
                             pair = new NamePair(friendlyName, displayName);
                             list.Add(pair);
+                            Marshal.ReleaseComObject(monikers[0]);
                         }
                         catch
                         {
-                            // A moniker is released only when reading it fails, before the
-                            // exception is rethrown; the finally then still releases the
-                            // enumerator.
+                            // A moniker whose reading fails is released before the exception is
+                            // rethrown; the finally then still releases the enumerator.
                             Marshal.ReleaseComObject(monikers[0]);
                             throw;
                         }
@@ -639,6 +639,7 @@ namespace Dalretro.Audio
             }
             reader.Close();
             writer.Close();
+            Marshal.ReleaseComObject(effect);
         }
 
         /// <summary>
@@ -708,6 +709,8 @@ namespace Dalretro.Audio
             }
             reader.Close();
             writer.Close();
+            Marshal.FreeHGlobal(formatPointer);
+            Marshal.ReleaseComObject(effect);
         }
 
         private static System.Guid AdditionalGuid
@@ -763,6 +766,7 @@ namespace Dalretro.Audio
             }
             reader.Close();
             writer.Close();
+            Marshal.ReleaseComObject(effect);
         }
 
         private static readonly System.Guid FirstEffectGuid = new Guid(StringTable.Text187());

@@ -62,14 +62,13 @@ namespace Dalretro.Audio
                 case 0:
                     byte[] buffer = new byte[f];
                     this.BaseStream.Position = c.DiskOffset;
-                    // The count returned by Read is not checked, so a short read copies f bytes,
-                    // including zeros, and still advances by f.
-                    this.BaseStream.Read(buffer, 0, f);
+                    // A short read copies, advances by and returns only the bytes the stream gave.
+                    int read = this.BaseStream.Read(buffer, 0, f);
 
-                    Marshal.Copy(buffer, 0, new IntPtr(e), f);
+                    Marshal.Copy(buffer, 0, new IntPtr(e), read);
 
-                    c.DiskOffset = c.DiskOffset + f;
-                    return f;
+                    c.DiskOffset = c.DiskOffset + read;
+                    return read;
 
                 case 2:
                     d = f;
@@ -84,8 +83,7 @@ namespace Dalretro.Audio
                             break;
 
                         case 2:
-                            // The end-relative seek subtracts one from the length.
-                            c.DiskOffset = (Int32)this.BaseStream.Length - 1 - e;
+                            c.DiskOffset = (Int32)this.BaseStream.Length + e;
                             break;
                     }
                     return c.DiskOffset;
@@ -152,8 +150,7 @@ namespace Dalretro.Audio
             Int32 skipBytes = NativeDefinitions.AviStreamTimeToSample(this.streamHandle, skipSeconds * 1000) * WaveSampleSize();
             Int32 readBytes = duration - skipBytes;
 
-            // The full length is passed as the read count; readBytes is computed but not used.
-            return this.ReadDataInBytes(skipBytes, duration);
+            return this.ReadDataInBytes(skipBytes, readBytes);
         }
 
         /// <summary>
@@ -184,8 +181,7 @@ namespace Dalretro.Audio
             Int32 duration = this.GetLengthInBytes();
             Int32 readBytes = duration - skipBytes;
 
-            // The full length is passed instead of readBytes.
-            return ReadDataInBytes(skipBytes, duration);
+            return ReadDataInBytes(skipBytes, readBytes);
         }
 
         /// <summary>

@@ -82,8 +82,9 @@ namespace Dalretro.Audio
         }
 
         /// <summary>
-        /// Also sets begin to the first byte after the data chunk size field. Returns -1 when there
-        /// is no data chunk.
+        /// Returns the count of data bytes, the chunk size less the 4-byte edit count that opens the
+        /// chunk, and sets begin to the first byte after that count. Returns -1 when there is no
+        /// data chunk.
         /// </summary>
         private int GetLengthIsBytes()
         {
@@ -92,12 +93,12 @@ namespace Dalretro.Audio
             {
                 ulong chunkSize = base.ReadUInt64();
 
-                this.begin = (int)base.BaseStream.Position;
+                this.begin = (int)base.BaseStream.Position + 4;
 
                 // The chunk size is stored big-endian and is swapped before use.
                 ulong arr = CafUtil.ReverseBytes(chunkSize);
 
-                return (int)arr;
+                return (int)arr - 4;
             }
 
             return -1;
@@ -189,9 +190,10 @@ namespace Dalretro.Audio
                 ReadFormat();
             WaveFormat wf = AudioCompressionManager.GetWaveFormat(this.format);
 
-            // Only 16-bit samples are byte-swapped.
-            if (bigEndian && wf.wBitsPerSample == 16)
-                CafUtil.ReverseData16(buffer);
+            // Samples wider than a byte are swapped, one sample width at a time.
+            if (bigEndian && wf.wBitsPerSample > 8)
+                for (int i = 0, width = wf.wBitsPerSample / 8; i + width <= buffer.Length; i += width)
+                    Array.Reverse(buffer, i, width);
 
             return buffer;
         }

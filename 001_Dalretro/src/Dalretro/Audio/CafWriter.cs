@@ -39,10 +39,12 @@ namespace Dalretro.Audio
             Write(contain);
 
             // The data chunk is written with size 0; markPosition records its 8-byte size field so
-            // it can be patched later.
+            // it can be patched later. The chunk opens with a 4-byte edit count of 0.
             CafUtil.WriteChunk64(this, StringTable.Text153(), 0ul);
 
             this.markPosition = (int)(base.BaseStream.Position - 8);
+            Write(0u);
+            this.WriteLength(0);
         }
 
         private static byte[] GetFormatBytes(WaveFormat wf)
@@ -84,12 +86,13 @@ namespace Dalretro.Audio
 
         /// <summary>
         /// Seeks away from the end; WriteData seeks back to the end before the next append. The
-        /// size is stored big-endian, as CAF stores it and CafReader reads it.
+        /// size counts the edit count and the data, and is stored big-endian, as CAF stores it and
+        /// CafReader reads it.
         /// </summary>
         private void WriteLength(int length)
         {
             this.Seek(this.markPosition, SeekOrigin.Begin);
-            this.Write(CafUtil.ReverseBytes((ulong)length));
+            this.Write(CafUtil.ReverseBytes((ulong)length + 4));
         }
 
         public override long WriteData(byte[] buffer, long position)

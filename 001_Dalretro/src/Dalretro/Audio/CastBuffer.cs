@@ -25,14 +25,14 @@ namespace Dalretro.Audio
 			return shortArray;
 		}
 		/// <summary>
-		/// Returns the same array seen as shorts, with no copy, so writes through either view
-		/// change the other.
+		/// Returns the samples of the array held as the byte buffer. A short[] view of the byte
+		/// array itself would keep the byte count as its length, so they are copied.
 		/// </summary>
 		public static short[] ByteToShortArray2(byte[] buffer)
 		{
 			CastBuffer cb = new CastBuffer();
 			cb.byteBuffer = buffer;
-			return cb.shortBuffer;
+			return ByteToShortArray(cb.byteBuffer);
 		}
 	}
 }

@@ -137,12 +137,13 @@ namespace Dalretro.Audio
                     0);
 
                 // A nonzero HRESULT, such as E_NotAccepting, means the DMO did not take the block.
-                // The block is counted and logged, and no output is pulled for it.
+                // The block is counted and logged, the output the DMO holds is pulled below, and
+                // the block is offered again on the next pass.
                 if (pa1 != 0)
                 {
                     readFrames++;
                     ww1.WriteData(inData);
-                    continue;
+                    bytePos -= bytes;
                 }
 
                 int out1Status;

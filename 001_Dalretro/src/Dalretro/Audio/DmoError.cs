@@ -10,8 +10,7 @@ namespace Dalretro.Audio
         }
 
         /// <summary>
-        /// Covers only the DMO error codes above. Every other code returns the same fixed text, so
-        /// the result is never null.
+        /// Covers only the DMO error codes above. Every other code returns null.
         /// </summary>
         public static string GetErrorText(int hr)
         {
@@ -43,7 +42,7 @@ namespace Dalretro.Audio
                     message = "Media-type index is out of range.";
                     break;
                 default:
-                    message = "DsError.GetErrorText(hr)";
+                    message = null;
                     break;
             }
 
@@ -51,8 +50,9 @@ namespace Dalretro.Audio
         }
 
         /// <summary>
-        /// Positive codes count as success and nothing is thrown. Because GetErrorText never
-        /// returns null, every negative code ends up as a COMException carrying that text.
+        /// Positive codes count as success and nothing is thrown. A DMO code ends up as a
+        /// COMException carrying its text; any other negative code goes to the system's own
+        /// exception for it.
         /// </summary>
         public static void ThrowExceptionForHR(int hr)
         {

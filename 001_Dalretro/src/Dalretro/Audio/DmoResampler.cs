@@ -87,8 +87,11 @@ namespace Dalretro.Audio
                 byte[] inData = wr.ReadDataInBytes(bytePos, bytes);
                 bytePos += bytes;
 
-                if (inData.Length == 0)
-                    break;
+                // At the end of input a discontinuity makes the resampler give out the samples it
+                // still holds for lookahead; they are drained below before the loop ends.
+                bool end = inData.Length == 0;
+                if (end)
+                    mo.Discontinuity(0);
 
                 WinApi.DMOInputStatusFlags statusFlags;
                 mo.GetInputStatus(0, out statusFlags);
@@ -96,7 +99,7 @@ namespace Dalretro.Audio
                 MediaBuffer bufferIn = new MediaBuffer(inData.Length * 20);
                 bufferIn.LoadData(inData, inData.Length);
 
-                int pa1 = mo.ProcessInput(
+                int pa1 = end ? 0 : mo.ProcessInput(
                     0,
                     bufferIn,
                     WinApi.DMOInputDataBuffer.None,
@@ -104,28 +107,36 @@ namespace Dalretro.Audio
                     0);
 
 
-                // Output is pulled only when input was accepted. Blocks that were rejected are
-                // dropped, and nothing is flushed after the last block.
-                if (pa1 == 0)
+                // Output is pulled after every pass until the DMO has no more. A rejected block
+                // is offered again on the next pass, once the output it waits on is pulled.
+                if (pa1 != 0)
+                    bytePos -= bytes;
+
                 {
                     int out1Status;
-                    WinApi.DMOOutputDataBuffer od = new WinApi.DMOOutputDataBuffer();
-                    od.dwStatus = WinApi.DMOOutputDataBufferFlags.None;//=0
-                    MediaBuffer bufferOut = new MediaBuffer(inData.Length * 20);
-                    od.pBuffer = bufferOut;
-                    mo.ProcessOutput(
-                    WinApi.DMOProcessOutput.None,
-                    1,
-                    new[] { od },
-                    out out1Status);
-
-                    if (bufferOut.Length > 0)
+                    WinApi.DMOOutputDataBuffer[] od = new WinApi.DMOOutputDataBuffer[1];
+                    do
                     {
-                        byte[] outData = new byte[bufferOut.Length];
-                        bufferOut.RetrieveData(outData, 0);
-                        ww.WriteData(outData);
-                    }
+                        od[0].dwStatus = WinApi.DMOOutputDataBufferFlags.None;//=0
+                        MediaBuffer bufferOut = new MediaBuffer(bytes * 20);
+                        od[0].pBuffer = bufferOut;
+                        mo.ProcessOutput(
+                        WinApi.DMOProcessOutput.None,
+                        1,
+                        od,
+                        out out1Status);
+
+                        if (bufferOut.Length > 0)
+                        {
+                            byte[] outData = new byte[bufferOut.Length];
+                            bufferOut.RetrieveData(outData, 0);
+                            ww.WriteData(outData);
+                        }
+                    } while ((od[0].dwStatus & WinApi.DMOOutputDataBufferFlags.Incomplete) != 0);
                 }
+
+                if (end)
+                    break;
             }
 
             mo.FreeStreamingResources();

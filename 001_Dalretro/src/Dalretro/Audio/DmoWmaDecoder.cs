@@ -100,7 +100,8 @@ namespace Dalretro.Audio
 
         /// <summary>
         /// The input is consumed in whole WMA blocks. A block the DMO refuses is skipped and
-        /// produces no output.
+        /// produces no output. The output of each block is pulled until the DMO has no more, and
+        /// at the end of input a discontinuity drains what the decoder still holds.
         /// </summary>
         private static void Convert(IAudioReader wr, WaveWriter ww, WinApi.IMediaObject mo, int bytes)
         {
@@ -110,8 +111,9 @@ namespace Dalretro.Audio
                 byte[] inData = wr.ReadDataInBytes(bytePos, bytes);
                 bytePos += bytes;
 
-                if (inData.Length == 0)
-                    break;
+                bool end = inData.Length == 0;
+                if (end)
+                    mo.Discontinuity(0);
 
                 WinApi.DMOInputStatusFlags statusFlags;
                 mo.GetInputStatus(0, out statusFlags);
@@ -119,26 +121,32 @@ namespace Dalretro.Audio
                 MediaBuffer bufferIn = new MediaBuffer(inData.Length * 20);
                 bufferIn.LoadData(inData, inData.Length);
 
-                if (mo.ProcessInput(0, bufferIn, WinApi.DMOInputDataBuffer.None, 0, 0) == 0)
+                if (end || mo.ProcessInput(0, bufferIn, WinApi.DMOInputDataBuffer.None, 0, 0) == 0)
                 {
                     int out1Status;
-                    WinApi.DMOOutputDataBuffer od = new WinApi.DMOOutputDataBuffer();
-                    od.dwStatus = WinApi.DMOOutputDataBufferFlags.None;//=0
-                    MediaBuffer bufferOut = new MediaBuffer(inData.Length * 20);
-                    od.pBuffer = bufferOut;
-                    mo.ProcessOutput(
-                    WinApi.DMOProcessOutput.None,
-                    1,
-                    new[] { od },
-                    out out1Status);
-
-                    if (bufferOut.Length > 0)
+                    WinApi.DMOOutputDataBuffer[] od = new WinApi.DMOOutputDataBuffer[1];
+                    do
                     {
-                        byte[] outData = new byte[bufferOut.Length];
-                        bufferOut.RetrieveData(outData, 0);
-                        ww.WriteData(outData);
-                    }
+                        od[0].dwStatus = WinApi.DMOOutputDataBufferFlags.None;//=0
+                        MediaBuffer bufferOut = new MediaBuffer(bytes * 20);
+                        od[0].pBuffer = bufferOut;
+                        mo.ProcessOutput(
+                        WinApi.DMOProcessOutput.None,
+                        1,
+                        od,
+                        out out1Status);
+
+                        if (bufferOut.Length > 0)
+                        {
+                            byte[] outData = new byte[bufferOut.Length];
+                            bufferOut.RetrieveData(outData, 0);
+                            ww.WriteData(outData);
+                        }
+                    } while ((od[0].dwStatus & WinApi.DMOOutputDataBufferFlags.Incomplete) != 0);
                 }
+
+                if (end)
+                    break;
             }
             mo.FreeStreamingResources();
         }

@@ -188,10 +188,11 @@ namespace Dalretro.Audio
 				//Check result
 				if (hr != 0) 		
 				{
-					// A rejected input is counted and skipped; the count also delays the
+					// A rejected input is counted and offered again on the next pass, once the
+					// output the encoder holds is pulled below; the count also delays the
 					// end-of-input exit above.
 					noHdsError++;
-					continue;
+					bytesRead -= sizeRead;
 				}
 
 				int done = 0;

@@ -38,8 +38,7 @@ namespace Dalretro.Audio
         /// <returns>Audio buffer size in bytes</returns>
         public Int32 Milliseconds2Bytes(Int32 milliseconds)
         {
-            // The format pointer is not freed here; each call builds a fresh PCM format from the
-            // cached stream bounds.
+            // Each call builds a fresh PCM format from the cached stream bounds, and frees it.
             IntPtr format = ReadFormat();
             try
             {
@@ -47,6 +46,7 @@ namespace Dalretro.Audio
             }
             finally
             {
+                Marshal.FreeHGlobal(format);
             }
         }
 
@@ -369,8 +369,8 @@ namespace Dalretro.Audio
         }
 
         /// <summary>
-        /// The sample is completed first, and the COM objects are released only if that succeeds;
-        /// on failure they remain attached.
+        /// The sample, if one was created, is completed first, and the COM objects are released
+        /// only if that succeeds; on failure they remain attached.
         /// </summary>
         private int ReleaseSample()
         {
@@ -378,10 +378,10 @@ namespace Dalretro.Audio
             if (IsStreamAttached)
             {
                 // The flag value 4 is passed to CompleteSample with an infinite timeout.
-                i = CompleteSample(4, -1);
+                i = sample == null ? 0 : CompleteSample(4, -1);
                 if (NativeDefinitions.HResult.Succeeded(i))
                 {
-                    int sampleCount = Marshal.ReleaseComObject(sample);
+                    int sampleCount = sample == null ? 0 : Marshal.ReleaseComObject(sample);
                     int dataCount = Marshal.ReleaseComObject(audioData);
                     int streamCount = Marshal.ReleaseComObject(audioStream);
 

@@ -43,21 +43,20 @@ namespace Dalretro.Audio
                         // Закрытие файла
                         return 0;
                     }
-                // Read: lParam1 is the native buffer address and lParam2 the byte count; the full
-                // count is returned and the offset advanced even if the stream supplies fewer
-                // bytes.
+                // Read: lParam1 is the native buffer address and lParam2 the byte count; the count
+                // the stream supplied is copied, returned and added to the offset.
                 case 0:
                     {
                         // чтение данных
                         byte[] buf = new byte[lParam2];
                         this.BaseStream.Position = (long)lpMMIOInfo.lDiskOffset;
-                        this.BaseStream.Read(buf, 0, lParam2);
+                        int read = this.BaseStream.Read(buf, 0, lParam2);
 
-                        Marshal.Copy(buf, 0, new IntPtr(lParam1), lParam2);
+                        Marshal.Copy(buf, 0, new IntPtr(lParam1), read);
 
-                        lpMMIOInfo.lDiskOffset += lParam2;
+                        lpMMIOInfo.lDiskOffset += read;
 
-                        return lParam2;
+                        return read;
                     }
                 // Seek: lParam2 is the origin (0 start, 1 current, 2 end); any other origin leaves
                 // the offset unchanged.
@@ -68,9 +67,9 @@ namespace Dalretro.Audio
                         {
                             case 0: lpMMIOInfo.lDiskOffset = lParam1; break;
                             case 1: lpMMIOInfo.lDiskOffset += lParam1; break;
-                            // From the end the result is Length - 1 - lParam1, e.g. Length 100,
-                            // lParam1 0 gives 99.
-                            case 2: lpMMIOInfo.lDiskOffset = (int)(this.BaseStream.Length - 1 - lParam1); break;
+                            // From the end the result is Length + lParam1, e.g. Length 100,
+                            // lParam1 0 gives 100.
+                            case 2: lpMMIOInfo.lDiskOffset = (int)(this.BaseStream.Length + lParam1); break;
                         }
                         return lpMMIOInfo.lDiskOffset;
                     }
@@ -82,13 +81,13 @@ namespace Dalretro.Audio
             }
         }
         /// <summary>
-        /// The procedure must be removed before the stream closes so the native side stops calling
-        /// into a closed reader.
+        /// The procedure must be removed before the stream closes, by Close or Dispose alike, so the
+        /// native side stops calling into a closed reader.
         /// </summary>
-        public override void Close()
+        protected override void Dispose(bool disposing)
         {
             MmioHelper.mmioInstallIOProc(MmioHelper.mmioStringToFOURCC("MEN ", 16), null, MmioHelper.MMIO_REMOVEPROC);
-            base.Close();
+            base.Dispose(disposing);
         }
 
     }

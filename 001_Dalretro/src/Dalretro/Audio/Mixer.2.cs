@@ -207,8 +207,9 @@ namespace Dalretro.Audio
 			
 			set
 			{
-				// Every assignment creates a new change window and opens the mixer again; the
-				// handle and window from an earlier assignment are not closed here.
+				// Every assignment closes the handle and window of an earlier one, then creates a
+				// new change window and opens the mixer again.
+				CloseMixer();
 				m_nMixerNo = value;
 				m_caps = new NativeDefinitions.MixerCaps();
 				NativeDefinitions.MixerGetDevCaps((uint)m_nMixerNo, ref m_caps, NativeSizes.MixerCapsSize);
@@ -223,6 +224,24 @@ namespace Dalretro.Audio
 			}
 		}
 		
+		private void CloseMixer()
+		{
+			if (m_changeWindow == null)
+				return;
+			NativeDefinitions.MixerClose(m_nMixerId);
+			m_changeWindow.Dispose();
+			m_changeWindow = null;
+		}
+
+		/// <summary>
+		/// Closes the mixer handle and the change window.
+		/// </summary>
+		protected override void Dispose(bool disposing)
+		{
+			CloseMixer();
+			base.Dispose(disposing);
+		}
+
 		private string m_szMixerName;
 		/// <summary>
 		/// Gets the mixer name associated with this instance.

@@ -97,9 +97,7 @@ namespace Dalretro.Audio
 
 							for (int i = 0; i < mixerLine.cControls; i++)
 							{
-								// Uses ToInt32, so the pointer arithmetic assumes a 32-bit
-								// process.
-								NativeDefinitions.FileHeader mc = (NativeDefinitions.FileHeader)Marshal.PtrToStructure(new IntPtr(ptr.ToInt32() + size * i), Constants.FileHeaderType);
+								NativeDefinitions.FileHeader mc = (NativeDefinitions.FileHeader)Marshal.PtrToStructure(new IntPtr(ptr.ToInt64() + size * i), Constants.FileHeaderType);
 
 								MixerControl control = CreateControl(mc);
 

@@ -67,6 +67,7 @@ namespace Dalretro.Audio
 			NativeDefinitions.MixerDetails cd = AllocateDetails (1);
 			Marshal.WriteInt32 (cd.Details, value);
 			int res = NativeDefinitions.MixerSetControlDetails (MixerID, ref cd, 0U);
+			Marshal.FreeHGlobal (cd.Details);
 		}
 
 		/// <summary>
@@ -109,6 +110,7 @@ namespace Dalretro.Audio
 			NativeDefinitions.MixerDetails cd = AllocateDetails (1);
 			int res = NativeDefinitions.MixerGetControlDetails (MixerID, ref cd, 0U);
 			int value = System.Runtime.InteropServices.Marshal.ReadInt32 (cd.Details);
+			Marshal.FreeHGlobal (cd.Details);
 			return value;
 		}
 		internal NativeDefinitions.MixerDetails AllocateDetails (int elements) 
@@ -158,15 +160,22 @@ namespace Dalretro.Audio
 		{
 			NativeDefinitions.MixerDetails mxcd = GetSingleDetails ();
 			int res = NativeDefinitions.MixerGetControlDetails (MixerID, ref mxcd, 0U);
-			for (int i =0; i < mxcd.GetMultipleItems (); i++) 
+			try
 			{
-				int value = Marshal.ReadInt32 (mxcd.Details, i*4);
-				if (value != 0) 
+				for (int i =0; i < mxcd.GetMultipleItems (); i++) 
 				{
-					return i;
+					int value = Marshal.ReadInt32 (mxcd.Details, i*4);
+					if (value != 0) 
+					{
+						return i;
+					}
 				}
+				return -1;
 			}
-			return -1;
+			finally
+			{
+				Marshal.FreeHGlobal (mxcd.Details);
+			}
 		}
 		private NativeDefinitions.MixerDetails GetDoubleDetails () 
 		{
@@ -237,7 +246,8 @@ namespace Dalretro.Audio
 					Marshal.WriteInt32 (mxcd.Details,i*4,0);
 				}
 			}
-			int res = NativeDefinitions.MixerSetControlDetails(MixerID,ref mxcd, 0x80000000u);
+			int res = NativeDefinitions.MixerSetControlDetails(MixerID,ref mxcd, 0U);
+			Marshal.FreeHGlobal(mxcd.Details);
 		}
 
 		private NativeDefinitions.MixerDetails GetSingleDetails() 

@@ -51,8 +51,7 @@ namespace Dalretro.Audio
 				int channels	= (MixerLine.Channels == 2) ? 2 : 1;
 				
 				NativeDefinitions.MixerControlDetails ma = AllocateDetails(channels);
-				// The result code is ignored, so on failure the values read are whatever the
-				// details buffer held.
+				// A failing result ends in a MixerException rather than values the buffer held.
 				int err = NativeDefinitions.MixerGetControlDetails(MixerID, ref ma, 0u);
 				int[] result	= new int[channels];
 				
@@ -61,6 +60,8 @@ namespace Dalretro.Audio
 					//get int value
 					result[i]	= Marshal.ReadInt32(ma.ValuesPointer, i*4);
 				}
+				Marshal.FreeHGlobal(ma.ValuesPointer);
+				Mixer.CheckResult(err);
 				
 				return result;
 			}
@@ -84,6 +85,7 @@ namespace Dalretro.Audio
 					}
 				
 					int err = NativeDefinitions.MixerSetControlDetails(MixerID, ref ma, 0u);
+					Marshal.FreeHGlobal(ma.ValuesPointer);
 				}
 			}
 		}

@@ -88,7 +88,7 @@ namespace Dalretro.Audio {
             int scanned = 0;
 
             while (true) {
-                if (BaseStream.Position > 3) {
+                if (scanned > 0) {
                     BaseStream.Seek(-3, SeekOrigin.Current);
                 }
 

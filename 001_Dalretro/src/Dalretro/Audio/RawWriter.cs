@@ -58,8 +58,7 @@ namespace Dalretro.Audio
             if (bytesCount == 0)
                 return -1;
 
-            // The position is cast to int, so only offsets up to int.MaxValue can be addressed.
-            this.Seek((int)position, System.IO.SeekOrigin.Begin);
+            this.BaseStream.Seek(position, System.IO.SeekOrigin.Begin);
             //write the buffer
             this.Write(buffer);
 

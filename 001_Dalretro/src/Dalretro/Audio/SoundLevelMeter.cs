@@ -50,7 +50,8 @@ namespace Dalretro.Audio {
             Pen pen = new Pen(ForeColor, 1);
             int height = bounds.Height;
             int middle = height/2;
-            if (samples.Length == 0) {
+            // A polyline takes two points at least, so a single sample draws the centre line too.
+            if (samples.Length < 2) {
                 this.DrawCenterLine(graphics, pen, bounds.Width, middle);
             } else {
                 // With range 65536 and height 100, a sample of 16384 gives y = 50 - 25 = 25.
@@ -67,6 +68,7 @@ namespace Dalretro.Audio {
                 }
                 graphics.DrawLines(pen, points);
             }
+            pen.Dispose();
         }
 
         private void DrawCenterLine(Graphics graphics, Pen pen, int width, int middle) {

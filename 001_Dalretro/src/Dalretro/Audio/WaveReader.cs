@@ -201,6 +201,8 @@ namespace Dalretro.Audio
 			WaveFormat info = AudioCompressionManager.GetWaveFormat (format);
 
 			int length = GetLengthInBytes ();
+			if (length == -1)
+				return -1;
 			long value = (length * 1000L) / (long) info.nAvgBytesPerSec;
 			return (int) value; // returns pos in milliseconds
 		}

@@ -164,7 +164,8 @@ namespace Dalretro.Audio
 
 		private long Insert (byte [] buffer, long position) 
 		{
-			const int WAVE_HEADER	= 48;
+			// The data starts after the RIFF, fmt and data chunk headers and the format block.
+			int WAVE_HEADER	= formatHeader.Length + 28;
 			
 			int count = buffer.Length;			
 			if (count == 0)
@@ -186,7 +187,8 @@ namespace Dalretro.Audio
 
 		private long Overwrite (byte [] buffer, long position) 
 		{
-			const int WAVE_HEADER	= 48;
+			// The data starts after the RIFF, fmt and data chunk headers and the format block.
+			int WAVE_HEADER	= formatHeader.Length + 28;
 
 			int count = buffer.Length;
 			if (count == 0)
