@@ -122,7 +122,7 @@ namespace Dalretro.Windows.Forms.Controls
 		}
 
 		/// <summary>
-		/// With dragging off, a WParam equal to HTCAPTION is rewritten to HTCLIENT, so pressing on
+		/// With dragging off, the HTCAPTION of a WM_NCLBUTTONDOWN is rewritten to HTCLIENT, so pressing on
 		/// the caption does not start a window move.
 		/// </summary>
 		protected override void WndProc(ref Message m)
@@ -131,7 +131,7 @@ namespace Dalretro.Windows.Forms.Controls
 				base.WndProc(ref m);
 			else
 			{
-				if ( ((IntPtr)m.WParam).ToInt32() == WinApi.HTCAPTION )
+				if ( m.Msg == WinApi.WM_NCLBUTTONDOWN && ((IntPtr)m.WParam).ToInt32() == WinApi.HTCAPTION )
 					m.WParam = new IntPtr(WinApi.HTCLIENT);
 
 				base.WndProc(ref m);

@@ -125,7 +125,7 @@ namespace Dalretro.Windows.Forms.Controls
 		}
 
 		/// <summary>
-		/// When dragging is off, any message whose WParam equals HTCAPTION is passed on as
+		/// When dragging is off, the HTCAPTION of a WM_NCLBUTTONDOWN is passed on as
 		/// HTCLIENT. A press on the caption is then handled like a client-area press, so the window
 		/// does not move.
 		/// </summary>
@@ -135,7 +135,7 @@ namespace Dalretro.Windows.Forms.Controls
 				base.WndProc(ref m);
 			else
 			{
-				if ( ((IntPtr)m.WParam).ToInt32() == WinApi.HTCAPTION )
+				if ( m.Msg == WinApi.WM_NCLBUTTONDOWN && ((IntPtr)m.WParam).ToInt32() == WinApi.HTCAPTION )
 					m.WParam = new IntPtr(WinApi.HTCLIENT);
 
 				base.WndProc(ref m);

@@ -123,7 +123,7 @@ namespace Dalretro.Windows.Forms.Controls
 		}
 
 		/// <summary>
-		/// When not dragable, a WParam of HTCAPTION becomes HTCLIENT, so a caption press is treated
+		/// When not dragable, the HTCAPTION of a WM_NCLBUTTONDOWN becomes HTCLIENT, so a caption press is treated
 		/// as a client press and no move begins.
 		/// </summary>
 		protected override void WndProc(ref Message m)
@@ -132,7 +132,7 @@ namespace Dalretro.Windows.Forms.Controls
 				base.WndProc(ref m);
 			else
 			{
-				if ( ((IntPtr)m.WParam).ToInt32() == WinApi.HTCAPTION )
+				if ( m.Msg == WinApi.WM_NCLBUTTONDOWN && ((IntPtr)m.WParam).ToInt32() == WinApi.HTCAPTION )
 					m.WParam = new IntPtr(WinApi.HTCLIENT);
 
 				base.WndProc(ref m);

@@ -122,7 +122,7 @@ namespace Dalretro.Windows.Forms.Controls
 		}
 
 		/// <summary>
-		/// With dragging off, a WParam equal to HTCAPTION is replaced with HTCLIENT, so the caption
+		/// With dragging off, the HTCAPTION of a WM_NCLBUTTONDOWN is replaced with HTCLIENT, so the caption
 		/// does not move the control.
 		/// </summary>
 		protected override void WndProc(ref Message m)
@@ -131,7 +131,7 @@ namespace Dalretro.Windows.Forms.Controls
 				base.WndProc(ref m);
 			else
 			{
-				if ( ((IntPtr)m.WParam).ToInt32() == WinApi.HTCAPTION )
+				if ( m.Msg == WinApi.WM_NCLBUTTONDOWN && ((IntPtr)m.WParam).ToInt32() == WinApi.HTCAPTION )
 					m.WParam = new IntPtr(WinApi.HTCLIENT);
 
 				base.WndProc(ref m);

@@ -126,6 +126,10 @@ namespace Dalretro.Tests
 			MethodInfo wndProc = c.GetType().GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance);
 			wndProc.Invoke(c, args);
 			Assert.Equal(new IntPtr(1), ((Message)args[0]).WParam);
+			// Another message whose WParam happens to be 2 (a character) passes unchanged.
+			args[0] = Message.Create(c.Handle, 0x0102, new IntPtr(2), IntPtr.Zero);
+			wndProc.Invoke(c, args);
+			Assert.Equal(new IntPtr(2), ((Message)args[0]).WParam);
 			c.Dragable = true;
 			args[0] = Message.Create(c.Handle, 0x00A1, new IntPtr(2), IntPtr.Zero);
 			wndProc.Invoke(c, args);
