@@ -107,8 +107,17 @@ namespace Dalretro.Script
 			// Each reader opens its own connection, so PrepareLoad opens three connections, one
 			// after another.
 			conn.Open();
-			OleDbDataReader dr = 
-				cmd.ExecuteReader(CommandBehavior.CloseConnection);
+			OleDbDataReader dr;
+			try
+			{
+				// The reader closes the connection; a command that fails closes it here.
+				dr = cmd.ExecuteReader(CommandBehavior.CloseConnection);
+			}
+			catch
+			{
+				conn.Close();
+				throw;
+			}
 			return dr;
 		}
 	}

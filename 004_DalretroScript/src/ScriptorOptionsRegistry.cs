@@ -88,11 +88,12 @@ namespace Dalretro.Script
 			if(rk != null)
 			{
 				// Value names only label the entries; the data of each value is the reference
-				// path. The key handle is not closed here.
+				// path.
 				foreach(string valueName in rk.GetValueNames())
 				{
 					references.Add(rk.GetValue(valueName).ToString());
 				}
+				rk.Close();
 			}
 			return (string[])references.ToArray(typeof(string));
 		}
@@ -115,6 +116,7 @@ namespace Dalretro.Script
 					// listed first, which sets the language, cannot be relied on.
 					sourceFiles.Add(rk.GetValue(valueName).ToString());
 				}
+				rk.Close();
 			}
 			return (string[])sourceFiles.ToArray(typeof(string));
 		}

@@ -105,8 +105,17 @@ namespace Dalretro.Script
 			// A new connection is opened for each call, three per PrepareLoad; an empty
 			// ConnectionString fails here.
 			conn.Open();
-			SqlDataReader dr = 
-				cmd.ExecuteReader(CommandBehavior.CloseConnection);
+			SqlDataReader dr;
+			try
+			{
+				// The reader closes the connection; a command that fails closes it here.
+				dr = cmd.ExecuteReader(CommandBehavior.CloseConnection);
+			}
+			catch
+			{
+				conn.Close();
+				throw;
+			}
 			return dr;
 		}
 	}
