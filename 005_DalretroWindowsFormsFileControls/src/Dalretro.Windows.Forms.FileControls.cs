@@ -736,8 +736,8 @@ namespace Dalretro.Windows.Forms.FileControls
 
 		public DragFile()
 		{
-			// The filter stays registered for the life of the application. Dispose only turns off
-			// drop acceptance on the target.
+			// The filter stays registered until Dispose, which also turns off drop acceptance on
+			// the target.
 			Application.AddMessageFilter(this);
 		}
 		protected override void Dispose(bool disposing)
@@ -748,6 +748,7 @@ namespace Dalretro.Windows.Forms.FileControls
 				if (_TargetControl != null)
 					if (_TargetControl.IsHandleCreated)
 						WinApi.DragAcceptFiles(_TargetControl.Handle, false);
+			Application.RemoveMessageFilter(this);
 			base.Dispose (disposing);
 		}
 
@@ -896,17 +897,18 @@ namespace Dalretro.Windows.Forms.FileControls
 				// whatever the system colours are.
 				if ((e.State & state) == DrawItemState.Selected) 
 				{ 
-					e.Graphics.FillRectangle(new System.Drawing.SolidBrush( System.Drawing.Color.Navy), bounds ); 
-					e.Graphics.DrawString( txt,Font, new System.Drawing.SolidBrush( System.Drawing.Color.White ),r2,sf);
+					e.Graphics.FillRectangle(System.Drawing.Brushes.Navy, bounds ); 
+					e.Graphics.DrawString( txt,Font, System.Drawing.Brushes.White,r2,sf);
 					e.Graphics.DrawImage( (Items[index] as DriveItem).Bitmap, bounds.Left+1,bounds.Top );
 					e.DrawFocusRectangle(); 
 				} 
 				else 
 				{ 
-					e.Graphics.FillRectangle(new System.Drawing.SolidBrush( System.Drawing.Color.White), bounds ); 
-					e.Graphics.DrawString( txt, Font, new System.Drawing.SolidBrush( System.Drawing.Color.Black ), r2, sf);
+					e.Graphics.FillRectangle(System.Drawing.Brushes.White, bounds ); 
+					e.Graphics.DrawString( txt, Font, System.Drawing.Brushes.Black, r2, sf);
 					e.Graphics.DrawImage( (Items[index] as DriveItem).Bitmap, bounds.Left+1,bounds.Top );
 				}				
+				sf.Dispose();
 			} 
 			base.OnDrawItem (e);
 		}

@@ -269,7 +269,9 @@ namespace Dalretro.Windows.Forms.FileControls
 			set
 			{
 				_Mask = value;
-				this.RefreshFileList();
+				// With no folder set yet there is nothing to list.
+				if (_Folder != null)
+					this.RefreshFileList();
 			}
 		}
 
@@ -321,10 +323,14 @@ namespace Dalretro.Windows.Forms.FileControls
 					SelectedItems.Clear();
 					selItem.Selected = true;
 
-					ExplorerItem ExItem = (ExplorerItem)selItem.Tag;
-					string path = ExItem.FileName;
+					// An item added through Items, not from the folder, has no file behind it.
+					ExplorerItem ExItem = selItem.Tag as ExplorerItem;
+					if (ExItem != null)
+					{
+						string path = ExItem.FileName;
 
-					WinApi.SHObjectProperties(this.Handle, 2, path, string.Empty);
+						WinApi.SHObjectProperties(this.Handle, 2, path, string.Empty);
+					}
 				}
 			}
 		}

@@ -176,7 +176,7 @@ namespace Dalretro.Windows.Forms.FileControls
 						}
 					}
 				} 
-				catch (IOException ex) 
+				catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
 				{
 					MessageBox.Show(ex.Message , "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
 				}

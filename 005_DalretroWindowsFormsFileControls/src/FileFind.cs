@@ -152,12 +152,17 @@ namespace Dalretro.Windows.Forms.FileControls
 			this._IsStopped = false; 
 
 			// Runs on the calling thread; the search is synchronous and returns only after all
-			// folders have been walked.
-			SearchPath(this._Path, _Mask);
-
-			this._IsStopped = true; 
+			// folders have been walked. A search that an error ends is stopped all the same.
+			try
+			{
+				SearchPath(this._Path, _Mask);
+			}
+			finally
+			{
+				this._IsStopped = true; 
 			
-			OnStopped(EventArgs.Empty);
+				OnStopped(EventArgs.Empty);
+			}
 		} 
 		
 		/// <summary>

@@ -122,7 +122,7 @@ namespace Dalretro.Windows.Forms.FileControls
 						base.Items.Add(drvItm);
 					}
 				} 
-				catch (IOException ex) 
+				catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
 				{
 					MessageBox.Show(ex.Message , "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
 				}

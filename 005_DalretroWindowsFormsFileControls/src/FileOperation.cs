@@ -56,7 +56,8 @@ namespace Dalretro.Windows.Forms.FileControls
 			// The shell expects a list of paths separated by null characters and ended by two
 			// nulls, e.g. {"a","b"} becomes "a\0b\0\0".
 			FileOp.pFrom = String.Join('\0'.ToString(), Source) + '\0' + '\0';
-			FileOp.pTo = String.Join('\0'.ToString(), Destination) + '\0' + '\0';
+			// A delete needs no destination, and none set is an empty list.
+			FileOp.pTo = String.Join('\0'.ToString(), Destination ?? new string[0]) + '\0' + '\0';
 			// The flags are cut to 16 bits to fit the shell structure's flags field.
 			FileOp.fFlags = (short)Flags;
 			FileOp.fAnyOperationsAborted = _AnyOperationsAborted;

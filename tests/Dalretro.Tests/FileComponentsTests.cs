@@ -66,6 +66,13 @@ namespace Dalretro.Tests
 			find.Start();
 			Assert.Equal(1, found);
 			Assert.True(stoppedInside && find.IsStopped);
+
+			// A search that an error ends is stopped all the same.
+			bool stopped = false;
+			find.Stopped += delegate { stopped = true; };
+			find.Path = P("missing");
+			Assert.Throws<DirectoryNotFoundException>(() => find.Start());
+			Assert.True(stopped && find.IsStopped);
 		}
 
 		[Fact]
@@ -79,6 +86,13 @@ namespace Dalretro.Tests
 			Assert.False(fo.AnyOperationsAborted);
 			Assert.Equal("a", File.ReadAllText(P("several", "a.txt")));
 			Assert.Equal("d", File.ReadAllText(P("several", "sub", "d.txt")));
+
+			// A delete needs no destination.
+			fo.Operation = Operation.Delete;
+			fo.Source = new[] { P("several", "a.txt") };
+			fo.Destination = null;
+			Assert.True(fo.Execute());
+			Assert.False(File.Exists(P("several", "a.txt")));
 		}
 
 		[Fact]

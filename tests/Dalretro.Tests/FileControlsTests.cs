@@ -104,6 +104,7 @@ namespace Dalretro.Tests
 		{
 			ExplorerTreeView tree = new ExplorerTreeView();
 			ExplorerListView list = new ExplorerListView();
+			list.Mask = "*.*";
 			tree.ExplorerList = list;
 			list.ExplorerTree = tree;
 			// The tree finds a folder one level below its selected node: walk it down from the root.
