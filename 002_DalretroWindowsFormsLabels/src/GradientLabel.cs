@@ -57,6 +57,7 @@ namespace Dalretro.Windows.Forms.Labels
 			// or height makes LinearGradientBrush throw.
 			LinearGradientBrush brush = new LinearGradientBrush(r, _ColorFrom, _ColorTo, _GradientMode);
 			g.DrawString(Text, Font, brush, r);
+			brush.Dispose();
 		}
 	}
 }

@@ -57,6 +57,7 @@ namespace Dalretro.Windows.Forms.Labels
 			// rectangle.
 			HatchBrush brush = new HatchBrush(_HatchStyle, _ColorFrom, _ColorTo);
 			g.DrawString(Text, Font, brush, r);
+			brush.Dispose();
 		}
 	}
 }

@@ -24,7 +24,8 @@ namespace Dalretro.Windows.Forms.Labels
 		
 		protected void DrawImage(Graphics g, Rectangle r)
 		{
-			g.DrawString(Text, Font, new TextureBrush(this.Image), r);
+			using (TextureBrush brush = new TextureBrush(this.Image))
+				g.DrawString(Text, Font, brush, r);
 		}
 	}
 }

@@ -54,6 +54,7 @@ namespace Dalretro.Windows.Forms.Labels
                                           r.Top + r.Height / 2);
 			
 			g.DrawString(Text, Font, brush, r);
+			brush.Dispose();
 		}
 		
 	}

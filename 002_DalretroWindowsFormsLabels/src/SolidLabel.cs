@@ -49,7 +49,8 @@ namespace Dalretro.Windows.Forms.Labels
 		/// <param name="r">  A Rectangle area for drawing. </param>
 		protected void DrawText(Graphics g, Color c, Rectangle r)
 		{
-			g.DrawString(this.Text, this.Font, new SolidBrush(c), r);
+			using (SolidBrush brush = new SolidBrush(c))
+				g.DrawString(this.Text, this.Font, brush, r);
 		}
 
 		/// <summary>Draw face of label</summary>
