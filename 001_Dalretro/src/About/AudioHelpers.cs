@@ -31,13 +31,21 @@ namespace About
 			MemoryStream stream = new MemoryStream ();
 			IntPtr streamFormat = transcoder.CurrentStream ().GetFormat ();
 			WaveWriter writer = new WaveWriter (stream, AudioCompressionManager.FormatBytes (streamFormat));
-			transcoder.TranscodeTo (writer);
-			transcoder.Release ();
-			WaveReader waveReader = new WaveReader (stream);
-			format = waveReader.ReadFormat ();
-			data = waveReader.ReadData ();
-			writer.Close ();
-			waveReader.Close ();
+			WaveReader waveReader = null;
+			try
+			{
+				transcoder.TranscodeTo (writer);
+				waveReader = new WaveReader (stream);
+				format = waveReader.ReadFormat ();
+				data = waveReader.ReadData ();
+			}
+			finally
+			{
+				transcoder.Release ();
+				writer.Close ();
+				if (waveReader != null)
+					waveReader.Close ();
+			}
 		}
 
 		/// <summary>
@@ -49,13 +57,21 @@ namespace About
 			MemoryStream stream = new MemoryStream ();
 			IntPtr streamFormat = adapter.CurrentStream ().GetFormat ();
 			WaveWriter writer = new WaveWriter (stream, AudioCompressionManager.FormatBytes (streamFormat));
-			adapter.TranscodeTo (writer);
-			adapter.Release ();
-			WaveReader waveReader = new WaveReader (stream);
-			format = waveReader.ReadFormat ();
-			data = waveReader.ReadData ();
-			writer.Close ();
-			waveReader.Close ();
+			WaveReader waveReader = null;
+			try
+			{
+				adapter.TranscodeTo (writer);
+				waveReader = new WaveReader (stream);
+				format = waveReader.ReadFormat ();
+				data = waveReader.ReadData ();
+			}
+			finally
+			{
+				adapter.Release ();
+				writer.Close ();
+				if (waveReader != null)
+					waveReader.Close ();
+			}
 		}
 
 		internal static List<AudioStream> EnumerateFormats (NativeDefinitions.IMediaObjectTypes mediaObject)

@@ -616,29 +616,35 @@ namespace Dalretro.Audio
             // Chunks are counted in bytes; a 10000-byte data section is read as 4000, 4000 and
             // 2000 bytes, and the next read returns 0 bytes, which ends the loop.
             Int32 chunkSize = 4000;
-            while (true)
+            try
             {
-                Byte[] data = reader.ReadDataInBytes(position, chunkSize);
-                position += chunkSize;
-                if (data.Length == 0)
-                    break;
-                MediaBuffer inputBuffer = new MediaBuffer(data.Length);
-                inputBuffer.LoadData(data, data.Length);
-                hr = types.ProcessInput(0, inputBuffer, NativeDefinitions.DmoInputFlags.None, 0L, 0L);
-                NativeDefinitions.DmoOutputDataBuffer outputBuffer = new NativeDefinitions.DmoOutputDataBuffer();
-                outputBuffer.Status = NativeDefinitions.DmoInputDataFlags.None;
-                // Each output buffer is as large as its input chunk, so each pass writes at most
-                // as many bytes as it read.
-                MediaBuffer outputData = new MediaBuffer(data.Length);
-                outputBuffer.Buffer = outputData;
-                Int32 status;
-                hr = types.ProcessOutput(0, 1, new NativeDefinitions.DmoOutputDataBuffer[] { outputBuffer }, out status);
-                Byte[] result = new Byte[outputData.Length];
-                outputData.RetrieveData(result, 0);
-                writer.WriteData(result);
+                while (true)
+                {
+                    Byte[] data = reader.ReadDataInBytes(position, chunkSize);
+                    position += chunkSize;
+                    if (data.Length == 0)
+                        break;
+                    MediaBuffer inputBuffer = new MediaBuffer(data.Length);
+                    inputBuffer.LoadData(data, data.Length);
+                    hr = types.ProcessInput(0, inputBuffer, NativeDefinitions.DmoInputFlags.None, 0L, 0L);
+                    NativeDefinitions.DmoOutputDataBuffer outputBuffer = new NativeDefinitions.DmoOutputDataBuffer();
+                    outputBuffer.Status = NativeDefinitions.DmoInputDataFlags.None;
+                    // Each output buffer is as large as its input chunk, so each pass writes at most
+                    // as many bytes as it read.
+                    MediaBuffer outputData = new MediaBuffer(data.Length);
+                    outputBuffer.Buffer = outputData;
+                    Int32 status;
+                    hr = types.ProcessOutput(0, 1, new NativeDefinitions.DmoOutputDataBuffer[] { outputBuffer }, out status);
+                    Byte[] result = new Byte[outputData.Length];
+                    outputData.RetrieveData(result, 0);
+                    writer.WriteData(result);
+                }
             }
-            reader.Close();
-            writer.Close();
+            finally
+            {
+                reader.Close();
+                writer.Close();
+            }
             Marshal.ReleaseComObject(effect);
         }
 
@@ -688,27 +694,33 @@ namespace Dalretro.Audio
             WaveWriter writer = new WaveWriter(File.Create(fileName + StringTable.Text3()), AudioCompressionManager.FormatBytes(inputType.FormatPointer));
             Int32 position = 0;
             Int32 chunkSize = 4000;
-            while (true)
+            try
             {
-                Byte[] data = reader.ReadDataInBytes(position, chunkSize);
-                position += chunkSize;
-                if (data.Length == 0)
-                    break;
-                MediaBuffer inputBuffer = new MediaBuffer(data.Length);
-                inputBuffer.LoadData(data, data.Length);
-                hr = types.ProcessInput(0, inputBuffer, NativeDefinitions.DmoInputFlags.None, 0L, 0L);
-                NativeDefinitions.DmoOutputDataBuffer outputBuffer = new NativeDefinitions.DmoOutputDataBuffer();
-                outputBuffer.Status = NativeDefinitions.DmoInputDataFlags.None;
-                MediaBuffer outputData = new MediaBuffer(data.Length);
-                outputBuffer.Buffer = outputData;
-                Int32 status;
-                hr = types.ProcessOutput(0, 1, new NativeDefinitions.DmoOutputDataBuffer[] { outputBuffer }, out status);
-                Byte[] result = new Byte[outputData.Length];
-                outputData.RetrieveData(result, 0);
-                writer.WriteData(result);
+                while (true)
+                {
+                    Byte[] data = reader.ReadDataInBytes(position, chunkSize);
+                    position += chunkSize;
+                    if (data.Length == 0)
+                        break;
+                    MediaBuffer inputBuffer = new MediaBuffer(data.Length);
+                    inputBuffer.LoadData(data, data.Length);
+                    hr = types.ProcessInput(0, inputBuffer, NativeDefinitions.DmoInputFlags.None, 0L, 0L);
+                    NativeDefinitions.DmoOutputDataBuffer outputBuffer = new NativeDefinitions.DmoOutputDataBuffer();
+                    outputBuffer.Status = NativeDefinitions.DmoInputDataFlags.None;
+                    MediaBuffer outputData = new MediaBuffer(data.Length);
+                    outputBuffer.Buffer = outputData;
+                    Int32 status;
+                    hr = types.ProcessOutput(0, 1, new NativeDefinitions.DmoOutputDataBuffer[] { outputBuffer }, out status);
+                    Byte[] result = new Byte[outputData.Length];
+                    outputData.RetrieveData(result, 0);
+                    writer.WriteData(result);
+                }
             }
-            reader.Close();
-            writer.Close();
+            finally
+            {
+                reader.Close();
+                writer.Close();
+            }
             Marshal.FreeHGlobal(formatPointer);
             Marshal.ReleaseComObject(effect);
         }
@@ -745,27 +757,33 @@ namespace Dalretro.Audio
             WaveWriter writer = new WaveWriter(File.Create(fileName + StringTable.Text3()), AudioCompressionManager.FormatBytes(inputType.FormatPointer));
             Int32 position = 0;
             Int32 chunkSize = 4000;
-            while (true)
+            try
             {
-                Byte[] data = reader.ReadDataInBytes(position, chunkSize);
-                position += chunkSize;
-                if (data.Length == 0)
-                    break;
-                MediaBuffer inputBuffer = new MediaBuffer(data.Length);
-                inputBuffer.LoadData(data, data.Length);
-                hr = types.ProcessInput(0, inputBuffer, NativeDefinitions.DmoInputFlags.None, 0L, 0L);
-                NativeDefinitions.DmoOutputDataBuffer outputBuffer = new NativeDefinitions.DmoOutputDataBuffer();
-                outputBuffer.Status = NativeDefinitions.DmoInputDataFlags.None;
-                MediaBuffer outputData = new MediaBuffer(data.Length);
-                outputBuffer.Buffer = outputData;
-                Int32 status;
-                hr = types.ProcessOutput(0, 1, new NativeDefinitions.DmoOutputDataBuffer[] { outputBuffer }, out status);
-                Byte[] result = new Byte[outputData.Length];
-                outputData.RetrieveData(result, 0);
-                writer.WriteData(result);
+                while (true)
+                {
+                    Byte[] data = reader.ReadDataInBytes(position, chunkSize);
+                    position += chunkSize;
+                    if (data.Length == 0)
+                        break;
+                    MediaBuffer inputBuffer = new MediaBuffer(data.Length);
+                    inputBuffer.LoadData(data, data.Length);
+                    hr = types.ProcessInput(0, inputBuffer, NativeDefinitions.DmoInputFlags.None, 0L, 0L);
+                    NativeDefinitions.DmoOutputDataBuffer outputBuffer = new NativeDefinitions.DmoOutputDataBuffer();
+                    outputBuffer.Status = NativeDefinitions.DmoInputDataFlags.None;
+                    MediaBuffer outputData = new MediaBuffer(data.Length);
+                    outputBuffer.Buffer = outputData;
+                    Int32 status;
+                    hr = types.ProcessOutput(0, 1, new NativeDefinitions.DmoOutputDataBuffer[] { outputBuffer }, out status);
+                    Byte[] result = new Byte[outputData.Length];
+                    outputData.RetrieveData(result, 0);
+                    writer.WriteData(result);
+                }
             }
-            reader.Close();
-            writer.Close();
+            finally
+            {
+                reader.Close();
+                writer.Close();
+            }
             Marshal.ReleaseComObject(effect);
         }
 

@@ -86,8 +86,8 @@ namespace Dalretro.Audio
 
             AudioCompressionManager.GetWaveFormat(pmtOut.pbFormat);
 
-            // Streaming resources must be allocated after both types are set. They are released
-            // only after the loop ends, so an exception inside the loop leaves them allocated.
+            // Streaming resources must be allocated after both types are set. They are released,
+            // and the files closed, when the loop ends or fails.
             mo.AllocateStreamingResources();
 
             int outputSize = 0;
@@ -105,71 +105,76 @@ namespace Dalretro.Audio
             long zeroFrames = 0;
             long readFrames = 0;
 
-            while (true)
+            try
             {
-                byte[] inData = wr.ReadDataInBytes(bytePos, bytes);
-                bytePos += bytes;
-
-                // After end of file, zero-filled blocks are fed to flush data buffered inside the
-                // DMO. The loop stops once more of these blocks have been sent than rejected
-                // blocks plus one; for example, 3 rejections allow 5 padding blocks.
-                if (inData.Length == 0)
+                while (true)
                 {
-                    if (zeroFrames > readFrames + 1)
-                        break;
-                    inData = new byte[bytes];
-                    zeroFrames++;
-                }
+                    byte[] inData = wr.ReadDataInBytes(bytePos, bytes);
+                    bytePos += bytes;
 
-                WinApi.DMOInputStatusFlags statusFlags;
-                mo.GetInputStatus(0, out statusFlags);
+                    // After end of file, zero-filled blocks are fed to flush data buffered inside the
+                    // DMO. The loop stops once more of these blocks have been sent than rejected
+                    // blocks plus one; for example, 3 rejections allow 5 padding blocks.
+                    if (inData.Length == 0)
+                    {
+                        if (zeroFrames > readFrames + 1)
+                            break;
+                        inData = new byte[bytes];
+                        zeroFrames++;
+                    }
 
-                // Both buffers are sized at 20 times the input so that an expanding conversion has
-                // room for its output; for example, a 4-byte block gets 80-byte buffers.
-                MediaBuffer bufferIn = new MediaBuffer(inData.Length * 20);
-                bufferIn.LoadData(inData, inData.Length);
+                    WinApi.DMOInputStatusFlags statusFlags;
+                    mo.GetInputStatus(0, out statusFlags);
 
-                int pa1 = mo.ProcessInput(
-                    0,
-                    bufferIn,
-                    WinApi.DMOInputDataBuffer.None,
-                    0,
-                    0);
+                    // Both buffers are sized at 20 times the input so that an expanding conversion has
+                    // room for its output; for example, a 4-byte block gets 80-byte buffers.
+                    MediaBuffer bufferIn = new MediaBuffer(inData.Length * 20);
+                    bufferIn.LoadData(inData, inData.Length);
 
-                // A nonzero HRESULT, such as E_NotAccepting, means the DMO did not take the block.
-                // The block is counted and logged, the output the DMO holds is pulled below, and
-                // the block is offered again on the next pass.
-                if (pa1 != 0)
-                {
-                    readFrames++;
-                    ww1.WriteData(inData);
-                    bytePos -= bytes;
-                }
+                    int pa1 = mo.ProcessInput(
+                        0,
+                        bufferIn,
+                        WinApi.DMOInputDataBuffer.None,
+                        0,
+                        0);
 
-                int out1Status;
-                WinApi.DMOOutputDataBuffer od = new WinApi.DMOOutputDataBuffer();
-                od.dwStatus = WinApi.DMOOutputDataBufferFlags.None;//=0
-                MediaBuffer bufferOut = new MediaBuffer(inData.Length * 20);
-                od.pBuffer = bufferOut;
-                mo.ProcessOutput(
-                WinApi.DMOProcessOutput.None,
-                1,
-                new[] { od },
-                out out1Status);
+                    // A nonzero HRESULT, such as E_NotAccepting, means the DMO did not take the block.
+                    // The block is counted and logged, the output the DMO holds is pulled below, and
+                    // the block is offered again on the next pass.
+                    if (pa1 != 0)
+                    {
+                        readFrames++;
+                        ww1.WriteData(inData);
+                        bytePos -= bytes;
+                    }
 
-                if (bufferOut.Length > 0)
-                {
-                    byte[] outData = new byte[bufferOut.Length];
-                    bufferOut.RetrieveData(outData, 0);
-                    ww.WriteData(outData);
+                    int out1Status;
+                    WinApi.DMOOutputDataBuffer od = new WinApi.DMOOutputDataBuffer();
+                    od.dwStatus = WinApi.DMOOutputDataBufferFlags.None;//=0
+                    MediaBuffer bufferOut = new MediaBuffer(inData.Length * 20);
+                    od.pBuffer = bufferOut;
+                    mo.ProcessOutput(
+                    WinApi.DMOProcessOutput.None,
+                    1,
+                    new[] { od },
+                    out out1Status);
+
+                    if (bufferOut.Length > 0)
+                    {
+                        byte[] outData = new byte[bufferOut.Length];
+                        bufferOut.RetrieveData(outData, 0);
+                        ww.WriteData(outData);
+                    }
                 }
             }
+            finally
+            {
+                mo.FreeStreamingResources();
 
-            mo.FreeStreamingResources();
-
-            wr.Close();
-            ww.Close();
-            ww1.Close();
+                wr.Close();
+                ww.Close();
+                ww1.Close();
+            }
         }
 
         /// <summary>
