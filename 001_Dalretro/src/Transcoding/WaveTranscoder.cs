@@ -171,24 +171,22 @@ namespace Transcoding
                     readOffset -= chunkSize;
                 }
 
+                NativeDefinitions.DmoOutputDataBuffer output = new NativeDefinitions.DmoOutputDataBuffer();
+                output.Status = NativeDefinitions.DmoInputDataFlags.None;
+                MediaBuffer outputBuffer = new MediaBuffer(data.Length * 20);
+                output.Buffer = outputBuffer;
+
+                NativeDefinitions.DmoOutputDataBuffer[] outputs = new NativeDefinitions.DmoOutputDataBuffer[1];
+                outputs[0] = output;
+
+                int outputStatus;
+                int produced = format.ProcessOutput(default(NativeDefinitions.DmoStreamIndex), 1, outputs, out outputStatus);
+
+                if (outputBuffer.Length > 0)
                 {
-                    NativeDefinitions.DmoOutputDataBuffer output = new NativeDefinitions.DmoOutputDataBuffer();
-                    output.Status = NativeDefinitions.DmoInputDataFlags.None;
-                    MediaBuffer outputBuffer = new MediaBuffer(data.Length * 20);
-                    output.Buffer = outputBuffer;
-
-                    NativeDefinitions.DmoOutputDataBuffer[] outputs = new NativeDefinitions.DmoOutputDataBuffer[1];
-                    outputs[0] = output;
-
-                    int outputStatus;
-                    int produced = format.ProcessOutput(default(NativeDefinitions.DmoStreamIndex), 1, outputs, out outputStatus);
-
-                    if (outputBuffer.Length > 0)
-                    {
-                        byte[] decoded = new byte[outputBuffer.Length];
-                        outputBuffer.RetrieveData(decoded, 0);
-                        writer.WriteData(decoded);
-                    }
+                    byte[] decoded = new byte[outputBuffer.Length];
+                    outputBuffer.RetrieveData(decoded, 0);
+                    writer.WriteData(decoded);
                 }
             }
 

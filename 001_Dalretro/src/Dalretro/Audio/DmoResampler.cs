@@ -112,28 +112,26 @@ namespace Dalretro.Audio
                 if (pa1 != 0)
                     bytePos -= bytes;
 
+                int out1Status;
+                WinApi.DMOOutputDataBuffer[] od = new WinApi.DMOOutputDataBuffer[1];
+                do
                 {
-                    int out1Status;
-                    WinApi.DMOOutputDataBuffer[] od = new WinApi.DMOOutputDataBuffer[1];
-                    do
-                    {
-                        od[0].dwStatus = WinApi.DMOOutputDataBufferFlags.None;//=0
-                        MediaBuffer bufferOut = new MediaBuffer(bytes * 20);
-                        od[0].pBuffer = bufferOut;
-                        mo.ProcessOutput(
-                        WinApi.DMOProcessOutput.None,
-                        1,
-                        od,
-                        out out1Status);
+                    od[0].dwStatus = WinApi.DMOOutputDataBufferFlags.None;//=0
+                    MediaBuffer bufferOut = new MediaBuffer(bytes * 20);
+                    od[0].pBuffer = bufferOut;
+                    mo.ProcessOutput(
+                    WinApi.DMOProcessOutput.None,
+                    1,
+                    od,
+                    out out1Status);
 
-                        if (bufferOut.Length > 0)
-                        {
-                            byte[] outData = new byte[bufferOut.Length];
-                            bufferOut.RetrieveData(outData, 0);
-                            ww.WriteData(outData);
-                        }
-                    } while ((od[0].dwStatus & WinApi.DMOOutputDataBufferFlags.Incomplete) != 0);
-                }
+                    if (bufferOut.Length > 0)
+                    {
+                        byte[] outData = new byte[bufferOut.Length];
+                        bufferOut.RetrieveData(outData, 0);
+                        ww.WriteData(outData);
+                    }
+                } while ((od[0].dwStatus & WinApi.DMOOutputDataBufferFlags.Incomplete) != 0);
 
                 if (end)
                     break;
