@@ -602,14 +602,13 @@ namespace Dalretro.Windows.Forms.FileControls
 				// 0x0000000D (bits 0, 2 and 3) gives "acd", because 97 is 'a'. Letters are always
 				// lower case.
 				int mask = WinApi.GetLogicalDrives(); 
-				string _Drives =""; 
-				for(int _drive=0;_drive<=31;_drive++) 
+				string drives =""; 
+				for(int bit=0;bit<=31;bit++) 
 				{ 
-					int Bit=(mask & (1<<_drive)); 
-					if(Bit==(1<<_drive)) 
-						_Drives += (char)( _drive + 97 ); 					
+					if((mask & (1<<bit))==(1<<bit)) 
+						drives += (char)( bit + 97 ); 					
 				}
-				return _Drives; 	
+				return drives; 	
 			}
 		}
 
@@ -855,8 +854,7 @@ namespace Dalretro.Windows.Forms.FileControls
 				Items.Clear();
 				WinApi.SHFileInfo info = new WinApi.SHFileInfo();
 				uint cbSfi = (uint) Marshal.SizeOf(info) ;
-				// SHGFI_ICON | SHGFI_SMALLICON | SHGFI_DISPLAYNAME
-				uint flags = 0x301;
+				uint flags = WinApi.Flags.SHGFI_ICON | WinApi.Flags.SHGFI_SMALLICON | WinApi.Flags.SHGFI_DISPLAYNAME;
 						
 				foreach( string drive in Directory.GetLogicalDrives() )
 				{					

@@ -47,13 +47,13 @@ namespace Dalretro.Windows.Forms.FileControls
 			iid = WinApi.SHGetFileInfo("C:\\", 0, ref shfi, (uint)Marshal.SizeOf(shfi), WinApi.Flags.SHGFI_SYSICONINDEX | WinApi.Flags.SHGFI_SMALLICON);
 			// The shell hands back a handle to its own system image list; giving it to the list
 			// view makes the shell icon indices in iIcon valid image indexes.
-			WinApi.SendMessage (this.Handle, WinApi.LVM_SETIMAGELIST, (uint)WinApi.LVSIL_SMALL, (uint)iid);
+			WinApi.SendMessage (this.Handle, WinApi.LVM_SETIMAGELIST, WinApi.LVSIL_SMALL, (uint)iid);
 
 			// set ImageSizeLarge
 			iid = WinApi.SHGetFileInfo("C:\\", 0, ref shfi, (uint)Marshal.SizeOf(shfi), WinApi.Flags.SHGFI_SYSICONINDEX | WinApi.Flags.SHGFI_LARGEICON);
 			// Small and large lists are set separately so both the details and the large icon
 			// views show shell icons.
-			WinApi.SendMessage (this.Handle, WinApi.LVM_SETIMAGELIST, (uint)WinApi.LVSIL_NORMAL, (uint)iid);
+			WinApi.SendMessage (this.Handle, WinApi.LVM_SETIMAGELIST, WinApi.LVSIL_NORMAL, (uint)iid);
 
 	
 			base.MouseDown += new MouseEventHandler(ExplorerListView_MouseDown);
@@ -207,7 +207,7 @@ namespace Dalretro.Windows.Forms.FileControls
 
 		protected override void OnKeyDown(KeyEventArgs e)
 		{
-			if (e.KeyValue == 13)
+			if (e.KeyCode == Keys.Enter)
 				ChangeSubDir();
 
 			base.OnKeyDown(e);
@@ -346,11 +346,11 @@ namespace Dalretro.Windows.Forms.FileControls
 
 			// set ImageSizeSmall
 			iid = WinApi.SHGetFileInfo("C:\\", 0, ref shfi, (uint)Marshal.SizeOf(shfi), WinApi.Flags.SHGFI_SYSICONINDEX | WinApi.Flags.SHGFI_SMALLICON);
-			WinApi.SendMessage (list.Handle, WinApi.LVM_SETIMAGELIST, (uint)WinApi.LVSIL_SMALL, (uint)iid);
+			WinApi.SendMessage (list.Handle, WinApi.LVM_SETIMAGELIST, WinApi.LVSIL_SMALL, (uint)iid);
 
 			// set ImageSizeLarge
 			iid = WinApi.SHGetFileInfo("C:\\", 0, ref shfi, (uint)Marshal.SizeOf(shfi), WinApi.Flags.SHGFI_SYSICONINDEX | WinApi.Flags.SHGFI_LARGEICON);
-			WinApi.SendMessage (list.Handle, WinApi.LVM_SETIMAGELIST, (uint)WinApi.LVSIL_NORMAL, (uint)iid);
+			WinApi.SendMessage (list.Handle, WinApi.LVM_SETIMAGELIST, WinApi.LVSIL_NORMAL, (uint)iid);
 		}	
 	}
 }

@@ -73,9 +73,7 @@ namespace Dalretro.Windows.Forms.FileControls
 				// writes back here.
 				if (_Folder != value) 
 				{
-					string oldDrive = Path.GetPathRoot(_Folder);
 					_Folder = value;
-					string newDrive = Path.GetPathRoot(_Folder);
 
 					// FindNode searches only one level below the selected node, or only the roots
 					// when nothing is selected.

@@ -108,8 +108,6 @@ namespace Dalretro.Windows.Forms.FileControls
 
 				try 
 				{
-					WinApi.SHFileInfo shfi = new WinApi.SHFileInfo();
-
 					string[] filesAry = Directory.GetFiles(_Folder, _Mask);
 					// Sorting by extension keeps files of the same type together.
 					Array.Sort(filesAry, new FileExtComparer());
@@ -157,7 +155,7 @@ namespace Dalretro.Windows.Forms.FileControls
 				strFormat.FormatFlags = StringFormatFlags.NoWrap ;
 				
 				// IsSelected
-				DrawItemState hilite = (DrawItemState)(e.State & DrawItemState.Selected);
+				DrawItemState hilite = e.State & DrawItemState.Selected;
 				// Assumes each item is a DriveItem, as RefreshFileList adds them.
 				Bitmap img = (base.Items[itemIndex] as DriveItem).Bitmap;
 				
