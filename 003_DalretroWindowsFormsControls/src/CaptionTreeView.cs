@@ -56,7 +56,7 @@ namespace Dalretro.Windows.Forms.Controls
 			// the 1000 count includes the terminator.
 			get
 			{
-				System.Text.StringBuilder builder = new StringBuilder(1000);
+				StringBuilder builder = new StringBuilder(1000);
 				WinApi.GetWindowText(this.Handle, builder, 1000);
 				return builder.ToString();
 			}
@@ -131,7 +131,7 @@ namespace Dalretro.Windows.Forms.Controls
 				base.WndProc(ref m);
 			else
 			{
-				if ( m.Msg == WinApi.WM_NCLBUTTONDOWN && ((IntPtr)m.WParam).ToInt32() == WinApi.HTCAPTION )
+				if ( m.Msg == WinApi.WM_NCLBUTTONDOWN && m.WParam.ToInt32() == WinApi.HTCAPTION )
 					m.WParam = new IntPtr(WinApi.HTCLIENT);
 
 				base.WndProc(ref m);

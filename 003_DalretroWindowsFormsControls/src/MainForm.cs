@@ -1,10 +1,8 @@
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;
-using Dalretro.Windows.Forms.Controls;
 
 namespace Dalretro.Windows.Forms.Controls
-
 {
 	internal partial class MainForm : System.Windows.Forms.Form
 	{
