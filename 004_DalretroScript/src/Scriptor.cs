@@ -315,8 +315,7 @@ namespace Dalretro.Script
 				o = null;
 			else
 				o = Activator.CreateInstance(t);
-			object o2 = mi.Invoke(o, args);
-			return o2;
+			return mi.Invoke(o, args);
 		}
 
 		/// <summary>
@@ -334,7 +333,7 @@ namespace Dalretro.Script
 		/// <summary>
 		/// Loads options and compiles source placed in the Source property.
 		/// Actions are depend on settings in the Options property:
-		/// ScripotOptionsBase.PrepareLoad methods is called if Options is set.
+		/// ScriptorOptionsBase.PrepareLoad is called if Options is set.
 		/// After loading SourceFiles, References, Sources properties are set.
 		/// </summary>
 		/// <returns>true, if compilation was successful; otherwise false.</returns>
@@ -411,9 +410,8 @@ namespace Dalretro.Script
 
 			// References must be set beforehand; if it is null the foreach throws. Every option
 			// class assigns an array, empty when nothing is found.
-			string[] refers = (string[])_References;
 			cp.ReferencedAssemblies.Clear();
-			foreach(string refer in refers)
+			foreach(string refer in _References)
 				cp.ReferencedAssemblies.Add(refer);
 			
 			// Precedence: inline Source lines first, joined into one unit, then the Sources
@@ -434,8 +432,7 @@ namespace Dalretro.Script
 			}
 			else
 			{
-				string[] files = (string[])_SourceFiles;
-				results = cc.CompileAssemblyFromFileBatch(cp, files);
+				results = cc.CompileAssemblyFromFileBatch(cp, _SourceFiles);
 			}
 
 			// The event is raised after every compile, even when the collection is empty, so
