@@ -6,7 +6,7 @@ using Dalretro.Audio;
 namespace Dalretro.Windows.Forms.Labels
 {
 	/// <summary>
-	/// Form, for showing some capabilities for using LabelSolid.
+	/// Form, for showing some capabilities for using SolidLabel.
 	/// </summary>
 	internal partial class Form1 : System.Windows.Forms.Form
 	{
@@ -120,7 +120,7 @@ namespace Dalretro.Windows.Forms.Labels
 		}
 	}
 
-	/// <summary>Simple wrapper for fil ComboBox</summary>
+	/// <summary>Simple wrapper for filling the ComboBox</summary>
 	internal class LabelItem
 	{
 		private object _Obj;

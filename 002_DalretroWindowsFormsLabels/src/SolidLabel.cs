@@ -7,7 +7,7 @@ namespace Dalretro.Windows.Forms.Labels
 {
 	/// <summary>
 	/// SolidLabel Class. Allow draw HighLight and Shadow. 
-    /// Also it's LikLabel and support predefined style.
+    /// Also it can act as a link label and supports predefined styles.
 	/// </summary>
     [System.Drawing.ToolboxBitmap(typeof(SolidLabel),"Bitmap.SolidLabel.bmp" ) ]
     [CLSCompliant(true)]
