@@ -1,5 +1,0 @@
-using Dalretro.Audio;
-
-namespace About
-{
-}
