@@ -32,19 +32,6 @@ namespace About
         private uint reserved;
     }
 
-    /// <summary>
-    /// Shared, Append and Exclusive are distinct bits, so they combine with bitwise OR; None is
-    /// zero and tests false against any flag.
-    /// </summary>
-    [Flags]
-    enum AccessFlags
-    {
-        None = 0,
-        Shared = 0x4,
-        Append = 0x10,
-        Exclusive = 0x20,
-    }
-
     delegate void ChangeHandler(object sender, CharInputEventArgs e);
 
     enum Priority : ushort

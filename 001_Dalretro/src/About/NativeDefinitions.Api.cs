@@ -154,13 +154,13 @@ namespace About
         public static extern int AcmStreamSize(IntPtr has, int cbInput, ref int pdwOutputBytes, int fdwSize);
 
         [DllImport(AcmDll, EntryPoint = "acmStreamPrepareHeader")]
-        public static extern int AcmStreamPrepareHeader(IntPtr has, ref ExtendedInfo pash, int fdwPrepare);
+        public static extern int AcmStreamPrepareHeader(IntPtr has, ref AcmStreamHeader pash, int fdwPrepare);
 
         [DllImport(AcmDll, EntryPoint = "acmStreamUnprepareHeader")]
-        public static extern int AcmStreamUnprepareHeader(IntPtr has, ref ExtendedInfo pash, int fdwUnprepare);
+        public static extern int AcmStreamUnprepareHeader(IntPtr has, ref AcmStreamHeader pash, int fdwUnprepare);
 
         [DllImport(AcmDll, EntryPoint = "acmStreamConvert")]
-        public static extern int AcmStreamConvert(IntPtr has, ref ExtendedInfo pash, int fdwConvert);
+        public static extern int AcmStreamConvert(IntPtr has, ref AcmStreamHeader pash, int fdwConvert);
 
         [DllImport(AcmDll, EntryPoint = "acmStreamClose")]
         public static extern int AcmStreamClose(IntPtr has, int fdwClose);

@@ -236,25 +236,28 @@ namespace About
             public ProcessCallback Callback;
         }
 
-        public struct ExtendedInfo
+        /// <summary>
+        /// ACMSTREAMHEADER.
+        /// </summary>
+        public struct AcmStreamHeader
         {
-            public Int32 Kind;
-            public Int32 Version;
-            public IntPtr Head;
-            public IntPtr Tail;
-            public Int32 Width;
-            public Int32 Height;
-            public IntPtr Start;
-            public IntPtr End;
-            public Int32 Depth;
-            public Int32 Stride;
-            public IntPtr Tag;
+            public Int32 Size;
+            public Int32 Status;
+            public IntPtr User;
+            public IntPtr Source;
+            public Int32 SourceLength;
+            public Int32 SourceLengthUsed;
+            public IntPtr SourceUser;
+            public IntPtr Destination;
+            public Int32 DestinationLength;
+            public Int32 DestinationLengthUsed;
+            public IntPtr DestinationUser;
             /// <summary>
             /// Exactly 15 elements are required: marshaling throws if the array is null or shorter,
             /// so create it with new UInt32[15] before passing the struct.
             /// </summary>
             [MarshalAs(UnmanagedType.ByValArray, SizeConst = 15)]
-            public UInt32[] Reserved;
+            public UInt32[] ReservedDriver;
         }
 
         public delegate bool EnumerateCallback(int id, IntPtr instance, int support);

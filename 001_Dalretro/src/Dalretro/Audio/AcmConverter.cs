@@ -12,9 +12,9 @@ namespace Dalretro.Audio
     [CLSCompliant (true)]
     public class AcmConverter {
 
-        private IntPtr intPtrsrcHandle = IntPtr.Zero;
-        private NativeDefinitions.ExtendedInfo srcHeader = new NativeDefinitions.ExtendedInfo ();
-        private int dstDestSize = -1;
+        private IntPtr streamHandle = IntPtr.Zero;
+        private NativeDefinitions.AcmStreamHeader streamHeader = new NativeDefinitions.AcmStreamHeader ();
+        private int sourceBufferSize = -1;
 
         /// <summary>
         /// Creates a new instance of the <c>AcmConverter</c> class with the specified source format and destination format.
@@ -26,12 +26,11 @@ namespace Dalretro.Audio
 		public AcmConverter (IntPtr oldFormat, IntPtr newFormat, bool fastConversion)
         {
             int flags = fastConversion ? 0 : 4;
-            IntPtr preferredPCMFormatForDriver = IntPtr.Zero;
-            int error = NativeDefinitions.AcmStreamOpen (ref intPtrsrcHandle, 0, oldFormat, newFormat, preferredPCMFormatForDriver, null, IntPtr.Zero, flags);
+            int error = NativeDefinitions.AcmStreamOpen (ref streamHandle, 0, oldFormat, newFormat, IntPtr.Zero, null, IntPtr.Zero, flags);
             if (error == 512) 
             {
                 AudioCompressionManager.GetConversion ();
-                NativeConstants.CheckResult (NativeDefinitions.AcmStreamOpen (ref intPtrsrcHandle, 0, oldFormat, newFormat, preferredPCMFormatForDriver, null, IntPtr.Zero, flags)
+                NativeConstants.CheckResult (NativeDefinitions.AcmStreamOpen (ref streamHandle, 0, oldFormat, newFormat, IntPtr.Zero, null, IntPtr.Zero, flags)
                     , Strings.StringTable.Text7 ()
                 );		
             } 
@@ -43,7 +42,7 @@ namespace Dalretro.Audio
         private void CreateBuffer (int srcBufferSize) 
         {
             int dstBufferSize = 0;			
-            NativeDefinitions.AcmStreamSize (intPtrsrcHandle,srcBufferSize, ref dstBufferSize,0);
+            NativeDefinitions.AcmStreamSize (streamHandle,srcBufferSize, ref dstBufferSize,0);
             IntPtr srcBuffer = Marshal.AllocHGlobal (srcBufferSize);
             BreakupAcmStreamHeader ();
             this.FillAcmStreamHeader (srcBufferSize, dstBufferSize, srcBuffer);
@@ -51,18 +50,18 @@ namespace Dalretro.Audio
 
         private void BreakupAcmStreamHeader () 
         {
-            if (srcHeader.End != IntPtr.Zero) 
+            if (streamHeader.Destination != IntPtr.Zero) 
             {
                 try 
                 {
-                    NativeConstants.CheckResult (NativeDefinitions.AcmStreamUnprepareHeader (intPtrsrcHandle, ref srcHeader, 0), Strings.StringTable.Text8 ());
+                    NativeConstants.CheckResult (NativeDefinitions.AcmStreamUnprepareHeader (streamHandle, ref streamHeader, 0), Strings.StringTable.Text8 ());
                 } 
                 catch 
                 {}
-                Marshal.FreeHGlobal (srcHeader.Tail);
-                srcHeader.Tail = IntPtr.Zero;
-                Marshal.FreeHGlobal (srcHeader.End);
-                srcHeader.End = IntPtr.Zero;
+                Marshal.FreeHGlobal (streamHeader.Source);
+                streamHeader.Source = IntPtr.Zero;
+                Marshal.FreeHGlobal (streamHeader.Destination);
+                streamHeader.Destination = IntPtr.Zero;
             }
         }
         /// <summary>
@@ -72,43 +71,37 @@ namespace Dalretro.Audio
         /// <returns>Returns the converted data.</returns>
         public byte[] Convert (byte[] data) 
         {
-            AccessFlags dir = AccessFlags.None;
-            return Convert (data, dir);
+            return Convert (data, AcmConvert.None);
         }
-        private byte[] Convert (byte[] data, AccessFlags dir) 
+        private byte[] Convert (byte[] data, AcmConvert dir) 
         {
-            if (data.Length > dstDestSize) 
+            if (data.Length > sourceBufferSize) 
             {
-                dstDestSize = (data.Length < NativeConstants.MinBufferSize) ? NativeConstants.MinBufferSize : data.Length; 
-                CreateBuffer (dstDestSize);
+                sourceBufferSize = (data.Length < NativeConstants.MinBufferSize) ? NativeConstants.MinBufferSize : data.Length; 
+                CreateBuffer (sourceBufferSize);
             }
-            try {
-                Marshal.Copy (data, 0, srcHeader.Tail, data.Length);
-                srcHeader.Width = data.Length;
-                NativeConstants.CheckResult(NativeDefinitions.AcmStreamConvert (intPtrsrcHandle, ref srcHeader, (int)dir), Strings.StringTable.Text9 ());
-                if ((srcHeader.Version & 65536) != 65536) 
-                {
-                    throw new AudioException (Strings.StringTable.Text10 ());
-                }
-                byte[] buffer = new byte[srcHeader.Stride];
-                Marshal.Copy (srcHeader.End, buffer, 0, srcHeader.Stride);				
-                return buffer;
-            } 
-            finally 
+            Marshal.Copy (data, 0, streamHeader.Source, data.Length);
+            streamHeader.SourceLength = data.Length;
+            NativeConstants.CheckResult(NativeDefinitions.AcmStreamConvert (streamHandle, ref streamHeader, (int)dir), Strings.StringTable.Text9 ());
+            if ((streamHeader.Status & 65536) != 65536) 
             {
+                throw new AudioException (Strings.StringTable.Text10 ());
             }
+            byte[] buffer = new byte[streamHeader.DestinationLengthUsed];
+            Marshal.Copy (streamHeader.Destination, buffer, 0, streamHeader.DestinationLengthUsed);				
+            return buffer;
         }
         private void FillAcmStreamHeader (int srcBufferSize, int dstBufferSize, IntPtr newSourceBuffer) 
         {
             BreakupAcmStreamHeader ();
-            srcHeader = new NativeDefinitions.ExtendedInfo ();
-            srcHeader.Kind = NativeConstants.StreamHeaderSize;
-            srcHeader.Tail = newSourceBuffer;
-            srcHeader.Width = srcBufferSize;		/* the source buffer size here	*/ 
+            streamHeader = new NativeDefinitions.AcmStreamHeader ();
+            streamHeader.Size = NativeConstants.StreamHeaderSize;
+            streamHeader.Source = newSourceBuffer;
+            streamHeader.SourceLength = srcBufferSize;		/* the source buffer size here	*/ 
             IntPtr newBufferToGetContent = Marshal.AllocHGlobal (dstBufferSize);
-            srcHeader.End = newBufferToGetContent;
-            srcHeader.Depth = dstBufferSize;			/* and the output buffer size there.	*/							
-            NativeConstants.CheckResult(NativeDefinitions.AcmStreamPrepareHeader (intPtrsrcHandle, ref srcHeader, 0), Strings.StringTable.Text11 ());
+            streamHeader.Destination = newBufferToGetContent;
+            streamHeader.DestinationLength = dstBufferSize;			/* and the output buffer size there.	*/							
+            NativeConstants.CheckResult(NativeDefinitions.AcmStreamPrepareHeader (streamHandle, ref streamHeader, 0), Strings.StringTable.Text11 ());
         }
         /// <summary>
         /// Closes the resources currently held.
@@ -116,7 +109,7 @@ namespace Dalretro.Audio
         public void Close () 
         {
             BreakupAcmStreamHeader ();
-            NativeDefinitions.AcmStreamClose (intPtrsrcHandle,0);
+            NativeDefinitions.AcmStreamClose (streamHandle,0);
         }	
     }
     #endregion // ACM Converter

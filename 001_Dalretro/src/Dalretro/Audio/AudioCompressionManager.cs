@@ -175,11 +175,6 @@ namespace Dalretro.Audio
 			return seconds * format.nAvgBytesPerSec;
 		}
 
-		public static int ConvertSeconds2Bytes(WaveFormat format, int seconds)
-		{
-			return Seconds2Bytes(format, seconds);
-		}
-
 		/// <summary>
 		/// Reads the LIST INFO chunk of a wave stream, with the chunk ids WaveWriter writes.
 		/// offset is set to where the chunk starts, or -1 when the stream has none.
@@ -218,11 +213,6 @@ namespace Dalretro.Audio
 				pos += size;
 			}
 			return info;
-		}
-
-		public static Dictionary<WaveInfo, string> Read(WaveReader reader, ref int offset)
-		{
-			return LoadInfo(reader, ref offset);
 		}
 
 		private static bool Matches(byte[] data, int offset, byte[] value)

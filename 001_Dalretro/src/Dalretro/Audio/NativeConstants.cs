@@ -30,7 +30,7 @@ namespace Dalretro.Audio
 		/// </summary>
 		internal static int MinBufferSize = 4000;
 
-		internal static int StreamHeaderSize = Marshal.SizeOf(typeof(NativeDefinitions.ExtendedInfo));
+		internal static int StreamHeaderSize = Marshal.SizeOf(typeof(NativeDefinitions.AcmStreamHeader));
 	}
 
 	/// <summary>

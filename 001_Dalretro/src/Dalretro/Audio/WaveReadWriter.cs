@@ -85,7 +85,7 @@ namespace Dalretro.Audio
         {
             // Read sets the offset of an existing INFO chunk and leaves -1 when there is none.
             Int32 sizeOfInfoData = -1;
-            AudioCompressionManager.Read(this, ref sizeOfInfoData);
+            AudioCompressionManager.LoadInfo(this, ref sizeOfInfoData);
 
             if (sizeOfInfoData > -1)
             {

@@ -276,7 +276,7 @@ namespace Dalretro.Audio
 		public override byte [] ReadData (int skipSeconds)
 		{
 			WaveFormat	info = AudioCompressionManager.GetWaveFormat (ReadFormat ());
-			int skipBytes = AudioCompressionManager.ConvertSeconds2Bytes (info, skipSeconds);
+			int skipBytes = AudioCompressionManager.Seconds2Bytes (info, skipSeconds);
 			int length = GetLengthInBytes (0);
 			int size = length - skipBytes;
 			if (length == -1 || size <= 0)
@@ -301,8 +301,8 @@ namespace Dalretro.Audio
 		{
 			IntPtr format = ReadFormat ();
 			WaveFormat	info = AudioCompressionManager.GetWaveFormat (format);
-			int skipBytes = AudioCompressionManager.ConvertSeconds2Bytes (info,skipSeconds);
-			int readBytes = readSeconds == int.MaxValue ? int.MaxValue : AudioCompressionManager.ConvertSeconds2Bytes (info, readSeconds);
+			int skipBytes = AudioCompressionManager.Seconds2Bytes (info,skipSeconds);
+			int readBytes = readSeconds == int.MaxValue ? int.MaxValue : AudioCompressionManager.Seconds2Bytes (info, readSeconds);
 			int length = GetLengthInBytes (0);
 			int size = length - skipBytes;
 			if (length == -1 || size <= 0)
