@@ -3,40 +3,43 @@ using System.Windows.Forms;
 
 namespace About
 {
-    enum SwitchState
+    enum DriveChangeKind
     {
-        Off,
-        On,
+        Arrival,
+        Removal,
     }
 
     delegate void StatusHandler(object sender, StateEventArgs e);
 
-    enum RecordKind : uint
+    enum DeviceType : uint
     {
-        Alpha,
-        Beta,
+        Oem,
+        DevNode,
 
-        Gamma,
-        Delta,
+        Volume,
+        Port,
 
-        Epsilon,
+        Network,
     }
 
-    struct RecordHeader
+    /// <summary>
+    /// DEV_BROADCAST_HDR.
+    /// </summary>
+    struct DeviceBroadcastHeader
     {
         /// <summary>
-        /// Kind is uint-backed, so the header's fields are all 32-bit.
+        /// DeviceType is uint-backed, so the header's fields are all 32-bit.
         /// </summary>
-        public uint Length;
-        public RecordKind Kind;
+        public uint Size;
+        public DeviceType DeviceType;
         private uint reserved;
     }
 
-    delegate void ChangeHandler(object sender, CharInputEventArgs e);
+    delegate void DriveChangeHandler(object sender, DriveChangeEventArgs e);
 
-    enum Priority : ushort
+    enum VolumeFlags : ushort
     {
-        Primary = 0x1,
-        Secondary = 0x2,
+        Media = 0x1,
+        Network = 0x2,
     }
 }

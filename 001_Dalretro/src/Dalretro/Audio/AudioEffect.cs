@@ -52,7 +52,7 @@ namespace Dalretro.Audio
         /// ACMEffect_WavesReverb
         /// </summary>
         internal const string WavesReverbEffectClsid = "@device:dmo:{87FC0268-9A55-4360-95AA-004A1D9DE26C}{F3602B3F-0592-48DF-A4CD-674721E7EBEB}";
-        private const Int32 DmoNoMoreItems = -2147220986;
+        private const Int32 DmoNoMoreItems = DmoResults.E_NoMoreItems;
         /// <summary>
         /// An array of DmoParam objects that define the effect parameters.
         /// </summary>

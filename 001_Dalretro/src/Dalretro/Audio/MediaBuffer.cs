@@ -54,10 +54,9 @@ namespace Dalretro.Audio
 
         int NativeDefinitions.IMediaBuffer.SetLength(int cbLength)
         {
-            // The returned code, 0x80000003 as an int, equals HResult.E_INVALIDARG in this
-            // library. The stored length stays unchanged.
+            // The stored length stays unchanged.
             if (cbLength > this.maxLength)
-                return -2147483645;
+                return HResult.E_INVALIDARG;
 
             this.length = cbLength;
             return 0;

@@ -7,7 +7,7 @@ namespace About
     /// A utility class for creating a simple hidden window
     /// useful for receiving device change messages from Windows.
     /// </summary>
-    class HotKeyWindow : NativeWindow
+    class DeviceChangeWindow : NativeWindow
     {
         private const int WS_EX_TOOLWINDOW = 0x00000080;
         private const int WS_MINIMIZE = unchecked((int)0x80000000);
@@ -39,12 +39,12 @@ namespace About
         /// <summary>
         /// A private event. Subscribers go through AddHandler and RemoveHandler.
         /// </summary>
-        private event ChangeHandler m_MessageReceived;
+        private event DriveChangeHandler m_MessageReceived;
 
         /// <summary>
         /// Publicly available constructor
         /// </summary>
-        public HotKeyWindow()
+        public DeviceChangeWindow()
         {
             // The handle is created in the constructor, so messages can arrive as soon as the
             // object exists.
@@ -63,17 +63,17 @@ namespace About
             CreateHandle(baseParams);
         }
 
-        public void AddHandler(ChangeHandler value)
+        public void AddHandler(DriveChangeHandler value)
         {
             m_MessageReceived += value;
         }
 
-        public void RemoveHandler(ChangeHandler value)
+        public void RemoveHandler(DriveChangeHandler value)
         {
             m_MessageReceived -= value;
         }
 
-        private void OnMessageReceived(CharInputEventArgs e)
+        private void OnMessageReceived(DriveChangeEventArgs e)
         {
             if (m_MessageReceived != null)
             {
@@ -85,7 +85,7 @@ namespace About
         /// Raises one event per drive letter in the mask. With no subscribers, the letters are not
         /// computed.
         /// </summary>
-        private void OnMessageReceived(HotKeyInfo info, SwitchState state)
+        private void OnMessageReceived(DeviceBroadcastVolume info, DriveChangeKind state)
         {
             if (m_MessageReceived != null)
             {
@@ -93,7 +93,7 @@ namespace About
 
                 for (int i = 0; i < letters.Length; ++i)
                 {
-                    m_MessageReceived(this, new CharInputEventArgs(letters[i], state));
+                    m_MessageReceived(this, new DriveChangeEventArgs(letters[i], state));
                 }
             }
         }
@@ -112,30 +112,28 @@ namespace About
                         {
                             // Only the header is read first. The full structure is read only when
                             // the kind matches, because that layout applies to that kind alone.
-                            var header = (RecordHeader)Marshal.PtrToStructure(m.LParam, typeof(RecordHeader));
-                            if (header.Kind == RecordKind.Gamma)
+                            var header = (DeviceBroadcastHeader)Marshal.PtrToStructure(m.LParam, typeof(DeviceBroadcastHeader));
+                            if (header.DeviceType == DeviceType.Volume)
                             {
-                                var info = (HotKeyInfo)Marshal.PtrToStructure(m.LParam, typeof(HotKeyInfo));
-                                // Only entries in the Primary state are forwarded. Others pass
+                                var info = (DeviceBroadcastVolume)Marshal.PtrToStructure(m.LParam, typeof(DeviceBroadcastVolume));
+                                // Only volumes flagged as media alone are forwarded. Others pass
                                 // through without an event.
-                                if (info.State == Priority.Primary)
+                                if (info.Flags == VolumeFlags.Media)
                                 {
-                                    // Arrival is reported as SwitchState.Off, and removal below as
-                                    // SwitchState.On. Handlers rely on this mapping.
-                                    OnMessageReceived(info, SwitchState.Off);
+                                    OnMessageReceived(info, DriveChangeKind.Arrival);
                                 }
                             }
                         }
                         break;
                     case DBT_DEVICEREMOVECOMPLETE:
                         {
-                            var header = (RecordHeader)Marshal.PtrToStructure(m.LParam, typeof(RecordHeader));
-                            if (header.Kind == RecordKind.Gamma)
+                            var header = (DeviceBroadcastHeader)Marshal.PtrToStructure(m.LParam, typeof(DeviceBroadcastHeader));
+                            if (header.DeviceType == DeviceType.Volume)
                             {
-                                var info = (HotKeyInfo)Marshal.PtrToStructure(m.LParam, typeof(HotKeyInfo));
-                                if (info.State == Priority.Primary)
+                                var info = (DeviceBroadcastVolume)Marshal.PtrToStructure(m.LParam, typeof(DeviceBroadcastVolume));
+                                if (info.Flags == VolumeFlags.Media)
                                 {
-                                    OnMessageReceived(info, SwitchState.On);
+                                    OnMessageReceived(info, DriveChangeKind.Removal);
                                 }
                             }
                         }

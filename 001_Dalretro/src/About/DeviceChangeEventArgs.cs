@@ -39,39 +39,39 @@ namespace About
         }
     }
 
-    internal class CharInputEventArgs : EventArgs
+    internal class DriveChangeEventArgs : EventArgs
     {
-        private SwitchState kind;
-        private char character;
+        private DriveChangeKind kind;
+        private char drive;
 
-        public CharInputEventArgs(char character, SwitchState kind)
+        public DriveChangeEventArgs(char drive, DriveChangeKind kind)
         {
-            this.character = character;
+            this.drive = drive;
             this.kind = kind;
         }
 
-        public char Character()
+        public char Drive()
         {
-            return character;
+            return drive;
         }
 
-        public SwitchState Kind()
+        public DriveChangeKind Kind()
         {
             return kind;
         }
     }
 
     /// <summary>
-    /// Filled by copying from a message pointer, so field order and sizes must match the native
-    /// layout. The private fields still hold their places.
+    /// DEV_BROADCAST_VOLUME. Filled by copying from a message pointer, so field order and sizes
+    /// must match the native layout. The private fields still hold their places.
     /// </summary>
-    internal struct HotKeyInfo
+    internal struct DeviceBroadcastVolume
     {
-        public uint Id;
-        public RecordKind Key;
+        public uint Size;
+        public DeviceType DeviceType;
         private uint reserved;
         private uint unitMask;
-        public Priority State;
+        public VolumeFlags Flags;
 
         /// <summary>
         /// Gets the drive letters set in the unit mask.
