@@ -80,7 +80,7 @@ namespace About
 			int result = 0;
 			for (int index = 0; result == 0; index ++)
 			{
-				NativeDefinitions.WaveFormatBuffer mediaType = new NativeDefinitions.WaveFormatBuffer ();
+				NativeDefinitions.DmoMediaType mediaType = new NativeDefinitions.DmoMediaType ();
 				result = mediaObject.GetInputType (0, index, mediaType);
 				if (result == 0)
 				{
@@ -96,7 +96,7 @@ namespace About
 			int result = 0;
 			for (int index = 0; result == 0; index ++)
 			{
-				NativeDefinitions.WaveFormatBuffer mediaType = new NativeDefinitions.WaveFormatBuffer ();
+				NativeDefinitions.DmoMediaType mediaType = new NativeDefinitions.DmoMediaType ();
 				result = mediaObject.GetOutputType (0, index, mediaType);
 				if (result == 0)
 				{

@@ -15,7 +15,7 @@ namespace About
         /// ACMFORMATTAGDETAILS.
         /// </summary>
         [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Auto)]
-        public struct ItemDetails
+        public struct AcmFormatTagDetails
         {
             public int Size;
             public int FormatTagIndex;
@@ -31,7 +31,7 @@ namespace About
         /// ACMFORMATDETAILS.
         /// </summary>
         [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Auto)]
-        public struct BufferDetails
+        public struct AcmFormatDetails
         {
             public int Size;
             public int FormatIndex;
@@ -63,7 +63,7 @@ namespace About
         /// DMO_MEDIA_TYPE.
         /// </summary>
         [StructLayout(LayoutKind.Sequential)]
-        public struct WaveFormatBuffer
+        public struct DmoMediaType
         {
             public Guid MajorType;
             public Guid SubType;
@@ -169,7 +169,7 @@ namespace About
         public static extern int AcmMetrics(IntPtr hao, int uMetric, ref int pMetric);
 
         [DllImport(AcmDll, EntryPoint = "acmFormatEnum", CharSet = CharSet.Auto)]
-        public static extern int AcmFormatEnum(IntPtr had, ref BufferDetails pafd, BufferCallback fnCallback, IntPtr dwInstance, int fdwEnum);
+        public static extern int AcmFormatEnum(IntPtr had, ref AcmFormatDetails pafd, AcmFormatEnumCallback fnCallback, IntPtr dwInstance, int fdwEnum);
 
         [DllImport(AcmDll, EntryPoint = "acmFormatSuggest")]
         public static extern int AcmFormatSuggest(IntPtr had, IntPtr pwfxSrc, IntPtr pwfxDst, int cbwfxDst, int fdwSuggest);

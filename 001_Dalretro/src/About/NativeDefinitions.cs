@@ -149,9 +149,9 @@ namespace About
         /// the last callback has fired, and keep the delegate itself referenced so the collector
         /// does not free its thunk while native code still holds it.
         /// </summary>
-        public delegate bool ItemCallbackHandle(int id, ref ItemDetails details, GCHandle instance, int support);
+        public delegate bool AcmFormatTagEnumCallbackHandle(int id, ref AcmFormatTagDetails details, GCHandle instance, int support);
 
-        public delegate bool BufferCallbackHandle(int id, ref BufferDetails details, GCHandle instance, int support);
+        public delegate bool AcmFormatEnumCallbackHandle(int id, ref AcmFormatDetails details, GCHandle instance, int support);
 
         [StructLayout(LayoutKind.Explicit)]
         public struct TimeUnion
@@ -384,7 +384,7 @@ namespace About
             /// marshaler frees it once it has copied it.
             /// </summary>
             [PreserveSig]
-            int ReadProperty([In] int count, [MarshalAs(UnmanagedType.LPStruct)] out WaveFormatBuffer format, out int fetched);
+            int ReadProperty([In] int count, [MarshalAs(UnmanagedType.LPStruct)] out DmoMediaType format, out int fetched);
             [PreserveSig]
             int ClearProperty([In] int count);
             [PreserveSig]
@@ -531,9 +531,9 @@ namespace About
             public short Channels;
         }
 
-        public delegate bool ItemCallback(int id, ref ItemDetails details, IntPtr instance, int support);
+        public delegate bool AcmFormatTagEnumCallback(int id, ref AcmFormatTagDetails details, IntPtr instance, int support);
 
-        public delegate bool BufferCallback(int id, ref BufferDetails details, IntPtr instance, int support);
+        public delegate bool AcmFormatEnumCallback(int id, ref AcmFormatDetails details, IntPtr instance, int support);
 
         public struct NamedInfo
         {
@@ -636,13 +636,13 @@ namespace About
         public interface IStructAccess
         {
             [PreserveSig]
-            int WriteConfig([In] [MarshalAs(UnmanagedType.LPStruct)] WaveFormatBuffer format);
+            int WriteConfig([In] [MarshalAs(UnmanagedType.LPStruct)] DmoMediaType format);
             [PreserveSig]
-            int ReadConfig(out WaveFormatBuffer format);
+            int ReadConfig(out DmoMediaType format);
             [PreserveSig]
             int GetDimensions(out int count, out int size);
             [PreserveSig]
-            int QueryConfig([In] int index, out WaveFormatBuffer format, [In] IntPtr config);
+            int QueryConfig([In] int index, out DmoMediaType format, [In] IntPtr config);
         }
 
         [Flags]

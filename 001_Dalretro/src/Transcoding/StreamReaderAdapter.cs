@@ -28,13 +28,13 @@ namespace Transcoding
             this.reader = source;
 
             string moniker = StringTable.Text268();
-            NativeDefinitions.WaveFormatBuffer targetType;
+            NativeDefinitions.DmoMediaType targetType;
             mObject = CreateMediaObject(moniker, reader, out SampleLength, out targetType);
             MType = new AudioStream(targetType);
         }
         #endregion
 
-        static NativeDefinitions.IMediaObjectTypes CreateMediaObject(string moniker, IAudioReader source, out int sampleLength, out NativeDefinitions.WaveFormatBuffer targetType)
+        static NativeDefinitions.IMediaObjectTypes CreateMediaObject(string moniker, IAudioReader source, out int sampleLength, out NativeDefinitions.DmoMediaType targetType)
         {
             NativeDefinitions.IMediaObject mediaObject = AudioHelpers.BindFileMoniker(moniker);
             NativeDefinitions.IMediaObjectTypes dmo = mediaObject as NativeDefinitions.IMediaObjectTypes;
@@ -43,7 +43,7 @@ namespace Transcoding
 
             int hr = dmo.GetStreamCount(out iP, out oP);
 
-            NativeDefinitions.WaveFormatBuffer mt = new NativeDefinitions.WaveFormatBuffer();
+            NativeDefinitions.DmoMediaType mt = new NativeDefinitions.DmoMediaType();
             hr = dmo.GetInputType(0, 0, mt);
 
             // Set the input media type.
@@ -71,7 +71,7 @@ namespace Transcoding
 
 
             //***** target type
-            NativeDefinitions.WaveFormatBuffer t_type = new NativeDefinitions.WaveFormatBuffer();
+            NativeDefinitions.DmoMediaType t_type = new NativeDefinitions.DmoMediaType();
             hr = dmo.GetOutputType(0, 0, t_type);
             hr = dmo.SetOutputType(0, t_type, NativeDefinitions.DmoSetTypeFlags.None);
 

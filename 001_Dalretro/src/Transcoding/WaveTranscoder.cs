@@ -26,7 +26,7 @@ namespace Transcoding
 
         private static StreamFormat ReadOutputFormat(NativeDefinitions.IMediaObjectTypes format)
         {
-            NativeDefinitions.WaveFormatBuffer mediaType = new NativeDefinitions.WaveFormatBuffer();
+            NativeDefinitions.DmoMediaType mediaType = new NativeDefinitions.DmoMediaType();
             int result = format.GetOutputType(0, 0, mediaType);
 
             return new StreamFormat(mediaType);
@@ -71,7 +71,7 @@ namespace Transcoding
             int inputStreams, outputStreams;
             int hr = result.GetStreamCount(out inputStreams, out outputStreams);
 
-            NativeDefinitions.WaveFormatBuffer inputType = new NativeDefinitions.WaveFormatBuffer();
+            NativeDefinitions.DmoMediaType inputType = new NativeDefinitions.DmoMediaType();
             hr = result.GetInputType(0, 0, inputType);
 
             IntPtr format = media.ReadFormat();
@@ -91,7 +91,7 @@ namespace Transcoding
             int size, lookahead, alignment;
             hr = result.GetInputSizeInfo(0, out size, out lookahead, out alignment);
 
-            NativeDefinitions.WaveFormatBuffer outputType = new NativeDefinitions.WaveFormatBuffer();
+            NativeDefinitions.DmoMediaType outputType = new NativeDefinitions.DmoMediaType();
             hr = result.GetOutputType(0, 0, outputType);
             hr = result.SetOutputType(0, outputType, NativeDefinitions.DmoSetTypeFlags.None);
 
@@ -122,11 +122,11 @@ namespace Transcoding
         private static void Transcode(IAudioReader reader, WaveWriter writer, NativeDefinitions.IMediaObjectTypes format)
         {
             int result = 0;
-            NativeDefinitions.WaveFormatBuffer inputType = new NativeDefinitions.WaveFormatBuffer();
+            NativeDefinitions.DmoMediaType inputType = new NativeDefinitions.DmoMediaType();
             result = format.GetInputType(0, 0, inputType);
             WaveFormat inputFormat = AudioCompressionManager.GetWaveFormat(inputType.FormatPointer);
 
-            NativeDefinitions.WaveFormatBuffer outputType = new NativeDefinitions.WaveFormatBuffer();
+            NativeDefinitions.DmoMediaType outputType = new NativeDefinitions.DmoMediaType();
             result = format.GetOutputType(0, 0, outputType);
             WaveFormat outputFormat = AudioCompressionManager.GetWaveFormat(outputType.FormatPointer);
 

@@ -96,7 +96,7 @@ namespace Dalretro.Audio
 		{
 			ArrayList list = new ArrayList();
 			int size = AcmMetrics.GetMaxFormatSize();
-			NativeDefinitions.BufferDetails details = new NativeDefinitions.BufferDetails();
+			NativeDefinitions.AcmFormatDetails details = new NativeDefinitions.AcmFormatDetails();
 			details.Size = Marshal.SizeOf(details);
 			details.FormatTag = format.wFormatTag;
 			details.FormatSize = size;
@@ -105,7 +105,7 @@ namespace Dalretro.Audio
 			if (format.nChannels != 0) flags |= 0x20000;       // ACM_FORMATENUMF_NCHANNELS
 			if (format.nSamplesPerSec != 0) flags |= 0x40000;  // ACM_FORMATENUMF_NSAMPLESPERSEC
 			if (format.wBitsPerSample != 0) flags |= 0x80000;  // ACM_FORMATENUMF_WBITSPERSAMPLE
-			NativeDefinitions.BufferCallback callback = delegate (int id, ref NativeDefinitions.BufferDetails found, IntPtr instance, int support)
+			NativeDefinitions.AcmFormatEnumCallback callback = delegate (int id, ref NativeDefinitions.AcmFormatDetails found, IntPtr instance, int support)
 			{
 				byte[] bytes = new byte[found.FormatSize];
 				Marshal.Copy(found.Format, bytes, 0, bytes.Length);

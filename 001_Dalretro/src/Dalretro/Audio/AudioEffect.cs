@@ -367,7 +367,7 @@ namespace Dalretro.Audio
         private void ApplyOutputType()
         {
             NativeDefinitions.IMediaObjectTypes x = mediaObject as NativeDefinitions.IMediaObjectTypes;
-            NativeDefinitions.WaveFormatBuffer format = new NativeDefinitions.WaveFormatBuffer();
+            NativeDefinitions.DmoMediaType format = new NativeDefinitions.DmoMediaType();
             int hr;
             hr = x.GetOutputType(0, 0, format);
             WaveFormat decodingWaveFormat = AudioCompressionManager.GetWaveFormat(format.FormatPointer);
@@ -380,7 +380,7 @@ namespace Dalretro.Audio
         private void ApplyInputType()
         {
             NativeDefinitions.IMediaObjectTypes x = mediaObject as NativeDefinitions.IMediaObjectTypes;
-            NativeDefinitions.WaveFormatBuffer format = new NativeDefinitions.WaveFormatBuffer();
+            NativeDefinitions.DmoMediaType format = new NativeDefinitions.DmoMediaType();
             int hr;
             hr = x.GetInputType(0, 0, format);
             hr = x.SetInputType(0, format, NativeDefinitions.DmoSetTypeFlags.None);
@@ -399,7 +399,7 @@ namespace Dalretro.Audio
         private void EnumerateOutputTypes()
         {
             NativeDefinitions.IMediaObjectTypes x = mediaObject as NativeDefinitions.IMediaObjectTypes;
-            NativeDefinitions.WaveFormatBuffer format = new NativeDefinitions.WaveFormatBuffer();
+            NativeDefinitions.DmoMediaType format = new NativeDefinitions.DmoMediaType();
             int hr = 0; int c = 0;
             while (hr == 0)
             {
@@ -417,7 +417,7 @@ namespace Dalretro.Audio
         private void EnumerateInputTypes()
         {
             NativeDefinitions.IMediaObjectTypes x = mediaObject as NativeDefinitions.IMediaObjectTypes;
-            NativeDefinitions.WaveFormatBuffer format = new NativeDefinitions.WaveFormatBuffer();
+            NativeDefinitions.DmoMediaType format = new NativeDefinitions.DmoMediaType();
             int hr = 0; int c = 0;
             while (hr == 0)
             {
@@ -555,13 +555,13 @@ namespace Dalretro.Audio
             NativeDefinitions.IMediaObjectTypes types = effect as NativeDefinitions.IMediaObjectTypes;
             Int32 inputStreams, outputStreams;
             Int32 hr = types.GetStreamCount(out inputStreams, out outputStreams);
-            NativeDefinitions.WaveFormatBuffer outputType = new NativeDefinitions.WaveFormatBuffer();
+            NativeDefinitions.DmoMediaType outputType = new NativeDefinitions.DmoMediaType();
             hr = types.GetOutputType(0, 0, outputType);
             NativeDefinitions.DmoMediaType currentType;
             hr = types.GetOutputCurrentType(0, out currentType);
             hr = types.SetOutputType(0, outputType, NativeDefinitions.DmoSetTypeFlags.None);
             WaveFormat outputWaveFormat = AudioCompressionManager.GetWaveFormat(outputType.FormatPointer);
-            NativeDefinitions.WaveFormatBuffer inputType = new NativeDefinitions.WaveFormatBuffer();
+            NativeDefinitions.DmoMediaType inputType = new NativeDefinitions.DmoMediaType();
             hr = types.GetInputType(0, 0, inputType);
             hr = types.SetInputType(0, inputType, NativeDefinitions.DmoSetTypeFlags.None);
             WaveFormat inputWaveFormat = AudioCompressionManager.GetWaveFormat(inputType.FormatPointer);
@@ -595,13 +595,13 @@ namespace Dalretro.Audio
             NativeDefinitions.IMediaObjectTypes types = effect as NativeDefinitions.IMediaObjectTypes;
             Int32 inputStreams, outputStreams;
             Int32 hr = types.GetStreamCount(out inputStreams, out outputStreams);
-            NativeDefinitions.WaveFormatBuffer outputType = new NativeDefinitions.WaveFormatBuffer();
+            NativeDefinitions.DmoMediaType outputType = new NativeDefinitions.DmoMediaType();
             hr = types.GetOutputType(0, 0, outputType);
             NativeDefinitions.DmoMediaType currentType;
             hr = types.GetOutputCurrentType(0, out currentType);
             hr = types.SetOutputType(0, outputType, NativeDefinitions.DmoSetTypeFlags.None);
             WaveFormat outputWaveFormat = AudioCompressionManager.GetWaveFormat(outputType.FormatPointer);
-            NativeDefinitions.WaveFormatBuffer inputType = new NativeDefinitions.WaveFormatBuffer();
+            NativeDefinitions.DmoMediaType inputType = new NativeDefinitions.DmoMediaType();
             hr = types.GetInputType(0, 0, inputType);
             hr = types.SetInputType(0, inputType, NativeDefinitions.DmoSetTypeFlags.None);
             WaveFormat inputWaveFormat = AudioCompressionManager.GetWaveFormat(inputType.FormatPointer);
@@ -658,7 +658,7 @@ namespace Dalretro.Audio
             NativeDefinitions.IMediaObjectTypes types = effect as NativeDefinitions.IMediaObjectTypes;
             Int32 inputStreams, outputStreams;
             Int32 hr = types.GetStreamCount(out inputStreams, out outputStreams);
-            NativeDefinitions.WaveFormatBuffer outputType = new NativeDefinitions.WaveFormatBuffer();
+            NativeDefinitions.DmoMediaType outputType = new NativeDefinitions.DmoMediaType();
             hr = types.GetOutputType(0, 0, outputType);
             NativeDefinitions.DmoMediaType currentType;
             hr = types.GetOutputCurrentType(0, out currentType);
@@ -683,7 +683,7 @@ namespace Dalretro.Audio
             outputType.FormatPointer = formatPointer;
             hr = types.SetOutputType(0, outputType, NativeDefinitions.DmoSetTypeFlags.None);
             WaveFormat outputWaveFormat = AudioCompressionManager.GetWaveFormat(outputType.FormatPointer);
-            NativeDefinitions.WaveFormatBuffer inputType = new NativeDefinitions.WaveFormatBuffer();
+            NativeDefinitions.DmoMediaType inputType = new NativeDefinitions.DmoMediaType();
             hr = types.GetInputType(0, 0, inputType);
             hr = types.SetInputType(0, inputType, NativeDefinitions.DmoSetTypeFlags.None);
             WaveFormat inputWaveFormat = AudioCompressionManager.GetWaveFormat(inputType.FormatPointer);
@@ -740,13 +740,13 @@ namespace Dalretro.Audio
             NativeDefinitions.IMediaObjectTypes types = effect as NativeDefinitions.IMediaObjectTypes;
             Int32 inputStreams, outputStreams;
             Int32 hr = types.GetStreamCount(out inputStreams, out outputStreams);
-            NativeDefinitions.WaveFormatBuffer outputType = new NativeDefinitions.WaveFormatBuffer();
+            NativeDefinitions.DmoMediaType outputType = new NativeDefinitions.DmoMediaType();
             hr = types.GetOutputType(0, 0, outputType);
             NativeDefinitions.DmoMediaType currentType;
             hr = types.GetOutputCurrentType(0, out currentType);
             hr = types.SetOutputType(0, outputType, NativeDefinitions.DmoSetTypeFlags.None);
             WaveFormat outputWaveFormat = AudioCompressionManager.GetWaveFormat(outputType.FormatPointer);
-            NativeDefinitions.WaveFormatBuffer inputType = new NativeDefinitions.WaveFormatBuffer();
+            NativeDefinitions.DmoMediaType inputType = new NativeDefinitions.DmoMediaType();
             hr = types.GetInputType(0, 0, inputType);
             hr = types.SetInputType(0, inputType, NativeDefinitions.DmoSetTypeFlags.None);
             WaveFormat inputWaveFormat = AudioCompressionManager.GetWaveFormat(inputType.FormatPointer);
