@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Runtime.InteropServices;
+using Dalretro.Audio;
 using Strings;
 
 namespace About
@@ -18,49 +19,46 @@ namespace About
         {
             // The delegate is held in a field so it stays alive for as long as it is installed.
             ioProc = new MultimediaIo.IoProcedure(IoProc);
-            MultimediaIo.InstallIOProc(MultimediaIo.StringToFourCC(StringTable.Text29(), 0x10), ioProc, 0x10000);
+            MultimediaIo.InstallIOProc(MultimediaIo.StringToFourCC(StringTable.Text29(), MmioHelper.MMIO_TOUPPER), ioProc, MmioHelper.MMIO_INSTALLPROC);
         }
 
-        private Int32 IoProc(ref MultimediaIo.IoInfo o, Int32 p, Int32 q, Int32 r)
+        private Int32 IoProc(ref MultimediaIo.IoInfo mmioInfo, Int32 message, Int32 param1, Int32 param2)
         {
-            Int32 ah = Marshal.SizeOf(o);
-
-            switch (p)
+            switch (message)
             {
-                case 3:
-                    o.DiskOffset = 0;
+                case MmioHelper.MMIOM_OPEN:
+                    mmioInfo.DiskOffset = 0;
                     return 0;
 
-                case 4:
+                case MmioHelper.MMIOM_CLOSE:
                     return 0;
 
-                case 0:
-                    byte[] buffer = new byte[r];
-                    this.BaseStream.Position = o.DiskOffset;
-                    int read = this.BaseStream.Read(buffer, 0, r);
+                case MmioHelper.MMIOM_READ:
+                    byte[] buffer = new byte[param2];
+                    this.BaseStream.Position = mmioInfo.DiskOffset;
+                    int read = this.BaseStream.Read(buffer, 0, param2);
 
-                    Marshal.Copy(buffer, 0, new IntPtr(q), read);
+                    Marshal.Copy(buffer, 0, new IntPtr(param1), read);
 
-                    o.DiskOffset = o.DiskOffset + read;
+                    mmioInfo.DiskOffset = mmioInfo.DiskOffset + read;
                     return read;
 
-                case 2:
-                    p = r;
-                    switch (p)
+                case MmioHelper.MMIOM_SEEK:
+                    switch (param2)
                     {
-                        case 0:
-                            o.DiskOffset = q;
+                        case MmioHelper.SEEK_SET:
+                            mmioInfo.DiskOffset = param1;
                             break;
 
-                        case 1:
-                            o.DiskOffset = o.DiskOffset + q;
+                        case MmioHelper.SEEK_CUR:
+                            mmioInfo.DiskOffset = mmioInfo.DiskOffset + param1;
                             break;
 
-                        case 2:
-                            o.DiskOffset = (Int32)this.BaseStream.Length + q;
+                        case MmioHelper.SEEK_END:
+                            mmioInfo.DiskOffset = (Int32)this.BaseStream.Length + param1;
                             break;
                     }
-                    return o.DiskOffset;
+                    return mmioInfo.DiskOffset;
             }
 
             return -1;
@@ -70,7 +68,7 @@ namespace About
         {
             // The IO procedure is removed before the stream is closed, by Close or Dispose alike, so
             // native code cannot call into a closed stream.
-            MultimediaIo.InstallIOProc(MultimediaIo.StringToFourCC(StringTable.Text29(), 0x10), null, 0x20000);
+            MultimediaIo.InstallIOProc(MultimediaIo.StringToFourCC(StringTable.Text29(), MmioHelper.MMIO_TOUPPER), null, MmioHelper.MMIO_REMOVEPROC);
             base.Dispose(disposing);
         }
     }

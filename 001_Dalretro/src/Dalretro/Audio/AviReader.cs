@@ -28,9 +28,8 @@ namespace Dalretro.Audio
             // native code still holds it.
             ioProc = new MultimediaIo.IoProcedure(IoProc);
             // Installs a custom IO procedure for this four-character code so AVIFile reads through
-            // BaseStream instead of disk. The flag 0x10000 installs and 0x20000, in Close, removes
-            // it.
-            MultimediaIo.InstallIOProc(MultimediaIo.StringToFourCC(StringTable.Text278(), 0x10), ioProc, 0x10000);
+            // BaseStream instead of disk. Close removes it.
+            MultimediaIo.InstallIOProc(MultimediaIo.StringToFourCC(StringTable.Text278(), MmioHelper.MMIO_TOUPPER), ioProc, MmioHelper.MMIO_INSTALLPROC);
             NativeDefinitions.AviFileInit();
 
             string fileName = StringTable.Text279();
@@ -43,50 +42,47 @@ namespace Dalretro.Audio
         }
 
         /// <summary>
-        /// Message handler for the IO procedure. 3 opens, 4 closes, 0 reads f bytes into address e,
-        /// and 2 seeks with f as the origin. Any other message returns -1.
+        /// Message handler for the IO procedure. A read takes param2 bytes into address param1, and
+        /// a seek takes param2 as the origin. Any other message returns -1.
         /// </summary>
-        private Int32 IoProc(ref MultimediaIo.IoInfo c, Int32 d, Int32 e, Int32 f)
+        private Int32 IoProc(ref MultimediaIo.IoInfo mmioInfo, Int32 message, Int32 param1, Int32 param2)
         {
-            Int32 ah = Marshal.SizeOf(c);
-
-            switch (d)
+            switch (message)
             {
-                case 3:
-                    c.DiskOffset = 0;
+                case MmioHelper.MMIOM_OPEN:
+                    mmioInfo.DiskOffset = 0;
                     return 0;
 
-                case 4:
+                case MmioHelper.MMIOM_CLOSE:
                     return 0;
 
-                case 0:
-                    byte[] buffer = new byte[f];
-                    this.BaseStream.Position = c.DiskOffset;
+                case MmioHelper.MMIOM_READ:
+                    byte[] buffer = new byte[param2];
+                    this.BaseStream.Position = mmioInfo.DiskOffset;
                     // A short read copies, advances by and returns only the bytes the stream gave.
-                    int read = this.BaseStream.Read(buffer, 0, f);
+                    int read = this.BaseStream.Read(buffer, 0, param2);
 
-                    Marshal.Copy(buffer, 0, new IntPtr(e), read);
+                    Marshal.Copy(buffer, 0, new IntPtr(param1), read);
 
-                    c.DiskOffset = c.DiskOffset + read;
+                    mmioInfo.DiskOffset = mmioInfo.DiskOffset + read;
                     return read;
 
-                case 2:
-                    d = f;
-                    switch (d)
+                case MmioHelper.MMIOM_SEEK:
+                    switch (param2)
                     {
-                        case 0:
-                            c.DiskOffset = e;
+                        case MmioHelper.SEEK_SET:
+                            mmioInfo.DiskOffset = param1;
                             break;
 
-                        case 1:
-                            c.DiskOffset = c.DiskOffset + e;
+                        case MmioHelper.SEEK_CUR:
+                            mmioInfo.DiskOffset = mmioInfo.DiskOffset + param1;
                             break;
 
-                        case 2:
-                            c.DiskOffset = (Int32)this.BaseStream.Length + e;
+                        case MmioHelper.SEEK_END:
+                            mmioInfo.DiskOffset = (Int32)this.BaseStream.Length + param1;
                             break;
                     }
-                    return c.DiskOffset;
+                    return mmioInfo.DiskOffset;
             }
 
             return -1;
@@ -286,7 +282,7 @@ namespace Dalretro.Audio
             // releasing them in the reverse order of the constructor.
             NativeDefinitions.AviFileRelease(this.readerHandle);
             NativeDefinitions.AviFileExit();
-            MultimediaIo.InstallIOProc(MultimediaIo.StringToFourCC(StringTable.Text278(), 0x10), null, 0x20000);
+            MultimediaIo.InstallIOProc(MultimediaIo.StringToFourCC(StringTable.Text278(), MmioHelper.MMIO_TOUPPER), null, MmioHelper.MMIO_REMOVEPROC);
             base.Close();
         }
     }

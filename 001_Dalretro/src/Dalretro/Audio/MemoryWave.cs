@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Runtime.InteropServices;
-using Dalretro.Audio;
 
 namespace Dalretro.Audio
 {
@@ -20,7 +19,7 @@ namespace Dalretro.Audio
             this.iop = new MmioHelper.MMIOProc(this.IOProc);
             // Installs the procedure globally for this four-character code, so only one reader
             // with this code should be active at a time.
-            MmioHelper.mmioInstallIOProc (MmioHelper.mmioStringToFOURCC("MEN " , 16), this.iop,MmioHelper. MMIO_INSTALLPROC);
+            MmioHelper.mmioInstallIOProc (MmioHelper.mmioStringToFOURCC("MEN " , MmioHelper.MMIO_TOUPPER), this.iop,MmioHelper. MMIO_INSTALLPROC);
         }
         /// <summary>
         /// Native callback; lDiskOffset in the passed structure is the only record of the current
@@ -28,28 +27,27 @@ namespace Dalretro.Audio
         /// </summary>
         private int IOProc(ref MmioHelper.MMIOINFO lpMMIOInfo, int uMessage, int lParam1, int lParam2)
         {
-            int num = Marshal.SizeOf((object)lpMMIOInfo);
             switch (uMessage)
             {
                 // Open: resets the position to the start of the stream.
-                case 3:
+                case MmioHelper.MMIOM_OPEN:
                     {
                         // Открытие файла
                         lpMMIOInfo.lDiskOffset = 0;
                         return 0;
                     }
-                case 4:
+                case MmioHelper.MMIOM_CLOSE:
                     {
                         // Закрытие файла
                         return 0;
                     }
                 // Read: lParam1 is the native buffer address and lParam2 the byte count; the count
                 // the stream supplied is copied, returned and added to the offset.
-                case 0:
+                case MmioHelper.MMIOM_READ:
                     {
                         // чтение данных
                         byte[] buf = new byte[lParam2];
-                        this.BaseStream.Position = (long)lpMMIOInfo.lDiskOffset;
+                        this.BaseStream.Position = lpMMIOInfo.lDiskOffset;
                         int read = this.BaseStream.Read(buf, 0, lParam2);
 
                         Marshal.Copy(buf, 0, new IntPtr(lParam1), read);
@@ -60,16 +58,16 @@ namespace Dalretro.Audio
                     }
                 // Seek: lParam2 is the origin (0 start, 1 current, 2 end); any other origin leaves
                 // the offset unchanged.
-                case 2:
+                case MmioHelper.MMIOM_SEEK:
                     {
                         // MMIOM_SEEK
-                        switch ((uint)lParam2)
+                        switch (lParam2)
                         {
-                            case 0: lpMMIOInfo.lDiskOffset = lParam1; break;
-                            case 1: lpMMIOInfo.lDiskOffset += lParam1; break;
+                            case MmioHelper.SEEK_SET: lpMMIOInfo.lDiskOffset = lParam1; break;
+                            case MmioHelper.SEEK_CUR: lpMMIOInfo.lDiskOffset += lParam1; break;
                             // From the end the result is Length + lParam1, e.g. Length 100,
                             // lParam1 0 gives 100.
-                            case 2: lpMMIOInfo.lDiskOffset = (int)(this.BaseStream.Length + lParam1); break;
+                            case MmioHelper.SEEK_END: lpMMIOInfo.lDiskOffset = (int)(this.BaseStream.Length + lParam1); break;
                         }
                         return lpMMIOInfo.lDiskOffset;
                     }
@@ -86,7 +84,7 @@ namespace Dalretro.Audio
         /// </summary>
         protected override void Dispose(bool disposing)
         {
-            MmioHelper.mmioInstallIOProc(MmioHelper.mmioStringToFOURCC("MEN ", 16), null, MmioHelper.MMIO_REMOVEPROC);
+            MmioHelper.mmioInstallIOProc(MmioHelper.mmioStringToFOURCC("MEN ", MmioHelper.MMIO_TOUPPER), null, MmioHelper.MMIO_REMOVEPROC);
             base.Dispose(disposing);
         }
 
