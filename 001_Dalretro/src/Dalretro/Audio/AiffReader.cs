@@ -114,13 +114,13 @@ namespace Dalretro.Audio
 				byte[] sampleRateBytes = base.ReadBytes(10);
 				int sampleRate = CafUtil.ExtendedToInt(sampleRateBytes);
 
-				uint TAG_ID = base.ReadUInt32();
+				uint compressionType = base.ReadUInt32();
 
 				uint pcmTag = CafUtil.FourccBytes(StringTable.Text23());
 				uint muLawTag = CafUtil.FourccBytes(StringTable.Text27());
 				uint aLawTag = CafUtil.FourccBytes(StringTable.Text25());
 
-				if (TAG_ID == pcmTag)
+				if (compressionType == pcmTag)
 				{
 					aiffWaveFormatFormat = AudioCompressionManager.GetPcmFormat(
 						(short)channels,
@@ -130,7 +130,7 @@ namespace Dalretro.Audio
 					return aiffWaveFormatFormat;
 				}
 				else
-					if (TAG_ID == muLawTag)
+					if (compressionType == muLawTag)
 					{
 						WaveFormat format = new WaveFormat();
 						format.wFormatTag = MuLawFormatTag;
@@ -143,7 +143,7 @@ namespace Dalretro.Audio
 						return aiffWaveFormatFormat;
 					}
 					else
-						if (TAG_ID == aLawTag)
+						if (compressionType == aLawTag)
 					{
 
 						WaveFormat format = new WaveFormat();
@@ -156,7 +156,7 @@ namespace Dalretro.Audio
 
 					}
 					else
-						if (TAG_ID == CafUtil.FourccBytes(StringTable.Text288()))
+						if (compressionType == CafUtil.FourccBytes(StringTable.Text288()))
 					{
 
 						WaveFormat format = new WaveFormat();
@@ -169,7 +169,7 @@ namespace Dalretro.Audio
 
 					}
 					else
-						if (TAG_ID == CafUtil.FourccBytes(StringTable.Text289()))
+						if (compressionType == CafUtil.FourccBytes(StringTable.Text289()))
 					{
 
 						WaveFormat format = new WaveFormat();
@@ -201,8 +201,6 @@ namespace Dalretro.Audio
 		/// <returns>the duration of audio source in millisecond</returns>
 		public override int GetDurationInMS()
 		{
-			int len = GetLengthInBytes();
-
 			IntPtr pFormat = ReadFormat();
 			WaveFormat format = AudioCompressionManager.GetWaveFormat(pFormat);
 
@@ -275,7 +273,7 @@ namespace Dalretro.Audio
 		{
 			if (dataBytePosition == 0)
 			{
-				int ret = this.SeekToData();
+				this.SeekToData();
 			}
 
 			// The read is clamped to what remains in the stream, and a negative request becomes an

@@ -16,8 +16,8 @@ namespace Dalretro.Audio
 	public class AiffWriter : AudioWriter
 	{
 		private IntPtr hFormat;
-		private int m_nChunkSize;
-		private static int m_nSampleCountPositon;
+		private int m_nDataSizePosition;
+		private static int m_nSampleCountPosition;
 		private int m_nSampleCount = 0;
 		/// <summary>
 		/// Initializes a new instance of the AiffWriter class.
@@ -44,9 +44,9 @@ namespace Dalretro.Audio
 			WriteCommonChunk(this, waveFormat);
 			
 			CafUtil.WriteChunk32(this, StringTable.Text283(), 0u);
-			// m_nChunkSize is the offset of the sound data chunk's size field, which is 4 bytes
+			// m_nDataSizePosition is the offset of the sound data chunk's size field, 4 bytes
 			// before the current position just after its header.
-			m_nChunkSize = (int)(BaseStream.Position - 4);
+			m_nDataSizePosition = (int)(BaseStream.Position - 4);
 			// The 8 zero bytes fill both the offset and the block size fields of the sound data
 			// chunk.
 			Write((long)0);  //Sound Offset and Block Size
@@ -58,11 +58,11 @@ namespace Dalretro.Audio
 			Seek(4, SeekOrigin.Begin);
 			// The form size counts everything after its 8-byte header: the bytes before the sound
 			// data size field, that field, the offset and block size fields and the data. With
-			// m_nChunkSize 50 and 1000 data bytes it is 50 - 8 + 4 + 8 + 1000 = 1054.
-			uint size = (uint)(m_nChunkSize + 4 + addSize);
+			// m_nDataSizePosition 50 and 1000 data bytes it is 50 - 8 + 4 + 8 + 1000 = 1054.
+			uint size = (uint)(m_nDataSizePosition + 4 + addSize);
 			Write(CafUtil.ReverseBytes(size));
 			
-			Seek(m_nSampleCountPositon, SeekOrigin.Begin);
+			Seek(m_nSampleCountPosition, SeekOrigin.Begin);
 			WaveFormat waveFormat = AudioCompressionManager.GetWaveFormat(hFormat);
 			// Frame size is bytes per sample times channels, for example 16-bit stereo gives 16 /
 			// 8 * 2 = 4 bytes, so 1000 bytes make 250 frames.
@@ -71,7 +71,7 @@ namespace Dalretro.Audio
 			Write(CafUtil.ReverseBytes(numSampleFrames));
 			
 			// The sound data chunk size counts its offset and block size fields and the data.
-			Seek(m_nChunkSize, SeekOrigin.Begin);
+			Seek(m_nDataSizePosition, SeekOrigin.Begin);
 			Write(CafUtil.ReverseBytes((uint)(8 + addSize)));
 		}
 		
@@ -90,7 +90,7 @@ namespace Dalretro.Audio
 			writer.Write(CafUtil.ReverseBytes(numChannels));
 
 			//sample position will be saved later
-			m_nSampleCountPositon = (int)writer.BaseStream.Position;
+			m_nSampleCountPosition = (int)writer.BaseStream.Position;
 			writer.Write(CafUtil.ReverseBytes(numSampleFrames));
 
 			writer.Write(CafUtil.ReverseBytes(sampleSize));

@@ -86,7 +86,7 @@ namespace Dalretro.Audio
         /// chunk, and sets begin to the first byte after that count. Returns -1 when there is no
         /// data chunk.
         /// </summary>
-        private int GetLengthIsBytes()
+        private int GetDataLength()
         {
             bool ok = this.ReadAudioChunk();
             if (ok)
@@ -96,9 +96,9 @@ namespace Dalretro.Audio
                 this.begin = (int)base.BaseStream.Position + 4;
 
                 // The chunk size is stored big-endian and is swapped before use.
-                ulong arr = CafUtil.ReverseBytes(chunkSize);
+                ulong size = CafUtil.ReverseBytes(chunkSize);
 
-                return (int)arr - 4;
+                return (int)size - 4;
             }
 
             return -1;
@@ -117,19 +117,18 @@ namespace Dalretro.Audio
         /// </summary>
         public override int GetDurationInMS()
         {
-            int unit = GetLengthInBytes();
             IntPtr format = ReadFormat();
             WaveFormat wf = AudioCompressionManager.GetWaveFormat(format);
 
-            int len = GetLengthIsBytes();
-            long msLen = ((long)len * 1000) / (long)wf.nAvgBytesPerSec;
+            int len = GetDataLength();
+            long msLen = ((long)len * 1000) / wf.nAvgBytesPerSec;
 
             return (int)msLen;
         }
 
         public override int GetLengthInBytes()
         {
-            return GetLengthIsBytes();
+            return GetDataLength();
         }
 
         public override byte[] ReadData()
@@ -170,7 +169,7 @@ namespace Dalretro.Audio
             // A begin of 0 means the data chunk has not been located yet.
             if (this.begin == 0)
             {
-                int unit = GetLengthInBytes();
+                GetLengthInBytes();
             }
 
             // The read is clamped to the bytes remaining after the skip, and never goes below

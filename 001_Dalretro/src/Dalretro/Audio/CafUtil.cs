@@ -64,7 +64,6 @@ namespace Dalretro.Audio
         {
             byte[] arr = Encoding.ASCII.GetBytes(fourcc);
             bw.Write(arr);
-            return;
         }
         /// <summary>
         /// The size follows the code in big-endian order, e.g. 8 is written as 00 00 00 08.
@@ -85,13 +84,11 @@ namespace Dalretro.Audio
         {
             uint reversed = ReverseBytes(size);
             bw.Write(reversed);
-            return;
         }
         private static void WriteDataSize(BinaryWriter bw, ulong size)
         {
             ulong reversed = ReverseBytes(size);
             bw.Write(reversed);
-            return;
         }
 
         /// <summary>
@@ -264,7 +261,6 @@ namespace Dalretro.Audio
                 data[ii1] = data[ii2];
                 data[ii2] = tmp;
             }
-            return;
         }
         /// <summary>
         /// Swaps nibbles in every byte via the byte overload.
@@ -276,8 +272,6 @@ namespace Dalretro.Audio
                 byte value = data[i];
                 data[i] = ReverseBytes(value);
             }
-
-            return;
         }
         #endregion
 
@@ -369,20 +363,20 @@ namespace Dalretro.Audio
         public static bool ReadFverChunk(BinaryReader br)
         {
             //FORM (полный размер) FVER (версия) 
-            uint len_fver;
-            uint t0;
+            uint size;
+            uint version;
             // 'FVER':
             if (false == CheckChunk(br, aiffFVER))
             {
                 return false;
             }
-            len_fver = ReadBigU32(br);
-            if (4 != len_fver)
+            size = ReadBigU32(br);
+            if (4 != size)
             {
                 return false;
             }
-            t0 = ReadBigU32(br);
-            if (0xA2805140 != t0)
+            version = ReadBigU32(br);
+            if (0xA2805140 != version)
             {
                 return false;
             }
@@ -415,13 +409,11 @@ namespace Dalretro.Audio
                 // 'FVER':
                 bw.Write(FourccBytes(aiffFVER));
 
-                uint SAFE_LEN = 4;
-                bw.Write(ReverseBytes(SAFE_LEN));
+                uint size = 4;
+                bw.Write(ReverseBytes(size));
                 
-                uint len = 0xA2805140;
-                bw.Write(ReverseBytes(len));
-            
-            return;
+                uint version = 0xA2805140;
+                bw.Write(ReverseBytes(version));
         }
 
         /// <summary>

@@ -61,11 +61,7 @@ namespace Dalretro.Audio
             nfo.mChannelsPerFrame = (uint)wf.nChannels;
             nfo.mBitsPerChannel = (uint)wf.wBitsPerSample;
 
-            CafUtil.CAFAudioFormat de = nfo.CreateReversed();
-
-            byte[] buffer = CafUtil.ToArray(de);
-
-            return buffer;
+            return CafUtil.ToArray(nfo.CreateReversed());
         }
 
         /// <summary>
