@@ -45,13 +45,7 @@ namespace Dalretro.Audio
 		public virtual int Milliseconds2Bytes (int milliseconds)
 		{
 			IntPtr format = ReadFormat ();
-			try 
-			{
-				return AudioCompressionManager.Milliseconds2Bytes (format, milliseconds);
-			}
-			finally 
-			{
-			}
+			return AudioCompressionManager.Milliseconds2Bytes (format, milliseconds);
 		}
 
 		/// <summary>

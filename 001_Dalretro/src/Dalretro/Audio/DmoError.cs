@@ -1,6 +1,5 @@
 namespace Dalretro.Audio
 {
-    using Dalretro.Audio;
     using System.Runtime.InteropServices;
 
     internal sealed class DmoError

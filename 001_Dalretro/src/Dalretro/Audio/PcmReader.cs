@@ -4,19 +4,19 @@ using System.IO;
 namespace Dalretro.Audio {
 	[CLSCompliant(true)]
 	public class PcmReader : IAudioReader {
-		private IAudioReader re;
-		private nint f1;
-		private nint f2;
-		private AcmConverter con;
-		private bool nc;
+		private IAudioReader reader;
+		private IntPtr sourceFormat;
+		private IntPtr pcmFormat;
+		private AcmConverter converter;
+		private bool isPcm;
 
 		/// <summary>
 		/// Create reader
 		/// </summary>
 		/// <param name="format">pcm audio format</param>
 		/// <param name="data">pcm audio data</param>
-		public PcmReader(nint format, byte[] data)
-			: this((IAudioReader)new RawReader(new MemoryStream(data), format)) {
+		public PcmReader(IntPtr format, byte[] data)
+			: this(new RawReader(new MemoryStream(data), format)) {
 		}
 
 		/// <summary>
@@ -24,51 +24,49 @@ namespace Dalretro.Audio {
 		/// </summary>
 		/// <param name="ir">source audio reader</param>
 		public PcmReader(IAudioReader ir) {
-			re = ir;
+			reader = ir;
 
-			f1 = re.ReadFormat();
-			WaveFormat wf = AudioCompressionManager.GetWaveFormat(f1);
-			// Format tag 1 is uncompressed PCM; such input needs no converter, so con stays null
-			// and every read passes bytes straight through.
-			nc = wf.wFormatTag == 1;
-			if(!nc) {
+			sourceFormat = reader.ReadFormat();
+			WaveFormat wf = AudioCompressionManager.GetWaveFormat(sourceFormat);
+			// Format tag 1 is uncompressed PCM; such input needs no converter, so converter stays
+			// null and every read passes bytes straight through.
+			isPcm = wf.wFormatTag == 1;
+			if(!isPcm) {
 				// Asks for a PCM format compatible with the compressed source; ReadFormat reports
 				// this one, so callers always see PCM.
-				f2 = AudioCompressionManager.GetCompatibleFormat(f1, 1);
-				con = new AcmConverter(f1, f2, false);
+				pcmFormat = AudioCompressionManager.GetCompatibleFormat(sourceFormat, 1);
+				converter = new AcmConverter(sourceFormat, pcmFormat, false);
 			} else {
-				f2 = f1;
+				pcmFormat = sourceFormat;
 			}
 		}
 
 		public void Close() {
-			if(con != null) {
-				con.Close();
+			if(converter != null) {
+				converter.Close();
 			}
-			// The converter is closed before the source; con is null for PCM input.
-			re.Close();
+			// The converter is closed before the source; converter is null for PCM input.
+			reader.Close();
 		}
 
 		public int Milliseconds2Bytes(int milliseconds) {
 			throw new Exception("The method or operation is not implemented.");
 		}
 
-		public nint ReadFormat() {
-			return f2;
+		public IntPtr ReadFormat() {
+			return pcmFormat;
 		}
 
 		public byte[] ReadData() {
-			byte[] data = re.ReadData();
+			byte[] data = reader.ReadData();
 			// Each call converts only the bytes returned by this read, and the result may differ
 			// in length from the source bytes.
-			byte[] pcm = nc ? data : con.Convert(data);
-			return pcm;
+			return isPcm ? data : converter.Convert(data);
 		}
 
 		public int GetDurationInMS() {
 			// Duration comes from the source, because conversion to PCM keeps the playing time.
-			int ms = re.GetDurationInMS();
-			return ms;
+			return reader.GetDurationInMS();
 		}
 
 		public int GetLengthInBytes() {
@@ -76,9 +74,8 @@ namespace Dalretro.Audio {
 		}
 
 		public byte[] ReadData(int skipSeconds) {
-			byte[] data = re.ReadData(skipSeconds);
-			byte[] pcm = nc ? data : con.Convert(data);
-			return pcm;
+			byte[] data = reader.ReadData(skipSeconds);
+			return isPcm ? data : converter.Convert(data);
 		}
 
 		public byte[] ReadDataInBytes(int skipBytes) {
@@ -86,9 +83,8 @@ namespace Dalretro.Audio {
 		}
 
 		public byte[] ReadData(int skipSeconds, int readSeconds) {
-			byte[] data = re.ReadData(skipSeconds, readSeconds);
-			byte[] pcm = nc ? data : con.Convert(data);
-			return pcm;
+			byte[] data = reader.ReadData(skipSeconds, readSeconds);
+			return isPcm ? data : converter.Convert(data);
 		}
 
 		public byte[] ReadDataInBytes(int skipBytes, int readBytes) {
