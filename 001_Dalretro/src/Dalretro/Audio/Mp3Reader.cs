@@ -61,7 +61,6 @@ namespace Dalretro.Audio
             IntPtr format = this.ReadFormat();
             byte[] data = this.ReadData();
 
-            WaveFormat mp3format = AudioCompressionManager.GetWaveFormat(format);
             WaveWriter writer = new WaveWriter(stream, AudioCompressionManager.FormatBytes(format));
             writer.WriteData(data);
         }
@@ -106,7 +105,7 @@ namespace Dalretro.Audio
 
             // The tag is skipped and the search starts right after it.
             this.BaseStream.Seek(0, SeekOrigin.Begin);
-            Int32 v = ReadID3v2Header(this);
+            ReadID3v2Header(this);
 
             Int32 maxFindSize = 1000;
             return FindFirstMp3SyncBytes(maxFindSize);
@@ -200,38 +199,36 @@ namespace Dalretro.Audio
         internal static bool IsFrameHeader(Byte[] buffer, Int32 offset)
         {
             // Sync is 11 set bits; bitrate index 15 is rejected.
-            Boolean ret = buffer[offset] == 0xff &&
+            return buffer[offset] == 0xff &&
                       (buffer[(1 + offset)] & 0xe0) == 0xe0 &&
                       (buffer[(2 + offset)] & 0xF0) != 0xF0;
-            return ret;
         }
 
         internal static IntPtr ReadFrameFormat(Byte[] buffer, Int32 offset)
         {
             try
             {
-                Int32 acode = (buffer[3 + offset] >> 6) & 3;
-                Int16 channels = (Int16)(acode == 3 ? 1 : 2);
+                Int32 channelMode = (buffer[3 + offset] >> 6) & 3;
+                Int16 channels = (Int16)(channelMode == 3 ? 1 : 2);
 
                 Int32 version = (buffer[1 + offset] >> 3) & 3;
                 Int32 layer = (buffer[1 + offset] >> 1) & 3;
-                Int32 bitRate = (buffer[2 + offset] >> 4) & 0xF;
+                Int32 bitRateIndex = (buffer[2 + offset] >> 4) & 0xF;
 
                 Int32 mpegV = version == 3 ? 0 : 1;
-                Int16 idx = _versionLayerBitRates[mpegV, 3 - layer, bitRate];
+                Int16 bitRate = _versionLayerBitRates[mpegV, 3 - layer, bitRateIndex];
 
-                Int32 sampleRate = (buffer[2 + offset] >> 2) & 3;
-                Int32 samplesPerSecond = _versionSampleRates[version, sampleRate];
+                Int32 sampleRateIndex = (buffer[2 + offset] >> 2) & 3;
+                Int32 samplesPerSecond = _versionSampleRates[version, sampleRateIndex];
 
-                Int32 md = version == 3 ? 0 : 1;
-                Int32 _padding = (buffer[2 + offset] >> 1) & 1;
+                Int32 padding = (buffer[2 + offset] >> 1) & 1;
 
                 try
                 {
-                    Int32 timeBase = TimeBase(md, 3 - layer, (Int32)idx, samplesPerSecond, _padding);
+                    Int32 frameLength = FrameLength(mpegV, 3 - layer, bitRate, samplesPerSecond, padding);
                     // The guess is kept only if another header sits exactly one frame length on; a
                     // frame that runs past the buffer is accepted unchecked.
-                    if (offset + timeBase + 2 < buffer.Length && !IsFrameHeader(buffer, offset + timeBase))
+                    if (offset + frameLength + 2 < buffer.Length && !IsFrameHeader(buffer, offset + frameLength))
                     {
                         return IntPtr.Zero;
                     }
@@ -241,7 +238,7 @@ namespace Dalretro.Audio
                     return IntPtr.Zero;
                 }
 
-                return AudioCompressionManager.GetMp3Format(channels, idx, samplesPerSecond);
+                return AudioCompressionManager.GetMp3Format(channels, bitRate, samplesPerSecond);
             }
             catch (IndexOutOfRangeException)
             {
@@ -249,11 +246,11 @@ namespace Dalretro.Audio
             }
         }
 
-        private static Int32 TimeBase(Int32 version, Int32 layer, Int32 br, Int32 samplesPerSec, Int32 _padding)
+        private static Int32 FrameLength(Int32 version, Int32 layer, Int32 bitRate, Int32 samplesPerSec, Int32 padding)
         {
             // Frame length in bytes. For example MPEG-1 layer III at 128 kbit/s and 44100 Hz with
             // no padding: 144*128000/44100 = 417.
-            return (((_versionBitRates[version, layer] * br * 1000) / samplesPerSec) + _padding) * _versionBitRateMultiplier[layer];
+            return (((_versionBitRates[version, layer] * bitRate * 1000) / samplesPerSec) + padding) * _versionBitRateMultiplier[layer];
         }
 
         /// <summary>
@@ -264,7 +261,7 @@ namespace Dalretro.Audio
         public override byte[] ReadData(Int32 skipSeconds)
         {
             WaveFormat format = AudioCompressionManager.GetWaveFormat(this.ReadFormat());
-            Int32 skipBytes = (Int32)AudioCompressionManager.Seconds2Bytes(format, skipSeconds);
+            Int32 skipBytes = AudioCompressionManager.Seconds2Bytes(format, skipSeconds);
 
             // ReadDataInBytes adds the data start itself.
             return this.ReadDataInBytes(skipBytes);
@@ -307,8 +304,8 @@ namespace Dalretro.Audio
             IntPtr format = ReadFormat();
             WaveFormat mp3Format = AudioCompressionManager.GetWaveFormat(format);
 
-            Int32 skipBytes = (Int32)AudioCompressionManager.Seconds2Bytes(mp3Format, skipSeconds) + this.dataStartPos;
-            Int32 readBytes = readSeconds == Int32.MaxValue ? Int32.MaxValue : (Int32)AudioCompressionManager.Seconds2Bytes(mp3Format, readSeconds);
+            Int32 skipBytes = AudioCompressionManager.Seconds2Bytes(mp3Format, skipSeconds) + this.dataStartPos;
+            Int32 readBytes = readSeconds == Int32.MaxValue ? Int32.MaxValue : AudioCompressionManager.Seconds2Bytes(mp3Format, readSeconds);
 
             Int32 streamSize = (Int32)this.BaseStream.Length;
             Int32 dataSize = streamSize - skipBytes;
@@ -335,7 +332,7 @@ namespace Dalretro.Audio
         /// <returns>Data as <see cref="Array"/> of bytes</returns>
         public override byte[] ReadDataInBytes(Int32 skipBytes, Int32 readBytes)
         {
-            IntPtr format = ReadFormat();
+            ReadFormat();
 
             skipBytes += this.dataStartPos;
             Int32 streamSize = (Int32)this.BaseStream.Length;
@@ -360,7 +357,7 @@ namespace Dalretro.Audio
         /// <returns>Duration of the audio in bytes</returns>
         public override int GetLengthInBytes()
         {
-            IntPtr format = ReadFormat();
+            ReadFormat();
             return (Int32)this.BaseStream.Length - this.dataStartPos;
         }
 

@@ -101,8 +101,7 @@ namespace Dalretro.Audio {
                         IntPtr format = Mp3Reader.ReadFrameFormat(buffer, i);
 
                         if (format != IntPtr.Zero) {
-                            int initial = scanned + i;
-                            return initial;
+                            return scanned + i;
                         }
                     }
                 }
@@ -154,7 +153,7 @@ namespace Dalretro.Audio {
             CopyField(id3.Album, tag, 63, 30);
             CopyField(id3.Year, tag, 93, 4);
             CopyField(id3.Comment, tag, 97, 30);
-            tag[127] = (byte) id3.Genre;
+            tag[127] = id3.Genre;
 
             writer.Write(tag);
         }
@@ -171,7 +170,7 @@ namespace Dalretro.Audio {
         }
 
         internal void WriteId3v1(ID3v1 id3) {
-            WriteTag((BinaryWriter) this, id3);
+            WriteTag(this, id3);
         }
     }
 }
