@@ -22,13 +22,13 @@ namespace Dalretro.Audio
         {
             // Input arguments are built from a format template with the type switch and path; the
             // output template then adds the type for the stream target.
-            String s = SoxType(fromType);
-            String cmdLine = String.Format(StringTable.Text30(), s, from);
-            String e = SoxType(toType);
-            String temp = String.Format(StringTable.Text31(), e);
+            String fromTypeName = SoxType(fromType);
+            String cmdLine = String.Format(StringTable.Text30(), fromTypeName, from);
+            String toTypeName = SoxType(toType);
+            String output = String.Format(StringTable.Text31(), toTypeName);
             // The true flag together with the writer sends the output to the stream rather than to
             // a file.
-            AudioCompressionManager.ConvertBySox(sox, cmdLine, temp, true, to);
+            AudioCompressionManager.ConvertBySox(sox, cmdLine, output, true, to);
 
         }
 
@@ -42,9 +42,9 @@ namespace Dalretro.Audio
         public static void Convert(String sox, String from, BinaryWriter to, SoxAudioFileType toType)
         {
             String cmdLine = String.Format(StringTable.Text32(), from);
-            String e = SoxType(toType);
-            String temp = String.Format(StringTable.Text31(), e);
-            AudioCompressionManager.ConvertBySox(sox, cmdLine, temp, true, to);
+            String toTypeName = SoxType(toType);
+            String output = String.Format(StringTable.Text31(), toTypeName);
+            AudioCompressionManager.ConvertBySox(sox, cmdLine, output, true, to);
         }
 
         /// <summary>
@@ -57,12 +57,12 @@ namespace Dalretro.Audio
         /// <param name="toType">Audio type convert to</param>
         public static void Convert(String sox, String from, SoxAudioFileType fromType, String to, SoxAudioFileType toType)
         {
-            String e = SoxType(fromType);
-            String cmdLine = String.Format(StringTable.Text30(), e, from);
-            String e1 = SoxType(toType);
-            String e1abcd = String.Format(StringTable.Text30(), e1, to);
+            String fromTypeName = SoxType(fromType);
+            String cmdLine = String.Format(StringTable.Text30(), fromTypeName, from);
+            String toTypeName = SoxType(toType);
+            String output = String.Format(StringTable.Text30(), toTypeName, to);
 
-            SoxConvert(sox, cmdLine, e1abcd);
+            SoxConvert(sox, cmdLine, output);
         }
 
         /// <summary>
@@ -75,10 +75,10 @@ namespace Dalretro.Audio
         public static void Convert(String sox, String from, String to, SoxAudioFileType toType)
         {
             String cmdLine = String.Format(StringTable.Text32(), from);
-            String e1 = SoxType(toType);
-            String temp1 = String.Format(StringTable.Text30(), e1, to);
+            String toTypeName = SoxType(toType);
+            String output = String.Format(StringTable.Text30(), toTypeName, to);
 
-            SoxConvert(sox, cmdLine, temp1);
+            SoxConvert(sox, cmdLine, output);
         }
 
         /// <summary>
@@ -91,56 +91,56 @@ namespace Dalretro.Audio
         {
             // With no types given, the formats are left to the tool.
             String cmdLine = String.Format(StringTable.Text32(), from);
-            String temp = String.Format(StringTable.Text32(), to);
-            SoxConvert(sox, cmdLine, temp);
+            String output = String.Format(StringTable.Text32(), to);
+            SoxConvert(sox, cmdLine, output);
         }
 
-        private static string SoxType(SoxAudioFileType a)
+        private static string SoxType(SoxAudioFileType type)
         {
             // Types with no case keep this default value.
-            string b = StringTable.Text0();
-            switch (a)
+            string name = StringTable.Text0();
+            switch (type)
             {
                 case SoxAudioFileType.Aifc:
-                    b = StringTable.Text33();
+                    name = StringTable.Text33();
                     break;
 
                 case SoxAudioFileType.Aiff:
-                    b = StringTable.Text34();
+                    name = StringTable.Text34();
                     break;
 
                 case SoxAudioFileType.Au:
-                    b = StringTable.Text35();
+                    name = StringTable.Text35();
                     break;
 
                 case SoxAudioFileType.Hcom:
-                    b = StringTable.Text36();
+                    name = StringTable.Text36();
                     break;
 
                 case SoxAudioFileType.Voc:
-                    b = StringTable.Text37();
+                    name = StringTable.Text37();
                     break;
 
                 case SoxAudioFileType.Wav:
-                    b = StringTable.Text38();
+                    name = StringTable.Text38();
                     break;
 
                 case SoxAudioFileType.Gsm:
-                    b = StringTable.Text39();
+                    name = StringTable.Text39();
                     break;
 
                 case SoxAudioFileType.Lpc10:
-                    b = StringTable.Text40();
+                    name = StringTable.Text40();
                     break;
                 case SoxAudioFileType.Ogg:
-                    b = StringTable.Text41();
+                    name = StringTable.Text41();
                     break;
 
                 case SoxAudioFileType.Wv:
-                    b = StringTable.Text42();
+                    name = StringTable.Text42();
                     break;
             }
-            return b;
+            return name;
         }
 
         private static void SoxConvert(String sox, String cmdLine, String dest)

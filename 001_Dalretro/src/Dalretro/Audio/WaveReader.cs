@@ -203,21 +203,20 @@ namespace Dalretro.Audio
 			int length = GetLengthInBytes ();
 			if (length == -1)
 				return -1;
-			long value = (length * 1000L) / (long) info.nAvgBytesPerSec;
+			long value = (length * 1000L) / info.nAvgBytesPerSec;
 			return (int) value; // returns pos in milliseconds
 		}
 		private int GetLengthInBytes (int def)
 		{
 			this.BaseStream.Seek (0,System.IO.SeekOrigin.Begin);
 			String dataHeaderString = Strings.StringTable.Text153 ();
-			byte [] riff = System.Text.Encoding.ASCII.GetBytes (dataHeaderString);
-			int length = riff.Length;
-			byte [] b = new byte [length];
-			bool ok = Compare (riff, length, b);
+			byte [] dataHeader = System.Text.Encoding.ASCII.GetBytes (dataHeaderString);
+			int length = dataHeader.Length;
+			byte [] window = new byte [length];
+			bool ok = SeekChunk (dataHeader, length, window);
 			if (ok)
 			{
-				int ht = this.ReadInt32 ();	// size of 'data' chunk
-				return ht;
+				return this.ReadInt32 ();	// size of 'data' chunk
 			}
 			else
 			{
@@ -334,7 +333,7 @@ namespace Dalretro.Audio
 		/// <returns>The audio data read.</returns>
 		public override byte [] ReadDataInBytes (int skipBytes)
 		{
-			WaveFormat	info = AudioCompressionManager.GetWaveFormat (ReadFormat ());
+			ReadFormat ();
 			int length = GetLengthInBytes (0);
 			int size = length - skipBytes;
 			if (length == -1 || size <= 0)
@@ -358,7 +357,7 @@ namespace Dalretro.Audio
 		/// <returns>The audio data read.</returns>
 		public override byte [] ReadDataInBytes (int skipBytes, int readBytes)
 		{
-			IntPtr format = ReadFormat ();
+			ReadFormat ();
 			int length = GetLengthInBytes (0);
 			int size = length - skipBytes;
 			if (length == -1 || size <= 0)
@@ -375,26 +374,26 @@ namespace Dalretro.Audio
 			return buffer;
 		}
 
-		// Checks whether the format header corresponds
-		private bool Compare (byte [] text, int length, byte [] formatBuffer)
+		// Reads on until the last bytes read match the chunk id
+		private bool SeekChunk (byte [] chunkId, int length, byte [] window)
 		{
 			while (true)
 			{
 				for (int i = 0; i < length - 1; i ++)
 				{
-					formatBuffer [i] = formatBuffer [i + 1];
+					window [i] = window [i + 1];
 				}
 
 				try
 				{
-					formatBuffer [length - 1] = ReadByte ();
+					window [length - 1] = ReadByte ();
 				}
 				catch (EndOfStreamException)
 				{
 					return false;
 				}
 
-				if (Compare (formatBuffer, text))
+				if (Compare (window, chunkId))
 				{
 					return true;
 				}
