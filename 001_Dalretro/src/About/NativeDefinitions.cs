@@ -10,129 +10,140 @@ namespace About
     {
         #region Structures
         /// <summary>
-        /// Pack = 2 caps field alignment at 2 bytes, so the 8-byte Detail union starts right after
-        /// the 80 string bytes with no padding; changing the pack or the field order shifts every
-        /// later offset the native side reads.
+        /// MIXERCONTROL. Pack = 2 caps field alignment at 2 bytes, so the 8-byte Bounds union
+        /// starts right after the 80 string bytes with no padding; changing the pack or the field
+        /// order shifts every later offset the native side reads.
         /// </summary>
         [StructLayout(LayoutKind.Sequential, Pack = 2)]
-        public struct FileHeader
+        public struct MixerControlInfo
         {
-            public UInt32 Version;
-            public Int32 Size;
-            public UInt32 Reserved;
-            public UInt32 Length;
-            public UInt32 Offset;
+            public UInt32 StructSize;
+            public Int32 ControlId;
+            public UInt32 ControlType;
+            public UInt32 ControlFlags;
+            public UInt32 MultipleItems;
             /// <summary>
             /// ByValTStr writes a fixed 16-character buffer inline, and the last character is taken
             /// by the terminator, so at most 15 characters survive a round trip and longer titles
             /// are cut off.
             /// </summary>
             [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 0x10)]
-            public string Title;
+            public string ShortName;
             /// <summary>
             /// Same rule with a fixed 64-character inline buffer: at most 63 characters survive,
             /// and the byte size depends on the struct's CharSet.
             /// </summary>
             [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 0x40)]
-            public string Description;
-            public Int64Union Detail;
-            public DwordUnion Extension;
+            public string Name;
+            public MixerControlBounds Bounds;
+            public MixerControlMetrics Metrics;
         }
+        /// <summary>
+        /// The Metrics union of MIXERCONTROL.
+        /// </summary>
         [StructLayout(LayoutKind.Explicit)]
-        public struct DwordUnion
+        public struct MixerControlMetrics
         {
             /// <summary>
-            /// Value, Bits and Low share offset 0, so writing any one of them overwrites the other
-            /// two; only the Word fields at 0x08 and up occupy separate storage.
+            /// StepCount, CustomDataSize and Reserved0 share offset 0, so writing any one of them
+            /// overwrites the other two; only the Reserved fields at 0x08 and up occupy separate
+            /// storage.
             /// </summary>
             [FieldOffset(0x00)]
-            public UInt32 Value;
+            public UInt32 StepCount;
             [FieldOffset(0x00)]
-            public UInt32 Bits;
+            public UInt32 CustomDataSize;
             [FieldOffset(0x00)]
-            public UInt32 Low;
+            public UInt32 Reserved0;
             /// <summary>
             /// The explicit offsets make this union 24 bytes (six 4-byte slots from 0x00 to 0x14),
-            /// so it adds 24 bytes to FileHeader, not 4.
+            /// so it adds 24 bytes to MixerControlInfo, not 4.
             /// </summary>
             [FieldOffset(0x04)]
-            public UInt32 High;
+            public UInt32 Reserved1;
             [FieldOffset(0x08)]
-            public UInt32 Word2;
+            public UInt32 Reserved2;
             [FieldOffset(0x0C)]
-            public UInt32 Word3;
+            public UInt32 Reserved3;
             [FieldOffset(0x10)]
-            public UInt32 Word4;
+            public UInt32 Reserved4;
             [FieldOffset(0x14)]
-            public UInt32 Word5;
+            public UInt32 Reserved5;
         }
         #endregion
 
-        public enum StatusCode : uint
+        /// <summary>
+        /// MIXERCONTROL_CONTROLTYPE values.
+        /// </summary>
+        public enum MixerControlType : uint
         {
-            Code00 = 0x00000000,
-            Code01 = 0x10010000,
-            Code02 = 0x10020000,
-            Code03 = 0x10020001,
-            Code04 = 0x10030000,
-            Code05 = 0x20010000,
-            Code06 = 0x20010001,
-            Code07 = 0x20010002,
-            Code08 = 0x20010003,
-            Code09 = 0x20010004,
-            Code10 = 0x20010005,
-            Code11 = 0x20012277,
-            Code12 = 0x21010000,
-            Code13 = 0x30040000,
-            Code14 = 0x30020000,
-            Code15 = 0x30030000,
-            Code16 = 0x30050000,
-            Code17 = 0x40020000,
-            Code18 = 0x40020001,
-            Code19 = 0x40020002,
-            Code20 = 0x50030000,
-            Code21 = 0x50030001,
-            Code22 = 0x50030002,
-            Code23 = 0x50030003,
-            Code24 = 0x50030004,
-            Code25 = 0x70010000,
-            Code26 = 0x70010001,
-            Code27 = 0x71010000,
-            Code28 = 0x71010001,
-            Code29 = 0x60030000,
-            Code30 = 0x61030000,
+            Custom = 0x00000000,
+            BooleanMeter = 0x10010000,
+            SignedMeter = 0x10020000,
+            PeakMeter = 0x10020001,
+            UnsignedMeter = 0x10030000,
+            Boolean = 0x20010000,
+            OnOff = 0x20010001,
+            Mute = 0x20010002,
+            Mono = 0x20010003,
+            Loudness = 0x20010004,
+            StereoEnhance = 0x20010005,
+            BassBoost = 0x20012277,
+            Button = 0x21010000,
+            Decibels = 0x30040000,
+            Signed = 0x30020000,
+            Unsigned = 0x30030000,
+            Percent = 0x30050000,
+            Slider = 0x40020000,
+            Pan = 0x40020001,
+            QSoundPan = 0x40020002,
+            Fader = 0x50030000,
+            Volume = 0x50030001,
+            Bass = 0x50030002,
+            Treble = 0x50030003,
+            Equalizer = 0x50030004,
+            SingleSelect = 0x70010000,
+            Mux = 0x70010001,
+            MultipleSelect = 0x71010000,
+            Mixer = 0x71010001,
+            MicroTime = 0x60030000,
+            MilliTime = 0x61030000,
         }
 
-        public enum EventKind : int
+        /// <summary>
+        /// MIXERLINE_COMPONENTTYPE values.
+        /// </summary>
+        public enum MixerLineComponentType : int
         {
             /// <summary>
-            /// Several names share a value (Event00 and Event01, Event09 and Event10, and so on),
+            /// Several names share a value (DestinationFirst and DestinationUndefined,
+            /// DestinationVoiceIn and DestinationLast, and so on),
             /// so ToString or Enum.GetName returns only one of them; compare by value, not by name.
             /// </summary>
-            Event00 = 0,
-            Event01 = 0,
-            Event02 = 1,
-            Event03 = 2,
-            Event04 = 3,
-            Event05 = 4,
-            Event06 = 5,
-            Event07 = 6,
-            Event08 = 7,
-            Event09 = 8,
-            Event10 = 8,
-            Event11 = 4096,
-            Event12 = 4096,
-            Event13 = 4097,
-            Event14 = 4098,
-            Event15 = 4099,
-            Event16 = 4100,
-            Event17 = 4101,
-            Event18 = 4102,
-            Event19 = 4103,
-            Event20 = 4104,
-            Event21 = 4105,
-            Event22 = 4106,
-            Event23 = 4106,
+            DestinationFirst = 0,
+            DestinationUndefined = 0,
+            DestinationDigital = 1,
+            DestinationLine = 2,
+            DestinationMonitor = 3,
+            DestinationSpeakers = 4,
+            DestinationHeadphones = 5,
+            DestinationTelephone = 6,
+            DestinationWaveIn = 7,
+            DestinationVoiceIn = 8,
+            DestinationLast = 8,
+            SourceFirst = 4096,
+            SourceUndefined = 4096,
+            SourceDigital = 4097,
+            SourceLine = 4098,
+            SourceMicrophone = 4099,
+            SourceSynthesizer = 4100,
+            SourceCompactDisc = 4101,
+            SourceTelephone = 4102,
+            SourcePCSpeaker = 4103,
+            SourceWaveOut = 4104,
+            SourceAuxiliary = 4105,
+            SourceAnalog = 4106,
+            SourceLast = 4106,
         }
 
         public enum SeekMode : int
@@ -432,79 +443,83 @@ namespace About
         }
 
         [StructLayout(LayoutKind.Explicit)]
-        public struct Int64Union
+        public struct MixerControlBounds
         {
             [FieldOffset(0x00)]
-            public Int32 SignedLow;
+            public Int32 Minimum;
             [FieldOffset(0x04)]
-            public Int32 SignedHigh;
+            public Int32 Maximum;
             [FieldOffset(0x00)]
-            public UInt32 UnsignedLow;
+            public UInt32 UnsignedMinimum;
             [FieldOffset(0x04)]
-            public UInt32 UnsignedHigh;
+            public UInt32 UnsignedMaximum;
             [FieldOffset(0x00)]
-            public UInt32 Part0;
+            public UInt32 Reserved0;
             [FieldOffset(0x04)]
-            public UInt32 Part1;
+            public UInt32 Reserved1;
             [FieldOffset(0x08)]
-            public UInt32 Part2;
+            public UInt32 Reserved2;
             [FieldOffset(0x0C)]
-            public UInt32 Part3;
+            public UInt32 Reserved3;
             [FieldOffset(0x10)]
-            public UInt32 Part4;
+            public UInt32 Reserved4;
             [FieldOffset(0x14)]
-            public UInt32 Part5;
+            public UInt32 Reserved5;
         }
 
         /// <summary>
-        /// CharSet.Auto has no effect on layout here because the struct contains no strings. The
-        /// explicit offsets put Handle at 0x14, which is not 8-byte aligned on 64-bit.
+        /// MIXERLINECONTROLS. CharSet.Auto has no effect on layout here because the struct contains
+        /// no strings. The explicit offsets put Controls at 0x14, which is not 8-byte aligned on
+        /// 64-bit.
         /// </summary>
         [StructLayout(LayoutKind.Explicit, CharSet = CharSet.Auto)]
-        public struct EventRecord
+        public struct MixerLineControls
         {
             [FieldOffset(0x00)]
             public Int32 Size;
             [FieldOffset(0x04)]
-            public UInt32 Reserved;
+            public UInt32 LineId;
             /// <summary>
-            /// Code and Status overlay the same 4 bytes, so the raw code and its enum view always
-            /// agree.
+            /// ControlId and ControlType overlay the same 4 bytes: a query names either one
+            /// control or one control type.
             /// </summary>
             [FieldOffset(0x08)]
-            public UInt32 Code;
+            public UInt32 ControlId;
             [FieldOffset(0x08)]
-            public StatusCode Status;
+            public MixerControlType ControlType;
             [FieldOffset(0x0C)]
-            public Int32 Count;
+            public Int32 ControlCount;
             [FieldOffset(0x10)]
-            public Int32 Index;
+            public Int32 ControlSize;
             [FieldOffset(0x14)]
-            public IntPtr Handle;
+            public IntPtr Controls;
         }
 
-        public enum ConfigFlags : uint
+        /// <summary>
+        /// MIXER_OBJECTF values.
+        /// </summary>
+        public enum MixerObjectFlags : uint
         {
             /// <summary>
-            /// The high bit (0x80000000) works as a modifier added to a base value; for example
-            /// Flag04 = Flag02 | Flag03 = 0x90000000, and likewise Flag06, Flag08 and Flag10.
+            /// The high bit (0x80000000) marks a handle and is added to a base value; for example
+            /// HWaveOut = HMixer | WaveOut = 0x90000000, and likewise HWaveIn, HMidiOut and HMidiIn.
             /// </summary>
-            Flag00 = 0x80000000,
-            Flag01 = 0x00000000,
+            Handle = 0x80000000,
+            Mixer = 0x00000000,
             /// <summary>
-            /// Flag00 and Flag02 share 0x80000000, and Flag01 is zero, so Flag01 is never detected
+            /// Handle and HMixer share 0x80000000, and Mixer is zero, so Mixer is never detected
             /// with a HasFlag test.
             /// </summary>
-            Flag02 = 0x80000000,
-            Flag03 = 0x10000000,
-            Flag04 = 0x90000000,
-            Flag05 = 0x20000000,
-            Flag06 = 0xA0000000,
-            Flag07 = 0x30000000,
-            Flag08 = 0xB0000000,
-            Flag09 = 0x40000000,
-            Flag10 = 0xC0000000,
-            Flag11 = 0x50000000,
+            HMixer = 0x80000000,
+            WaveOut = 0x10000000,
+            HWaveOut = 0x90000000,
+            WaveIn = 0x20000000,
+            HWaveIn = 0xA0000000,
+            MidiOut = 0x30000000,
+            HMidiOut = 0xB0000000,
+            MidiIn = 0x40000000,
+            HMidiIn = 0xC0000000,
+            Aux = 0x50000000,
         }
 
         public enum Level : int

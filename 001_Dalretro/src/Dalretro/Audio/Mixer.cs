@@ -99,13 +99,13 @@ namespace Dalretro.Audio
 				// belongs to the same physical device. The recording and playback branches differ
 				// only in the open flag.
 				if (recording)
-					CheckResult(NativeDefinitions.MixerOpen(ref hMixer, hStream, IntPtr.Zero, IntPtr.Zero, 0xA0000000u));
+					CheckResult(NativeDefinitions.MixerOpen(ref hMixer, hStream, IntPtr.Zero, IntPtr.Zero, (uint)NativeDefinitions.MixerObjectFlags.HWaveIn));
 				else
-					CheckResult(NativeDefinitions.MixerOpen(ref hMixer, hStream, IntPtr.Zero, IntPtr.Zero, 0x90000000u));
+					CheckResult(NativeDefinitions.MixerOpen(ref hMixer, hStream, IntPtr.Zero, IntPtr.Zero, (uint)NativeDefinitions.MixerObjectFlags.HWaveOut));
 				
 				// MixerGetId overwrites deviceId, so the value returned is the mixer id rather
 				// than the wave device id passed in.
-				CheckResult(NativeDefinitions.MixerGetId(hMixer, ref deviceId, NativeDefinitions.ConfigFlags.Flag01));
+				CheckResult(NativeDefinitions.MixerGetId(hMixer, ref deviceId, NativeDefinitions.MixerObjectFlags.Mixer));
 					
 				return deviceId;
 			}
@@ -278,7 +278,7 @@ namespace Dalretro.Audio
 			mlout.Size = NativeSizes.MixerLineSize;
 			// The line type (Playback 4, Recording 7) is passed as the component type; query flag
 			// 3 asks for the line by that component type.
-			mlout.ComponentType = (NativeDefinitions.EventKind)lineType;
+			mlout.ComponentType = (NativeDefinitions.MixerLineComponentType)lineType;
 			
 			try
 			{

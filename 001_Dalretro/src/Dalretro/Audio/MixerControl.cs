@@ -9,10 +9,10 @@ namespace Dalretro.Audio
 	/// </summary>
 	public abstract class MixerControl
 	{
-		internal NativeDefinitions.FileHeader controlInfo;
+		internal NativeDefinitions.MixerControlInfo controlInfo;
 		private MixerLine mixerLine;
 
-		internal MixerControl (MixerLine line, NativeDefinitions.FileHeader control)
+		internal MixerControl (MixerLine line, NativeDefinitions.MixerControlInfo control)
 		{
 			this.mixerLine = line;
 			this.controlInfo = control;
@@ -39,7 +39,7 @@ namespace Dalretro.Audio
 		/// </summary>
 		public int ControlID {
 			get {
-				return controlInfo.Size;
+				return controlInfo.ControlId;
 			}
 		}
 		/// <summary>
@@ -47,7 +47,7 @@ namespace Dalretro.Audio
 		/// </summary>
 		public String ShortName {
 			get {
-				return controlInfo.Title;
+				return controlInfo.ShortName;
 			}
 		}
 		/// <summary>
@@ -55,7 +55,7 @@ namespace Dalretro.Audio
 		/// </summary>
 		public String Name {
 			get {
-				return controlInfo.Description;
+				return controlInfo.Name;
 			}
 		}
 		/// <summary>
@@ -118,8 +118,8 @@ namespace Dalretro.Audio
 			NativeDefinitions.MixerDetails mxcd;
             mxcd = default(NativeDefinitions.MixerDetails);
 			mxcd.StructSize = (UInt32)Marshal.SizeOf (mxcd);
-			mxcd.ControlId = this.controlInfo.Size;
-			mxcd.SetMultipleItems (this.controlInfo.Offset);
+			mxcd.ControlId = this.controlInfo.ControlId;
+			mxcd.SetMultipleItems (this.controlInfo.MultipleItems);
 			mxcd.Channels = (uint) elements;
 			mxcd.DetailSize = (uint) Marshal.SizeOf (new Int32 ());
 			IntPtr pdetails = Marshal.AllocHGlobal ((int)(mxcd.Channels * mxcd.DetailSize));
@@ -146,7 +146,7 @@ namespace Dalretro.Audio
 	{
 		private MixerLine[] lines = null;
 
-		internal MixerListControl (MixerLine _dad, NativeDefinitions.FileHeader control)
+		internal MixerListControl (MixerLine _dad, NativeDefinitions.MixerControlInfo control)
             : base (_dad, control)
 		{}
 		/// <summary>
@@ -182,11 +182,11 @@ namespace Dalretro.Audio
 			NativeDefinitions.MixerDetails mxcd;
             mxcd = default(NativeDefinitions.MixerDetails);
 			mxcd.StructSize = (uint) Marshal.SizeOf (mxcd);
-			mxcd.ControlId = this.controlInfo.Size;
-			mxcd.SetMultipleItems (this.controlInfo.Offset);
+			mxcd.ControlId = this.controlInfo.ControlId;
+			mxcd.SetMultipleItems (this.controlInfo.MultipleItems);
 			mxcd.Channels = 1;
 			mxcd.DetailSize = (uint) NativeConstants.ListTextSize;
-			IntPtr pdetails = Marshal.AllocHGlobal ((int)(mxcd.Channels*mxcd.DetailSize*this.controlInfo.Offset));
+			IntPtr pdetails = Marshal.AllocHGlobal ((int)(mxcd.Channels*mxcd.DetailSize*this.controlInfo.MultipleItems));
 			mxcd.Details = pdetails;
 			return mxcd;
 		}
@@ -255,11 +255,11 @@ namespace Dalretro.Audio
 			NativeDefinitions.MixerDetails mxcd;
             mxcd = default(NativeDefinitions.MixerDetails);
 			mxcd.StructSize = (uint) Marshal.SizeOf(mxcd);
-			mxcd.ControlId = this.controlInfo.Size;
-			mxcd.SetMultipleItems(this.controlInfo.Offset);
+			mxcd.ControlId = this.controlInfo.ControlId;
+			mxcd.SetMultipleItems(this.controlInfo.MultipleItems);
 			mxcd.Channels = 1;
 			mxcd.DetailSize = (uint) Marshal.SizeOf(new Int32());
-			IntPtr pdetails = Marshal.AllocHGlobal((int)(mxcd.Channels * mxcd.DetailSize * this.controlInfo.Offset));
+			IntPtr pdetails = Marshal.AllocHGlobal((int)(mxcd.Channels * mxcd.DetailSize * this.controlInfo.MultipleItems));
 			mxcd.Details = pdetails;
 			return mxcd;
 		}
@@ -270,7 +270,7 @@ namespace Dalretro.Audio
 	/// </summary>
 	public class MixerBoolControl : MixerControl
 	{
-		internal MixerBoolControl (MixerLine _dad, NativeDefinitions.FileHeader control)
+		internal MixerBoolControl (MixerLine _dad, NativeDefinitions.MixerControlInfo control)
             : base (_dad, control)
 		{}
 	}

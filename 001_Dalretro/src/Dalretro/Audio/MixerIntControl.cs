@@ -10,7 +10,7 @@ namespace Dalretro.Audio
 	/// </summary>
 	public class MixerIntControl : MixerControl
 	{
-		internal MixerIntControl(MixerLine line, NativeDefinitions.FileHeader mc) : base(line, mc)
+		internal MixerIntControl(MixerLine line, NativeDefinitions.MixerControlInfo mc) : base(line, mc)
 		{
 		}
 
@@ -19,7 +19,7 @@ namespace Dalretro.Audio
 		/// </summary>
 		public int Minimum 
 		{
-			get {return (int)controlInfo.Detail.Minimum;}
+			get {return (int)controlInfo.Bounds.Minimum;}
 		}
 
 		/// <summary>
@@ -27,7 +27,7 @@ namespace Dalretro.Audio
 		/// </summary>
 		public int Maximum 
 		{
-			get {return (int)controlInfo.Detail.Maximum;}
+			get {return (int)controlInfo.Bounds.Maximum;}
 		}
 
 		/// <summary>
@@ -35,7 +35,7 @@ namespace Dalretro.Audio
 		/// </summary>
 		public int Steps 
 		{
-			get {return (int)controlInfo.Extension.StepCount;}
+			get {return (int)controlInfo.Metrics.StepCount;}
 		}
 
 		/// <summary>

@@ -10,9 +10,9 @@ namespace Dalretro.Audio
 {
 	public class MixerLine
 	{
-		private const uint VolumeControlType = 0x50030001;
-		private const uint MuteControlType = 0x20010002;
-		private const uint MuxControlType = 0x70010001;
+		private const uint VolumeControlType = (uint)NativeDefinitions.MixerControlType.Volume;
+		private const uint MuteControlType = (uint)NativeDefinitions.MixerControlType.Mute;
+		private const uint MuxControlType = (uint)NativeDefinitions.MixerControlType.Mux;
 
 		private NativeDefinitions.MIXERLINE mixerLine;
 		private int mixerID;
@@ -53,15 +53,15 @@ namespace Dalretro.Audio
 		/// <summary>
 		/// The control type field picks the wrapper; any type not listed becomes a bool control.
 		/// </summary>
-		private MixerControl CreateControl(NativeDefinitions.FileHeader m)
+		private MixerControl CreateControl(NativeDefinitions.MixerControlInfo m)
 		{
-			if (m.Reserved == VolumeControlType)
+			if (m.ControlType == VolumeControlType)
 				return new MixerIntControl(this, m);
 			else
-				if (m.Reserved == MuteControlType)
+				if (m.ControlType == MuteControlType)
 				return new MixerMuteControl(this, m);
 			else
-					if (m.Reserved == MuxControlType)
+					if (m.ControlType == MuxControlType)
 				return new MixerListControl(this, m);
 			else
 				return new MixerBoolControl(this, m);
@@ -82,22 +82,22 @@ namespace Dalretro.Audio
 						try
 						{
 							//retrieve array of MIXERCONTROL
-							NativeDefinitions.EventRecord mlc = new NativeDefinitions.EventRecord();
-							mlc.Size = Constants.EventRecordSize;
-							int size = Constants.FileHeaderSize;
-							mlc.Index = size;
-							mlc.Reserved = this.mixerLine.dwLineID;
-							mlc.Count = (int)mixerLine.cControls;
+							NativeDefinitions.MixerLineControls mlc = new NativeDefinitions.MixerLineControls();
+							mlc.Size = Constants.MixerLineControlsSize;
+							int size = Constants.MixerControlInfoSize;
+							mlc.ControlSize = size;
+							mlc.LineId = this.mixerLine.dwLineID;
+							mlc.ControlCount = (int)mixerLine.cControls;
 							// Native array sized as one control record per control; it is freed in
 							// finally even if the native call fails.
 							ptr = Marshal.AllocHGlobal(size * (int)mixerLine.cControls);
-							mlc.Handle = ptr;
+							mlc.Controls = ptr;
 
 							Mixer.CheckResult(NativeDefinitions.mixerGetLineControlsA(mixerID, ref mlc, 0u));
 
 							for (int i = 0; i < mixerLine.cControls; i++)
 							{
-								NativeDefinitions.FileHeader mc = (NativeDefinitions.FileHeader)Marshal.PtrToStructure(new IntPtr(ptr.ToInt64() + size * i), Constants.FileHeaderType);
+								NativeDefinitions.MixerControlInfo mc = (NativeDefinitions.MixerControlInfo)Marshal.PtrToStructure(new IntPtr(ptr.ToInt64() + size * i), Constants.MixerControlInfoType);
 
 								MixerControl control = CreateControl(mc);
 
