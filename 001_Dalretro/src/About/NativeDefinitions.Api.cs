@@ -107,15 +107,15 @@ namespace About
         {
         }
 
-        public enum NotifyCode : int
+        public enum EventCode : int
         {
         }
 
-        public interface IStreamOwner
+        public interface IMediaStream
         {
         }
 
-        public interface IStreamSession
+        public interface IAudioData
         {
         }
 

@@ -342,30 +342,30 @@ namespace About
 
         /// <summary>
         /// Methods redeclared with new must keep the base interface's order: the COM vtable is
-        /// built from declaration order, and ReadSession only works if it comes after all the
-        /// IStreamBase slots.
+        /// built from declaration order, and GetAudioData only works if it comes after all the
+        /// IStreamSample slots.
         /// </summary>
         [ComImport]
         [Guid("345FEE00-ABA5-11D0-8212-00C04FC32C45")]
         [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
-        public interface IStreamSource : IStreamBase
+        public interface IAudioStreamSample : IStreamSample
         {
             [PreserveSig]
-            new int GetOwner([MarshalAs(UnmanagedType.Interface)] out IStreamOwner owner);
+            new int GetMediaStream([MarshalAs(UnmanagedType.Interface)] out IMediaStream stream);
             [PreserveSig]
-            new int GetRange(out long first, out long second, out long third);
+            new int GetSampleTimes(out long startTime, out long endTime, out long currentTime);
             [PreserveSig]
-            new int SetRange([In] ref long start, [In] ref long stop);
+            new int SetSampleTimes([In] ref long start, [In] ref long stop);
             /// <summary>
-            /// Whatever the native side does with the data pointer, the memory it points to stays
-            /// owned by the caller.
+            /// Whatever the native side does with the event handle, the handle stays owned by the
+            /// caller.
             /// </summary>
             [PreserveSig]
-            new int Attach([In] int index, [In] IntPtr data, [In] [MarshalAs(UnmanagedType.Interface)] IStreamBase source, [In] int flags);
+            new int Update([In] int flags, [In] IntPtr eventHandle, [In] [MarshalAs(UnmanagedType.Interface)] IStreamSample apcFunction, [In] int apcData);
             [PreserveSig]
-            new int SetFlag([In] int flag, [In] int value);
+            new int CompletionStatus([In] int flags, [In] int milliseconds);
             [PreserveSig]
-            int ReadSession([MarshalAs(UnmanagedType.Interface)] out IStreamSession session);
+            int GetAudioData([MarshalAs(UnmanagedType.Interface)] out IAudioData audioData);
         }
 
         /// <summary>
@@ -388,40 +388,40 @@ namespace About
         [ComImport]
         [Guid("89C31040-846B-11CE-97D3-00AA0055595A")]
         [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
-        public interface IPropertyBag2
+        public interface IEnumMediaTypes
         {
             /// <summary>
             /// LPStruct on an out parameter means the callee allocates the format block and the
             /// marshaler frees it once it has copied it.
             /// </summary>
             [PreserveSig]
-            int ReadProperty([In] int count, [MarshalAs(UnmanagedType.LPStruct)] out DmoMediaType format, out int fetched);
+            int Next([In] int count, [MarshalAs(UnmanagedType.LPStruct)] out DmoMediaType format, out int fetched);
             [PreserveSig]
-            int ClearProperty([In] int count);
+            int Skip([In] int count);
             [PreserveSig]
             int Reset();
             [PreserveSig]
-            int Clone([MarshalAs(UnmanagedType.Interface)] out IPropertyBag2 clone);
+            int Clone([MarshalAs(UnmanagedType.Interface)] out IEnumMediaTypes clone);
         }
 
         [ComImport]
         [SuppressUnmanagedCodeSecurity]
         [Guid("56a86893-0ad4-11ce-b03a-0020af0ba770")]
         [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
-        public interface IItemEnumerator
+        public interface IEnumFilters
         {
             /// <summary>
             /// SizeParamIndex = 0 ties the array length to count, so the array must hold at least
             /// count elements. Fetched is a raw pointer and may be IntPtr.Zero when count is 1.
             /// </summary>
             [PreserveSig]
-            int NextItems([In] int count, [Out] [MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 0)] IMediaObject[] items, [In] IntPtr fetched);
+            int Next([In] int count, [Out] [MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 0)] IMediaObject[] items, [In] IntPtr fetched);
             [PreserveSig]
-            int SkipItems([In] int count);
+            int Skip([In] int count);
             [PreserveSig]
-            int ResetEnum();
+            int Reset();
             [PreserveSig]
-            int CloneEnum(out IItemEnumerator clone);
+            int Clone(out IEnumFilters clone);
         }
 
         public enum Direction : int
@@ -592,18 +592,18 @@ namespace About
         [ComImport]
         [Guid("B502D1BE-9A57-11D0-8FDE-00C04FD9189D")]
         [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
-        public interface IStreamBase
+        public interface IStreamSample
         {
             [PreserveSig]
-            int GetOwner([MarshalAs(UnmanagedType.Interface)] out IStreamOwner owner);
+            int GetMediaStream([MarshalAs(UnmanagedType.Interface)] out IMediaStream stream);
             [PreserveSig]
-            int GetRange(out long first, out long second, out long third);
+            int GetSampleTimes(out long startTime, out long endTime, out long currentTime);
             [PreserveSig]
-            int SetRange([In] ref long start, [In] ref long stop);
+            int SetSampleTimes([In] ref long start, [In] ref long stop);
             [PreserveSig]
-            int Attach([In] int index, [In] IntPtr data, [In] [MarshalAs(UnmanagedType.Interface)] IStreamBase source, [In] int flags);
+            int Update([In] int flags, [In] IntPtr eventHandle, [In] [MarshalAs(UnmanagedType.Interface)] IStreamSample apcFunction, [In] int apcData);
             [PreserveSig]
-            int SetFlag([In] int flag, [In] int value);
+            int CompletionStatus([In] int flags, [In] int milliseconds);
         }
 
         public enum Visibility : int
@@ -624,16 +624,16 @@ namespace About
         [ComImport]
         [Guid("56A86897-0AD4-11CE-B03A-0020AF0BA770")]
         [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
-        public interface IFrameSink
+        public interface IReferenceClock
         {
             [PreserveSig]
-            int GetTimestamp(out long time);
+            int GetTime(out long time);
             [PreserveSig]
-            int Submit([In] long baseTime, [In] long streamTime, [In] IntPtr eventHandle, out int cookie);
+            int AdviseTime([In] long baseTime, [In] long streamTime, [In] IntPtr eventHandle, out int cookie);
             [PreserveSig]
-            int SubmitAsync([In] long startTime, [In] long periodTime, [In] IntPtr semaphore, out int cookie);
+            int AdvisePeriodic([In] long startTime, [In] long periodTime, [In] IntPtr semaphore, out int cookie);
             [PreserveSig]
-            int Flush([In] int cookie);
+            int Unadvise([In] int cookie);
         }
 
         public struct IntRect
@@ -648,150 +648,153 @@ namespace About
         [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
         [SuppressUnmanagedCodeSecurity]
         [Guid("C6E13340-30AC-11d0-A18C-00A0C9118956")]
-        public interface IStructAccess
+        public interface IAMStreamConfig
         {
             [PreserveSig]
-            int WriteConfig([In] [MarshalAs(UnmanagedType.LPStruct)] DmoMediaType format);
+            int SetFormat([In] [MarshalAs(UnmanagedType.LPStruct)] DmoMediaType format);
             [PreserveSig]
-            int ReadConfig(out DmoMediaType format);
+            int GetFormat(out DmoMediaType format);
             [PreserveSig]
-            int GetDimensions(out int count, out int size);
+            int GetNumberOfCapabilities(out int count, out int size);
             [PreserveSig]
-            int QueryConfig([In] int index, out DmoMediaType format, [In] IntPtr config);
+            int GetStreamCaps([In] int index, out DmoMediaType format, [In] IntPtr config);
         }
 
         [Flags]
-        public enum AccessFlags : int
+        /// <summary>
+        /// MP_CAPS values.
+        /// </summary>
+        public enum ParamCapabilities : int
         {
             None = 0x0000,
-            Flag1 = 0x0001,
-            Flag2 = 0x0002,
-            Flag4 = 0x0004,
-            Flag8 = 0x0008,
-            Flag16 = 0x0010,
+            CurveJump = 0x0001,
+            CurveLinear = 0x0002,
+            CurveSquare = 0x0004,
+            CurveInverseSquare = 0x0008,
+            CurveSine = 0x0010,
         }
 
         [ComImport]
         [SuppressUnmanagedCodeSecurity]
         [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
         [Guid("6D6CBB60-A223-44AA-842F-A2F06750BE6D")]
-        public interface IPersistTarget
+        public interface IMediaParamInfo
         {
             [PreserveSig]
-            int GetCount(out int count);
+            int GetParamCount(out int count);
             [PreserveSig]
-            int GetSession([In] int index, out SessionInfo info);
+            int GetParamInfo([In] int index, out ParamInfo info);
             [PreserveSig]
-            int GetHandle([In] int index, out IntPtr handle);
+            int GetParamText([In] int index, out IntPtr handle);
             [PreserveSig]
-            int GetFlags(out int flags);
+            int GetNumTimeFormats(out int flags);
             [PreserveSig]
-            int GetIdentifier([In] int index, out Guid id);
+            int GetSupportedTimeFormat([In] int index, out Guid id);
             [PreserveSig]
-            int GetIdentifierAt(out Guid id, out int value);
+            int GetCurrentTimeFormat(out Guid id, out int value);
         }
 
         /// <summary>
-        /// Unicode makes the ByValTStr fields 32 UTF-16 characters each (64 bytes apiece); they
-        /// still hold at most 31 characters plus the terminator.
+        /// MP_PARAMINFO. Unicode makes the ByValTStr fields 32 UTF-16 characters each (64 bytes
+        /// apiece); they still hold at most 31 characters plus the terminator.
         /// </summary>
         [StructLayout(LayoutKind.Sequential, Pack = 4, CharSet = CharSet.Unicode)]
-        public struct SessionInfo
+        public struct ParamInfo
         {
-            public DmoParamType Owner;
-            public AccessFlags Flags;
-            public ParamData Start;
-            public ParamData End;
-            public ParamData Current;
+            public DmoParamType Type;
+            public ParamCapabilities Capabilities;
+            public ParamData MinValue;
+            public ParamData MaxValue;
+            public ParamData NeutralValue;
             [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 0x20)]
-            public string Title;
+            public string UnitText;
             [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 0x20)]
-            public string Path;
+            public string Label;
         }
 
         [ComImport]
         [SuppressUnmanagedCodeSecurity]
         [Guid("6D6CBB61-A223-44AA-842F-A2F06750BE6E")]
         [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
-        public interface IConfigStore
+        public interface IMediaParams
         {
             [PreserveSig]
-            int ReadValue([In] int index, out ParamData value);
+            int GetParam([In] int index, out ParamData value);
             [PreserveSig]
-            int WriteValue([In] int index, [In] ParamData value);
+            int SetParam([In] int index, [In] ParamData value);
             /// <summary>
             /// SizeParamIndex = 1 takes the array length from count, so segments must hold at least
             /// count elements.
             /// </summary>
             [PreserveSig]
-            int WriteValues([In] int index, [In] int count, [In] [MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 1)] EnvelopeSegment[] segments);
+            int AddEnvelope([In] int index, [In] int count, [In] [MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 1)] EnvelopeSegment[] segments);
             [PreserveSig]
-            int SetLimits([In] int index, [In] long start, [In] long stop);
+            int FlushEnvelope([In] int index, [In] long start, [In] long stop);
             [PreserveSig]
-            int SetIdentifier([In] Guid id, [In] int value);
+            int SetTimeFormat([In] Guid id, [In] int value);
         }
 
         [ComImport]
         [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
         [SuppressUnmanagedCodeSecurity]
         [Guid("670d1d20-a068-11d0-b3f0-00aa003761c5")]
-        public interface IRefreshable
+        public interface IAMCopyCaptureFileProgress
         {
             [PreserveSig]
-            int Refresh(int flags);
+            int Progress(int flags);
         }
 
         [ComImport]
         [Guid("56a868b2-0ad4-11ce-b03a-0020af0ba770")]
         [SuppressUnmanagedCodeSecurity]
         [InterfaceType(ComInterfaceType.InterfaceIsDual)]
-        public interface IRatioControl
+        public interface IMediaPosition
         {
             [PreserveSig]
-            int GetLevel(out double value);
+            int GetDuration(out double value);
             [PreserveSig]
-            int SetLevel([In] double value);
+            int SetCurrentPosition([In] double value);
             [PreserveSig]
-            int GetBalance(out double value);
+            int GetCurrentPosition(out double value);
             [PreserveSig]
-            int GetMinimum(out double value);
+            int GetStopTime(out double value);
             [PreserveSig]
-            int SetBalance([In] double value);
+            int SetStopTime([In] double value);
             [PreserveSig]
-            int GetStep(out double value);
+            int GetPrerollTime(out double value);
             [PreserveSig]
-            int SetMinimum([In] double value);
+            int SetPrerollTime([In] double value);
             [PreserveSig]
-            int SetStep([In] double value);
+            int SetRate([In] double value);
             [PreserveSig]
-            int GetMaximum(out double value);
+            int GetRate(out double value);
             [PreserveSig]
-            int ReadRange(out PositionFlag value);
+            int CanSeekForward(out PositionFlag value);
             [PreserveSig]
-            int ReadRangeAlt(out PositionFlag value);
+            int CanSeekBackward(out PositionFlag value);
         }
 
         [ComImport]
         [InterfaceType(ComInterfaceType.InterfaceIsDual)]
         [Guid("56a868b6-0ad4-11ce-b03a-0020af0ba770")]
         [SuppressUnmanagedCodeSecurity]
-        public interface IPartEnumerator
+        public interface IMediaEvent
         {
             [PreserveSig]
-            int GetCount(out IntPtr handle);
+            int GetEventHandle(out IntPtr handle);
             /// <summary>
             /// The timeout is passed as is; the caller sets its units and any wait-forever value.
             /// </summary>
             [PreserveSig]
-            int GetPart(out NotifyCode code, out IntPtr firstParam, out IntPtr secondParam, [In] int timeout);
+            int GetEvent(out EventCode code, out IntPtr firstParam, out IntPtr secondParam, [In] int timeout);
             [PreserveSig]
-            int GetPartAt([In] int timeout, out NotifyCode code);
+            int WaitForCompletion([In] int timeout, out EventCode code);
             [PreserveSig]
-            int SetPart([In] NotifyCode code);
+            int CancelDefaultHandling([In] EventCode code);
             [PreserveSig]
-            int ClearPart([In] NotifyCode code);
+            int RestoreDefaultHandling([In] EventCode code);
             [PreserveSig]
-            int MovePart([In] NotifyCode code, [In] IntPtr firstParam, [In] IntPtr secondParam);
+            int FreeEventParams([In] EventCode code, [In] IntPtr firstParam, [In] IntPtr secondParam);
         }
 
         [Flags]
@@ -855,16 +858,16 @@ namespace About
         [SuppressUnmanagedCodeSecurity]
         [InterfaceType(ComInterfaceType.InterfaceIsDual)]
         [Guid("56a868b3-0ad4-11ce-b03a-0020af0ba770")]
-        public interface IEnumerationControl
+        public interface IBasicAudio
         {
             [PreserveSig]
-            int SetMode([In] int value);
+            int SetVolume([In] int value);
             [PreserveSig]
-            int GetMode(out int value);
+            int GetVolume(out int value);
             [PreserveSig]
-            int ApplyMode([In] int value);
+            int SetBalance([In] int value);
             [PreserveSig]
-            int ReadMode(out int value);
+            int GetBalance(out int value);
         }
     }
 }

@@ -64,27 +64,27 @@ namespace Dalretro.Audio
                 // if the effect's parameter set would change.
                 if (parameters == null)
                 {
-                    // Parameters are only read through the IPersistTarget view; an effect without
+                    // Parameters are only read through the IMediaParamInfo view; an effect without
                     // it gets an empty array, which is not cached, so every read repeats the cast.
-                    NativeDefinitions.IPersistTarget host = this.mediaObject as NativeDefinitions.IPersistTarget;
+                    NativeDefinitions.IMediaParamInfo host = this.mediaObject as NativeDefinitions.IMediaParamInfo;
                     if (host == null)
                         return new DmoParam[0];
-                    // The same media object is handed to each parameter as its IConfigStore, so
+                    // The same media object is handed to each parameter as its IMediaParams, so
                     // reads and writes on a parameter reach this effect.
-                    NativeDefinitions.IConfigStore configStore = this.mediaObject as NativeDefinitions.IConfigStore;
+                    NativeDefinitions.IMediaParams configStore = this.mediaObject as NativeDefinitions.IMediaParams;
                     Int32 count;
-                    Int32 hr = host.GetCount(out count);
+                    Int32 hr = host.GetParamCount(out count);
                     HResultChecker.Check(hr);
                     parameters = new DmoParam[count];
                     for (Int32 i = 0; i < count; i++)
                     {
-                        NativeDefinitions.SessionInfo info;
-                        hr = host.GetSession(i, out info);
+                        NativeDefinitions.ParamInfo info;
+                        hr = host.GetParamInfo(i, out info);
                         HResultChecker.Check(hr);
                         IntPtr textPointer;
                         // The returned text block is allocated in COM task memory and owned by
                         // this method; the finally below frees it even if parsing throws.
-                        hr = host.GetHandle(i, out textPointer);
+                        hr = host.GetParamText(i, out textPointer);
                         HResultChecker.Check(hr);
                         String name;
                         String edition;
@@ -99,24 +99,24 @@ namespace Dalretro.Audio
                         }
                         // A type not listed here leaves a null slot in the array, so callers must
                         // allow for null entries.
-                        switch (info.Owner)
+                        switch (info.Type)
                         {
                             case NativeDefinitions.DmoParamType.Bool:
-                                parameters[i] = new DmoBoolParam(info.Path, configStore, i, info);
+                                parameters[i] = new DmoBoolParam(info.Label, configStore, i, info);
                                 break;
                             case NativeDefinitions.DmoParamType.Enum:
-                                parameters[i] = new DmoEnumParam(info.Path, theList, configStore, i, info);
+                                parameters[i] = new DmoEnumParam(info.Label, theList, configStore, i, info);
                                 break;
                             case NativeDefinitions.DmoParamType.Float:
-                                parameters[i] = new DmoFloatParam(info.Path, configStore, i, info);
+                                parameters[i] = new DmoFloatParam(info.Label, configStore, i, info);
                                 break;
                             case NativeDefinitions.DmoParamType.Int:
-                                parameters[i] = new DmoIntParam(info.Path, configStore, i, info);
+                                parameters[i] = new DmoIntParam(info.Label, configStore, i, info);
                                 break;
                             case NativeDefinitions.DmoParamType.Max:
                                 // The Max marker gets a plain DmoParam with a fixed description
                                 // instead of a typed value accessor.
-                                parameters[i] = new DmoParam(info.Path, StringTable.Text0());
+                                parameters[i] = new DmoParam(info.Label, StringTable.Text0());
                                 break;
                         }
                     }

@@ -28,7 +28,7 @@ namespace Dalretro.Audio
         private NativeDefinitions.BoundsInfo format;
         private NativeDefinitions.IAudioMediaStream audioStream;
         private NativeDefinitions.IAudioData audioData;
-        private NativeDefinitions.IStreamSource sample;
+        private NativeDefinitions.IAudioStreamSample sample;
         private bool hasAudio;
 
         /// <summary>
@@ -413,9 +413,9 @@ namespace Dalretro.Audio
                 {
                     // The SetBuffer result is overwritten by the result of Attach.
                     i = audioData.SetBuffer(size, buffer, 0);
-                    i = sample.Attach(1, IntPtr.Zero, null, 0);
+                    i = sample.Update(1, IntPtr.Zero, null, 0);
                     if (i == MS_S_PENDING)
-                        i = sample.SetFlag(flags, timeout);
+                        i = sample.CompletionStatus(flags, timeout);
 
                     // End of stream is mapped to 1, which still counts as success so that GetInfo
                     // reports the final partial size.
@@ -440,7 +440,7 @@ namespace Dalretro.Audio
             {
                 if (sample != null)
                 {
-                    i = sample.SetFlag(c, d);
+                    i = sample.CompletionStatus(c, d);
                     if (i == MS_S_ENDOFSTREAM)
                     {
                         i = 1;
