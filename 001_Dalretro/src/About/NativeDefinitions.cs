@@ -535,15 +535,18 @@ namespace About
             public Int32 Value;
         }
 
-        public struct BoundsInfo
+        /// <summary>
+        /// WAVEFORMATEX.
+        /// </summary>
+        public struct WaveFormatEx
         {
-            public short OriginX;
-            public short OriginY;
-            public int Width;
-            public int Height;
-            public short Stride;
-            public short Pitch;
+            public short FormatTag;
             public short Channels;
+            public int SamplesPerSec;
+            public int AvgBytesPerSec;
+            public short BlockAlign;
+            public short BitsPerSample;
+            public short ExtraSize;
         }
 
         public delegate bool AcmFormatTagEnumCallback(int id, ref AcmFormatTagDetails details, IntPtr instance, int support);

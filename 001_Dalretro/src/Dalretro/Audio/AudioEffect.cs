@@ -663,23 +663,23 @@ namespace Dalretro.Audio
             NativeDefinitions.DmoMediaType currentType;
             hr = types.GetOutputCurrentType(0, out currentType);
             outputType.FormatType = CustomFormatTypeGuid;
-            NativeDefinitions.BoundsInfo bounds = new NativeDefinitions.BoundsInfo();
-            bounds.Height = 500;
-            bounds.Stride = 150;
-            bounds.OriginY = 1;
-            bounds.Width = 8000;
-            bounds.Pitch = 16;
-            bounds.OriginX = 10;
-            bounds.Channels = 46;
+            NativeDefinitions.WaveFormatEx customFormat = new NativeDefinitions.WaveFormatEx();
+            customFormat.AvgBytesPerSec = 500;
+            customFormat.BlockAlign = 150;
+            customFormat.Channels = 1;
+            customFormat.SamplesPerSec = 8000;
+            customFormat.BitsPerSample = 16;
+            customFormat.FormatTag = 10;
+            customFormat.ExtraSize = 46;
             outputType.SampleSize = 64;
             outputType.FixedSizeSamples = 1;
             // FormatSize must match the 150 bytes allocated below, because the effect reads that
             // many bytes from FormatPointer.
             outputType.FormatSize = 150;
             IntPtr formatPointer = Marshal.AllocHGlobal(150);
-            // The bounds structure is copied into unmanaged memory; false means no old content
+            // The format structure is copied into unmanaged memory; false means no old content
             // exists there to release.
-            Marshal.StructureToPtr(bounds, formatPointer, false);
+            Marshal.StructureToPtr(customFormat, formatPointer, false);
             outputType.FormatPointer = formatPointer;
             hr = types.SetOutputType(0, outputType, NativeDefinitions.DmoSetTypeFlags.None);
             WaveFormat outputWaveFormat = AudioCompressionManager.GetWaveFormat(outputType.FormatPointer);

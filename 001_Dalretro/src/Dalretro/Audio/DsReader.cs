@@ -25,7 +25,7 @@ namespace Dalretro.Audio
 
         private NativeDefinitions.IMultiMediaStream graph;
         private NativeDefinitions.IGraphBuilder filterGraph;
-        private NativeDefinitions.BoundsInfo format;
+        private NativeDefinitions.WaveFormatEx format;
         private NativeDefinitions.IAudioMediaStream audioStream;
         private NativeDefinitions.IAudioData audioData;
         private NativeDefinitions.IAudioStreamSample sample;
@@ -172,7 +172,7 @@ namespace Dalretro.Audio
 
             // Builds a PCM format from the stream's rate, bit depth and channel count as kept in
             // the format fields.
-            return AudioCompressionManager.GetPcmFormat(format.OriginY, format.Pitch, format.Width);
+            return AudioCompressionManager.GetPcmFormat(format.Channels, format.BitsPerSample, format.SamplesPerSec);
         }
 
         /// <summary>
@@ -181,9 +181,8 @@ namespace Dalretro.Audio
         /// <returns>Duration of the audio in bytes</returns>
         public Int32 GetLengthInBytes()
         {
-            // format.Height is used as bytes per second; for example 2500 ms at 176400 bytes/s
-            // gives ceil(441000) = 441000 bytes.
-            Int32 duration = (Int32)Math.Ceiling(GetDurationMs() * format.Height / 1000d);
+            // For example 2500 ms at 176400 bytes/s gives ceil(441000) = 441000 bytes.
+            Int32 duration = (Int32)Math.Ceiling(GetDurationMs() * format.AvgBytesPerSec / 1000d);
             return duration;
         }
 
@@ -210,7 +209,7 @@ namespace Dalretro.Audio
             // The seek is rounded down to whole seconds, so any byte remainder below one second of
             // audio is dropped. For example 200000 bytes at 176400 bytes/s seeks to 1 s =
             // 10,000,000 units.
-            Int64 seconds = (Int64)skipBytes / format.Height;
+            Int64 seconds = (Int64)skipBytes / format.AvgBytesPerSec;
             Int64 position = seconds * 10000000L;
 
             // The seek result is ignored; a failed seek reads from the current position.
@@ -235,7 +234,7 @@ namespace Dalretro.Audio
             Int64 position = skipSeconds * 10000000L;
 
             Int32 result = this.Seek(position);
-            Int32 size = readSeconds * format.Height;
+            Int32 size = readSeconds * format.AvgBytesPerSec;
 
             return this.ReadSamples(size);
         }
@@ -277,7 +276,7 @@ namespace Dalretro.Audio
 
             if (c == -1)
             {
-                c = (Int32)Math.Ceiling(GetDurationMs() * format.Height / 1000d);
+                c = (Int32)Math.Ceiling(GetDurationMs() * format.AvgBytesPerSec / 1000d);
             }
 
             // A zero request, for example from a zero duration, falls back to a 16384-byte buffer
