@@ -164,58 +164,61 @@ namespace About
 
         public delegate bool AcmFormatEnumCallbackHandle(int id, ref AcmFormatDetails details, GCHandle instance, int support);
 
+        /// <summary>
+        /// MMTIME.
+        /// </summary>
         [StructLayout(LayoutKind.Explicit)]
-        public struct TimeUnion
+        public struct MmTime
         {
             /// <summary>
-            /// Format sits at offset 0 and every other field starts at 0x04 or later, so the format
-            /// tag is never overwritten by the value it describes.
+            /// Type sits at offset 0 and every other field starts at 0x04 or later, so the type is
+            /// never overwritten by the value it describes.
             /// </summary>
             [FieldOffset(0x00)]
-            public TimeFormat Format;
+            public TimeFormat Type;
             [FieldOffset(0x04)]
-            public Int32 SignedTicks;
+            public Int32 Milliseconds;
             /// <summary>
-            /// SignedTicks, Ticks, Low, High and Raw all alias the same four bytes at 0x04, so a
-            /// value written through one is read back unchanged through the others, differing only
-            /// in signedness.
+            /// Milliseconds, Samples, Bytes, Ticks and SongPointerPosition all alias the same four
+            /// bytes at 0x04, so a value written through one is read back unchanged through the
+            /// others, differing only in signedness.
             /// </summary>
             [FieldOffset(0x04)]
-            public Int32 Ticks;
+            public Int32 Samples;
             [FieldOffset(0x04)]
-            public UInt32 Low;
+            public UInt32 Bytes;
             [FieldOffset(0x04)]
-            public UInt32 High;
+            public UInt32 Ticks;
             /// <summary>
-            /// Byte0 to Byte3 overlay the 32-bit value at 0x04 in little-endian order, so Byte0 is
-            /// its low byte; for example Raw = 0x11223344 reads Byte0 = 0x44 and Byte3 = 0x11.
-            /// Byte4 to Byte7 fall past that value, at 0x08 to 0x0B.
+            /// Hour to Frame overlay the 32-bit value at 0x04 in little-endian order, so Hour is its
+            /// low byte; for example SongPointerPosition = 0x11223344 reads Hour = 0x44 and
+            /// Frame = 0x11. FramesPerSecond to Pad1 fall past that value, at 0x08 to 0x0B.
             /// </summary>
             [FieldOffset(0x04)]
-            public byte Byte0;
+            public byte Hour;
             [FieldOffset(0x05)]
-            public byte Byte1;
+            public byte Minute;
             [FieldOffset(0x06)]
-            public byte Byte2;
+            public byte Second;
             [FieldOffset(0x07)]
-            public byte Byte3;
+            public byte Frame;
             [FieldOffset(0x08)]
-            public byte Byte4;
+            public byte FramesPerSecond;
             [FieldOffset(0x09)]
-            public byte Byte5;
+            public byte Dummy;
             [FieldOffset(0x0A)]
-            public byte Byte6;
+            public byte Pad0;
             [FieldOffset(0x0B)]
-            public byte Byte7;
+            public byte Pad1;
             [FieldOffset(0x04)]
-            public UInt32 Raw;
+            public UInt32 SongPointerPosition;
         }
 
         /// <summary>
         /// The header is passed by value, so the callback gets a copy; changes made inside the
         /// callback never reach the native header.
         /// </summary>
-        public delegate void CompletionCallback(IntPtr handle, int message, GCHandle instance, WaveHeader header, int reserved);
+        public delegate void WaveCallback(IntPtr handle, int message, GCHandle instance, WaveHeader header, int reserved);
 
         public struct DeviceInfo
         {
@@ -271,7 +274,7 @@ namespace About
             public UInt32[] ReservedDriver;
         }
 
-        public delegate bool EnumerateCallback(int id, IntPtr instance, int support);
+        public delegate bool AcmDriverEnumCallback(int id, IntPtr instance, int support);
 
         public struct IndexedBlock
         {
@@ -286,7 +289,7 @@ namespace About
             public Int32[] Slots;
         }
 
-        public delegate bool RecordCallback(int id, ref RecordInfo details, IntPtr instance, int support);
+        public delegate bool AcmFilterTagEnumCallback(int id, ref AcmFilterTagDetails details, IntPtr instance, int support);
 
         /// <summary>
         /// Pack = 1 removes alignment padding, so on 64-bit the Data and Extra pointers sit at
@@ -553,34 +556,40 @@ namespace About
 
         public delegate bool AcmFormatEnumCallback(int id, ref AcmFormatDetails details, IntPtr instance, int support);
 
-        public struct NamedInfo
+        /// <summary>
+        /// WAVEINCAPS.
+        /// </summary>
+        public struct WaveInCaps
         {
-            public UInt16 Major;
-            public UInt16 Minor;
-            public UInt32 Identity;
+            public UInt16 ManufacturerId;
+            public UInt16 ProductId;
+            public UInt32 DriverVersion;
             [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 0x20)]
-            public string Name;
-            public UInt32 Attributes;
-            public UInt16 Build;
-            public UInt16 Revision;
+            public string ProductName;
+            public UInt32 Formats;
+            public UInt16 Channels;
+            public UInt16 Reserved1;
         }
 
         public delegate int ProcessCallback(IntPtr handle, int message, IntPtr firstParam, IntPtr secondParam);
 
-        public delegate bool ProgressCallback(int id, GCHandle instance, int support);
+        public delegate bool AcmDriverEnumCallbackHandle(int id, GCHandle instance, int support);
 
         public delegate int FilterCallback(IntPtr handle, int message, int instance, int firstParam, int secondParam);
 
-        public struct RecordInfo
+        /// <summary>
+        /// ACMFILTERTAGDETAILS.
+        /// </summary>
+        public struct AcmFilterTagDetails
         {
-            public int Left;
-            public int Top;
-            public int Right;
-            public int Bottom;
-            public int Layer;
-            public int Order;
+            public int Size;
+            public int FilterTagIndex;
+            public int FilterTag;
+            public int FilterSize;
+            public int Support;
+            public int StandardFilters;
             [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 0x30)]
-            public string Caption;
+            public string FilterTagName;
         }
 
         [StructLayout(LayoutKind.Sequential, Pack = 1)]
