@@ -220,34 +220,37 @@ namespace About
         /// </summary>
         public delegate void WaveCallback(IntPtr handle, int message, GCHandle instance, WaveHeader header, int reserved);
 
-        public struct DeviceInfo
+        /// <summary>
+        /// ACMFORMATCHOOSE.
+        /// </summary>
+        public struct AcmFormatChoose
         {
-            public Int32 Type;
-            public Int32 Category;
-            public IntPtr Base;
-            public IntPtr Limit;
-            public Int32 Count;
+            public Int32 Size;
+            public Int32 Style;
+            public IntPtr Owner;
+            public IntPtr Format;
+            public Int32 FormatSize;
             /// <summary>
             /// Unannotated string fields are marshaled as pointers to separately allocated strings,
             /// not inline buffers, so they add only pointer size to the layout.
             /// </summary>
-            public string Name;
+            public string Title;
             [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 0x30)]
-            public string Alias;
+            public string FormatTag;
             [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 0x80)]
-            public string Description;
-            public string Path;
-            public Int32 Flags;
-            public Int32 Priority;
-            public IntPtr Context;
-            public Int32 Rank;
-            public string Label;
-            public IntPtr Handle;
+            public string FormatName;
+            public string Name;
+            public Int32 NameSize;
+            public Int32 EnumFlags;
+            public IntPtr EnumFormat;
+            public Int32 Instance;
+            public string TemplateName;
+            public IntPtr CustomData;
             /// <summary>
             /// A delegate field is marshaled as a function pointer, and the pointer stays valid
             /// only while this struct, or another reference, keeps the delegate alive.
             /// </summary>
-            public ProcessCallback Callback;
+            public ProcessCallback Hook;
         }
 
         /// <summary>
@@ -312,35 +315,38 @@ namespace About
             public UInt32 Reserved;
         }
 
+        /// <summary>
+        /// AVISTREAMINFO.
+        /// </summary>
         [StructLayout(LayoutKind.Sequential, Pack = 1)]
-        public struct FormatBlock
+        public struct AviStreamInfo
         {
-            public int Left;
-            public int Top;
-            public int Right;
-            public int Bottom;
-            public short Dpi;
-            public short Bits;
-            public int Hue;
-            public int Saturation;
-            public int Brightness;
-            public int Contrast;
-            public int Gain;
-            public int Offset;
-            public int Red;
-            public int Green;
+            public int Type;
+            public int Handler;
+            public int Flags;
+            public int Caps;
+            public short Priority;
+            public short Language;
+            public int Scale;
+            public int Rate;
+            public int Start;
+            public int Length;
+            public int InitialFrames;
+            public int SuggestedBufferSize;
+            public int Quality;
+            public int SampleSize;
             /// <summary>
-            /// Extent is placed inline in the middle, so changing Coordinates' size moves Blue,
-            /// Alpha and Palette.
+            /// Frame is placed inline in the middle, so changing Rect's size moves EditCount,
+            /// FormatChangeCount and Name.
             /// </summary>
-            public Coordinates Extent;
-            public int Blue;
-            public int Alpha;
+            public Rect Frame;
+            public int EditCount;
+            public int FormatChangeCount;
             /// <summary>
-            /// Palette must be exactly 64 ushorts (128 bytes) when marshaled.
+            /// Name must be exactly 64 ushorts (128 bytes) when marshaled.
             /// </summary>
             [MarshalAs(UnmanagedType.ByValArray, SizeConst = 0x40)]
-            public ushort[] Palette;
+            public ushort[] Name;
         }
 
         /// <summary>
@@ -592,13 +598,16 @@ namespace About
             public string FilterTagName;
         }
 
+        /// <summary>
+        /// RECT.
+        /// </summary>
         [StructLayout(LayoutKind.Sequential, Pack = 1)]
-        public struct Coordinates
+        public struct Rect
         {
-            public UInt32 First;
-            public UInt32 Second;
-            public UInt32 Third;
-            public UInt32 Fourth;
+            public UInt32 Left;
+            public UInt32 Top;
+            public UInt32 Right;
+            public UInt32 Bottom;
         }
 
         [ComImport]
@@ -832,38 +841,41 @@ namespace About
             Stage11 = 11,
         }
 
+        /// <summary>
+        /// WS_ window styles.
+        /// </summary>
         [Flags]
-        public enum Capability : int
+        public enum WindowStyles : int
         {
-            Option00 = 0x0000,
+            Overlapped = 0x0000,
             /// <summary>
             /// unchecked is required because 0x80000000 does not fit in a positive int; the value
             /// stored is int.MinValue.
             /// </summary>
-            Option01 = unchecked((int)0x80000000),
-            Option02 = 0x40000000,
-            Option03 = 0x20000000,
-            Option04 = 0x10000000,
-            Option05 = 0x08000000,
-            Option06 = 0x04000000,
-            Option07 = 0x02000000,
-            Option08 = 0x01000000,
+            Popup = unchecked((int)0x80000000),
+            Child = 0x40000000,
+            Minimize = 0x20000000,
+            Visible = 0x10000000,
+            Disabled = 0x08000000,
+            ClipSiblings = 0x04000000,
+            ClipChildren = 0x02000000,
+            Maximize = 0x01000000,
             /// <summary>
-            /// Option09 covers two bits, so it equals Option10 | Option11. Option18 and Option19
-            /// duplicate Option16 and Option17, so checking whether one of those flags is set
-            /// cannot tell it apart from its duplicate.
+            /// Caption covers two bits, so it equals Border | DialogFrame. MinimizeBox and
+            /// MaximizeBox duplicate Group and TabStop, so checking whether one of those flags is
+            /// set cannot tell it apart from its duplicate.
             /// </summary>
-            Option09 = 0x00C00000,
-            Option10 = 0x00800000,
-            Option11 = 0x00400000,
-            Option12 = 0x00200000,
-            Option13 = 0x00100000,
-            Option14 = 0x00080000,
-            Option15 = 0x00040000,
-            Option16 = 0x00020000,
-            Option17 = 0x00010000,
-            Option18 = 0x00020000,
-            Option19 = 0x00010000,
+            Caption = 0x00C00000,
+            Border = 0x00800000,
+            DialogFrame = 0x00400000,
+            VScroll = 0x00200000,
+            HScroll = 0x00100000,
+            SystemMenu = 0x00080000,
+            ThickFrame = 0x00040000,
+            Group = 0x00020000,
+            TabStop = 0x00010000,
+            MinimizeBox = 0x00020000,
+            MaximizeBox = 0x00010000,
         }
 
         [ComImport]
