@@ -8,51 +8,51 @@ namespace About
     /// </summary>
     internal class MultimediaIo
     {
-        public const int MmioRead = 0;
-        public const int MmioWrite = 1;
-        public const int MmioReadWrite = 2;
         public const int SeekSet = 0;
         public const int SeekCur = 1;
         public const int SeekEnd = 2;
-        public const int MmioCreateNew = 3;
-        public const int MmioFindList = 4;
-        public const int MmioFindRiffChunk = 5;
+        public const int MmioMessageRead = 0;
+        public const int MmioMessageWrite = 1;
+        public const int MmioMessageSeek = 2;
+        public const int MmioMessageOpen = 3;
+        public const int MmioMessageClose = 4;
+        public const int MmioMessageWriteFlush = 5;
         public const string MmioDll = "Winmm.dll";
-        public const int MmioAllocBuffer = 3;
-        public const int MmioDescendFlags = 112;
+        public const int MmioReadWriteMode = 3;
+        public const int MmioShareMode = 112;
         public const int MmioCreate = 4096;
         public const int MmioParse = 256;
         public const int MmioDelete = 512;
-        public const int MmioDirty = 16384;
-        public const int MmioExclusive = 65536;
-        public const int MmioDenyWrite = 131072;
-        public const int MmioDenyRead = 268435456;
-        public const int MmioOpenDefault = 0;
-        public const int MmioOpenRead = 1;
-        public const int MmioOpenWrite = 2;
-        public const int MmioNoFlags = 0;
+        public const int MmioExist = 16384;
+        public const int MmioAllocBuffer = 65536;
+        public const int MmioGetTemp = 131072;
+        public const int MmioDirty = 268435456;
+        public const int MmioRead = 0;
+        public const int MmioWrite = 1;
+        public const int MmioReadWrite = 2;
+        public const int MmioCompat = 0;
         /// <summary>
-        /// Several flags share the value 16, including MmioFindClose, MmioWriteNoFlush,
-        /// MmioCopyBuffer and MmioAscendFlags. Each one means something only to the call it belongs
-        /// to, so use it only with that call.
+        /// Several flags share the value 16: MmioExclusive, MmioFhOpen, MmioEmptyBuffer, MmioToUpper
+        /// and MmioFindChunk. Each one means something only to the call it belongs to, so use it
+        /// only with that call.
         /// </summary>
+        public const int MmioExclusive = 16;
+        public const int MmioDenyWrite = 32;
+        public const int MmioDenyRead = 48;
+        public const int MmioDenyNone = 64;
         public const int MmioFhOpen = 16;
-        public const int MmioFindRecord = 32;
-        public const int MmioFindAll = 48;
-        public const int MmioFindPrevious = 64;
-        public const int MmioFindClose = 16;
-        public const int MmioWriteNoFlush = 16;
-        public const int MmioCopyBuffer = 16;
-        public const int MmioSetEnd = 65536;
-        public const int MmioMakeDirty = 268435456;
-        public const int MmioUpdateBuffer = 131072;
-        public const int MmioLoadBuffer = 16777216;
-        public const int MmioEmptyBuffer = 262144;
-        public const int MmioAscendFlags = 16;
-        public const int MmioAscendDown = 32;
-        public const int MmioDescendRiff = 64;
-        public const int MmioSeekNext = 32;
-        public const int MmioClearFlags = 64;
+        public const int MmioEmptyBuffer = 16;
+        public const int MmioToUpper = 16;
+        public const int MmioInstallProc = 65536;
+        public const int MmioGlobalProc = 268435456;
+        public const int MmioRemoveProc = 131072;
+        public const int MmioUnicodeProc = 16777216;
+        public const int MmioFindProc = 262144;
+        public const int MmioFindChunk = 16;
+        public const int MmioFindRiff = 32;
+        public const int MmioFindList = 64;
+        public const int MmioCreateRiff = 32;
+        public const int MmioCreateList = 64;
 
         /// <summary>
         /// Installs or removes a custom I/O procedure.
@@ -106,7 +106,7 @@ namespace About
             /// struct is passed.
             /// </summary>
             [MarshalAs(UnmanagedType.ByValArray, SizeConst = 3)]
-            public uint[] Reserved;
+            public uint[] Info;
 
             public uint Reserved1;
             public uint Reserved2;
@@ -130,7 +130,7 @@ namespace About
             public int ChunkSize;
             public uint FormType;
             public uint DataOffset;
-            public uint DataSize;
+            public uint Flags;
         }
     }
 }

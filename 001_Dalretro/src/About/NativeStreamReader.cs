@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Runtime.InteropServices;
-using Dalretro.Audio;
 using Strings;
 
 namespace About
@@ -19,21 +18,21 @@ namespace About
         {
             // The delegate is held in a field so it stays alive for as long as it is installed.
             ioProc = new MultimediaIo.IoProcedure(IoProc);
-            MultimediaIo.InstallIOProc(MultimediaIo.StringToFourCC(StringTable.Text29(), MmioHelper.MMIO_TOUPPER), ioProc, MmioHelper.MMIO_INSTALLPROC);
+            MultimediaIo.InstallIOProc(MultimediaIo.StringToFourCC(StringTable.Text29(), MultimediaIo.MmioToUpper), ioProc, MultimediaIo.MmioInstallProc);
         }
 
         private Int32 IoProc(ref MultimediaIo.IoInfo mmioInfo, Int32 message, Int32 param1, Int32 param2)
         {
             switch (message)
             {
-                case MmioHelper.MMIOM_OPEN:
+                case MultimediaIo.MmioMessageOpen:
                     mmioInfo.DiskOffset = 0;
                     return 0;
 
-                case MmioHelper.MMIOM_CLOSE:
+                case MultimediaIo.MmioMessageClose:
                     return 0;
 
-                case MmioHelper.MMIOM_READ:
+                case MultimediaIo.MmioMessageRead:
                     byte[] buffer = new byte[param2];
                     this.BaseStream.Position = mmioInfo.DiskOffset;
                     int read = this.BaseStream.Read(buffer, 0, param2);
@@ -43,18 +42,18 @@ namespace About
                     mmioInfo.DiskOffset = mmioInfo.DiskOffset + read;
                     return read;
 
-                case MmioHelper.MMIOM_SEEK:
+                case MultimediaIo.MmioMessageSeek:
                     switch (param2)
                     {
-                        case MmioHelper.SEEK_SET:
+                        case MultimediaIo.SeekSet:
                             mmioInfo.DiskOffset = param1;
                             break;
 
-                        case MmioHelper.SEEK_CUR:
+                        case MultimediaIo.SeekCur:
                             mmioInfo.DiskOffset = mmioInfo.DiskOffset + param1;
                             break;
 
-                        case MmioHelper.SEEK_END:
+                        case MultimediaIo.SeekEnd:
                             mmioInfo.DiskOffset = (Int32)this.BaseStream.Length + param1;
                             break;
                     }
@@ -68,7 +67,7 @@ namespace About
         {
             // The IO procedure is removed before the stream is closed, by Close or Dispose alike, so
             // native code cannot call into a closed stream.
-            MultimediaIo.InstallIOProc(MultimediaIo.StringToFourCC(StringTable.Text29(), MmioHelper.MMIO_TOUPPER), null, MmioHelper.MMIO_REMOVEPROC);
+            MultimediaIo.InstallIOProc(MultimediaIo.StringToFourCC(StringTable.Text29(), MultimediaIo.MmioToUpper), null, MultimediaIo.MmioRemoveProc);
             base.Dispose(disposing);
         }
     }

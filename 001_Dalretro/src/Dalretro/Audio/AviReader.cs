@@ -29,7 +29,7 @@ namespace Dalretro.Audio
             ioProc = new MultimediaIo.IoProcedure(IoProc);
             // Installs a custom IO procedure for this four-character code so AVIFile reads through
             // BaseStream instead of disk. Close removes it.
-            MultimediaIo.InstallIOProc(MultimediaIo.StringToFourCC(StringTable.Text278(), MmioHelper.MMIO_TOUPPER), ioProc, MmioHelper.MMIO_INSTALLPROC);
+            MultimediaIo.InstallIOProc(MultimediaIo.StringToFourCC(StringTable.Text278(), MultimediaIo.MmioToUpper), ioProc, MultimediaIo.MmioInstallProc);
             NativeDefinitions.AviFileInit();
 
             string fileName = StringTable.Text279();
@@ -49,14 +49,14 @@ namespace Dalretro.Audio
         {
             switch (message)
             {
-                case MmioHelper.MMIOM_OPEN:
+                case MultimediaIo.MmioMessageOpen:
                     mmioInfo.DiskOffset = 0;
                     return 0;
 
-                case MmioHelper.MMIOM_CLOSE:
+                case MultimediaIo.MmioMessageClose:
                     return 0;
 
-                case MmioHelper.MMIOM_READ:
+                case MultimediaIo.MmioMessageRead:
                     byte[] buffer = new byte[param2];
                     this.BaseStream.Position = mmioInfo.DiskOffset;
                     // A short read copies, advances by and returns only the bytes the stream gave.
@@ -67,18 +67,18 @@ namespace Dalretro.Audio
                     mmioInfo.DiskOffset = mmioInfo.DiskOffset + read;
                     return read;
 
-                case MmioHelper.MMIOM_SEEK:
+                case MultimediaIo.MmioMessageSeek:
                     switch (param2)
                     {
-                        case MmioHelper.SEEK_SET:
+                        case MultimediaIo.SeekSet:
                             mmioInfo.DiskOffset = param1;
                             break;
 
-                        case MmioHelper.SEEK_CUR:
+                        case MultimediaIo.SeekCur:
                             mmioInfo.DiskOffset = mmioInfo.DiskOffset + param1;
                             break;
 
-                        case MmioHelper.SEEK_END:
+                        case MultimediaIo.SeekEnd:
                             mmioInfo.DiskOffset = (Int32)this.BaseStream.Length + param1;
                             break;
                     }
@@ -282,7 +282,7 @@ namespace Dalretro.Audio
             // releasing them in the reverse order of the constructor.
             NativeDefinitions.AviFileRelease(this.readerHandle);
             NativeDefinitions.AviFileExit();
-            MultimediaIo.InstallIOProc(MultimediaIo.StringToFourCC(StringTable.Text278(), MmioHelper.MMIO_TOUPPER), null, MmioHelper.MMIO_REMOVEPROC);
+            MultimediaIo.InstallIOProc(MultimediaIo.StringToFourCC(StringTable.Text278(), MultimediaIo.MmioToUpper), null, MultimediaIo.MmioRemoveProc);
             base.Close();
         }
     }
