@@ -73,7 +73,7 @@ namespace Dalretro.Audio
         {
             return Convert (data, AcmConvert.None);
         }
-        private byte[] Convert (byte[] data, AcmConvert dir) 
+        private byte[] Convert (byte[] data, AcmConvert flags) 
         {
             if (data.Length > sourceBufferSize) 
             {
@@ -82,7 +82,7 @@ namespace Dalretro.Audio
             }
             Marshal.Copy (data, 0, streamHeader.Source, data.Length);
             streamHeader.SourceLength = data.Length;
-            NativeConstants.CheckResult(NativeDefinitions.AcmStreamConvert (streamHandle, ref streamHeader, (int)dir), Strings.StringTable.Text9 ());
+            NativeConstants.CheckResult(NativeDefinitions.AcmStreamConvert (streamHandle, ref streamHeader, (int)flags), Strings.StringTable.Text9 ());
             if ((streamHeader.Status & 65536) != 65536) 
             {
                 throw new AudioException (Strings.StringTable.Text10 ());
