@@ -99,13 +99,13 @@ namespace Dalretro.Audio
 		}
 		private void SetLengthOfAudioData (int length)
 		{
-			int c = formatHeader.Length;
-			int riffLength = length + c + 12 + 8;
+			int formatLength = formatHeader.Length;
+			int riffLength = length + formatLength + 12 + 8;
             Seek (4, SeekOrigin.Begin);
 			Write (riffLength);
 
 			// Overwrite, position it by 24 bytes
-            Seek(c + 24, SeekOrigin.Begin);
+            Seek(formatLength + 24, SeekOrigin.Begin);
 			Write (length);
 		}
 
@@ -165,19 +165,19 @@ namespace Dalretro.Audio
 		private long Insert (byte [] buffer, long position) 
 		{
 			// The data starts after the RIFF, fmt and data chunk headers and the format block.
-			int WAVE_HEADER	= formatHeader.Length + 28;
+			int dataStart	= formatHeader.Length + 28;
 			
 			int count = buffer.Length;			
 			if (count == 0)
 				return - 1;
 
-			Seek ((int)(position + WAVE_HEADER), SeekOrigin.Begin);
-			byte [] oldBuffer = new byte [(BaseStream.Length - (position + WAVE_HEADER))];	// reallocate
+			Seek ((int)(position + dataStart), SeekOrigin.Begin);
+			byte [] oldBuffer = new byte [(BaseStream.Length - (position + dataStart))];	// reallocate
 			BaseStream.Read (oldBuffer, 0, oldBuffer.Length);
 
-			Seek ((int)(position + WAVE_HEADER), SeekOrigin.Begin);
+			Seek ((int)(position + dataStart), SeekOrigin.Begin);
 			Write (buffer);
-			long outPosition = OutStream.Position - WAVE_HEADER;
+			long outPosition = OutStream.Position - dataStart;
 			Write (oldBuffer);
 			length += buffer.Length;
 			SetLengthOfAudioData (length);
@@ -188,16 +188,16 @@ namespace Dalretro.Audio
 		private long Overwrite (byte [] buffer, long position) 
 		{
 			// The data starts after the RIFF, fmt and data chunk headers and the format block.
-			int WAVE_HEADER	= formatHeader.Length + 28;
+			int dataStart	= formatHeader.Length + 28;
 
 			int count = buffer.Length;
 			if (count == 0)
 				return - 1;
 
-			Seek ((int)(position + WAVE_HEADER), SeekOrigin.Begin);
+			Seek ((int)(position + dataStart), SeekOrigin.Begin);
 			Write (buffer);
 			int grown = (int)(position + count - length);
-			long outPosition = OutStream.Position - WAVE_HEADER;
+			long outPosition = OutStream.Position - dataStart;
 			if (grown > 0)
 			{
 				length += grown;
