@@ -19,14 +19,14 @@ namespace Dalretro.Audio
 		/// the Player than you must specify this as the deviceType property.
 		/// <seealso cref="PlayerEx.DeviceType">PlayerEx.DeviceType</seealso>
 		/// </summary>
-		public static readonly int Playback = 4;
+		public static readonly int Playback = (int)NativeDefinitions.MixerLineComponentType.DestinationSpeakers;
 
 		/// <summary>
 		/// Mixer Line type Recording. If you want to use the mixer to control
 		/// the Recorder than you must specify this as the deviceType property.
 		/// <seealso cref="RecorderEx.DeviceType">RecorderEx.DeviceType</seealso>
 		/// </summary>
-		public static readonly int Recording = 7;
+		public static readonly int Recording = (int)NativeDefinitions.MixerLineComponentType.DestinationWaveIn;
 
 		/// <summary>
 		/// get the default Mixer id.
